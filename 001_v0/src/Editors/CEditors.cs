@@ -1,0 +1,17 @@
+using System;
+
+namespace zaltetra.config
+{
+	class PlaceholderEditor : CEditor
+	{
+
+		private long minLimit;
+		private long maxLimit;
+		private string format;
+		public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
+		{
+			pDesc->ViewerType = (Byte)0;
+			pDesc->ViewerDescription.NumericViewer.BufferSize = 0;
+		}
+	}
+}

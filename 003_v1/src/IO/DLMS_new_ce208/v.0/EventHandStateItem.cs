@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using ZALTETRA.State;
+using ZALTETRA.Config;
+using ce308.Prot;
+
+namespace v0
+{
+    partial class EventHandStateItem
+    {
+        public static unsafe StateItem GetEventStateItem(Int32 idItem)
+        {
+            StateItem shelkItem = new StateItem(idItem, 7490, true);
+            {
+                StateGroup stateGroup7490 = new StateGroup(7490); //Контроль от события
+                stateGroup7490.AddValue(7491);
+                stateGroup7490.AddValue(7492);
+
+                stateGroup7490.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetFixedEventExecute);
+
+                am eventViewer = new am();
+                for (int i = 0; i < 32; i++)
+                    eventViewer.AddItem(5601 + i, 1);
+                shelkItem.AddViewer(eventViewer);
+                {
+                    StateParametr stateParametr5 = new StateParametr(7490, -1);
+                    stateParametr5.AddViewer((Int32)0);
+                    stateParametr5.AddViewer((Int32)0);
+                    stateGroup7490.AddParametr(stateParametr5);
+                }
+                shelkItem.AddGroup(stateGroup7490);
+            }
+            return shelkItem;
+        }
+
+        public static unsafe StateItem GetPeredItem(Int32 idItem)
+        {
+            StateItem shelkItem = new StateItem(idItem, 453, true);
+
+            {
+                StateGroup Cshelk = new StateGroup(453);
+                Cshelk.AddValue(6002); //Состояние перепада эл. энергии
+
+                Cshelk.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetPeredEventExecute);
+
+                shelkItem.AddViewer(new aj(0, 50));
+                {
+                    for (Int32 i = 454; i < 454 + 4; i++)
+                    {
+                        StateParametr shelk_1 = new StateParametr(i, -1);
+                        shelk_1.AddViewer((Int32)0);
+                        Cshelk.AddParametr(shelk_1);
+                    }
+                }
+                shelkItem.AddGroup(Cshelk);
+            }
+            return shelkItem;
+        }
+
+
+
+        public static unsafe StateItem GetDATEMItem(Int32 idItem)
+        {
+            StateItem seductionItem = new StateItem(idItem, 2000, true);
+            {
+                seductionItem.AddViewer(new aj(0, 50));
+
+                {
+                    StateGroup forwardEnergyGroup567 = new StateGroup(2001); //Дата и время записи 40 последних событий
+                    forwardEnergyGroup567.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetDatemEventExecute);
+                    StateParametr parametr5678 = new StateParametr(2001, -1);
+                    for (int i = 0; i < 40; i++)
+                    {
+                        forwardEnergyGroup567.AddValue(6100 + i);
+                        parametr5678.AddViewer(0);
+                    }
+                    forwardEnergyGroup567.AddParametr(parametr5678);
+                    seductionItem.AddGroup(forwardEnergyGroup567);
+                }
+                {
+                    StateGroup Viewers = new StateGroup(2002); //Дата и время записи 16 дней
+                    Viewers.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetDatedEventExecute);
+                    StateParametr DateTimeViewers = new StateParametr(2002, -1);
+
+                    for (int i = 0; i < 8 * 16; i++)
+                    {
+                        Viewers.AddValue(6100 + i);
+                        DateTimeViewers.AddViewer((Int32)0);
+                    }
+                    Viewers.AddParametr(DateTimeViewers);
+                    seductionItem.AddGroup(Viewers);
+                }
+            }
+
+            return seductionItem;
+        }
+        unsafe private static void SetVECTValue(List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            if (values.Count >= 28)
+            {
+                if (dll.groupValues.ContainsKey("SNUMB"))
+                {
+                    STATE_VALUE* sv = ZALTETRA.State.StateSection.GetValue(values[1]);
+                    dll.Read("SNUMB()");
+                    ZALTETRA.Tools.StrToWchar(dll.valuesArr[0], (Int32)(((STATE_FIXED_VALUE*)sv)->FixedValuePointer));
+                    sv->IsRead = 1;
+                }
+            }
+        }
+    }
+}

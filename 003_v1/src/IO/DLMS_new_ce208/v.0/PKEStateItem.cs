@@ -1,0 +1,40 @@
+using System;
+using ZALTETRA.State;
+using ZALTETRA.Config;
+
+namespace v0
+{
+    partial class PKEStateItem
+    {
+        public static unsafe StateItem GetPKEStateItem(Int32 idItem)
+        {
+            StateItem rkitem = new StateItem(idItem, 5821, true);
+            {
+                StateGroup rkitem_1 = new StateGroup(5821); //Режим работы передатчика ПКЭ
+                rkitem_1.AddValue(6002);
+
+                ai modeViewer = new ai();
+                for (int i = 7844; i < 7844 + 5; i++)
+                    modeViewer.AddItem(i, 1);
+
+                rkitem_1.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetFixedEventExecute);
+                rkitem.AddViewer(modeViewer);
+
+                {
+                    StateParametr stateParametr = new StateParametr(5822, 1);
+                    rkitem_1.AddParametr(stateParametr);
+                    stateParametr.AddViewer(0);
+                }
+
+                rkitem.AddGroup(rkitem_1);
+            }
+
+            return rkitem;
+        }
+
+        private static ConfigEditor CreateStringEditor()
+        {
+            return new aj(0, 20);
+        }
+    }
+}

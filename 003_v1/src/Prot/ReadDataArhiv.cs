@@ -1,0 +1,156 @@
+namespace v1;
+
+using ce308;
+using ce308.Prot;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.ExceptionServices;
+using System.Security;
+using System.Windows.Forms;
+using ZALTETRA;
+using ZALTETRA.Data;
+using ZALTETRA.Prot.DLMS;
+
+internal partial class ReadDataArhiv
+{
+    public ReadDataArhiv()
+    {
+    }
+
+    public unsafe DataItem CreateItem(int id, int captID, int valueType, int periodType)
+    {
+        var readCmd = new DataItem(id, captID, true);
+        readCmd.InitDataItem(true, false, (sbyte)valueType, (byte)periodType, 1);
+        ReadDataCurrent.AddArhiveChanelAndValue(readCmd);
+        checked
+        {
+            switch (id - 10)
+            {
+                case 0:
+                    readCmd.OnGetData += GetDayDateFix;
+                    break;
+                case 1:
+                    readCmd.OnGetData += GetDayDateBy;
+                    break;
+                case 2:
+                    readCmd.OnGetData += GetMonthDateFix;
+                    readCmd.OnGetDataLastIndex += this.GetDataLastIndexMonth;
+                    readCmd.OnGetData40 += GetMonthDateFix40;
+                    break;
+                case 3:
+                    readCmd.OnGetData += GetMonthDateBy;
+                    break;
+                case 4:
+                    readCmd.OnGetData += GetYearDateFix;
+                    break;
+                case 5:
+                    readCmd.OnGetData += GetYearDateBy;
+                    break;
+            }
+        }
+
+        return readCmd;
+    }
+
+    private unsafe void GetDayDateFix(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 1, false, 128, datas, pProcessCallBack, IsOpenSes, 0);
+    }
+
+    private unsafe void GetDayDateBy(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 1, true, 128, datas, pProcessCallBack, IsOpenSes, 0);
+    }
+
+    private unsafe void GetMonthDateFix(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 2, false, 40, datas, pProcessCallBack, IsOpenSes, 1);
+    }
+
+    private unsafe void GetMonthDateBy(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 2, true, 40, datas, pProcessCallBack, IsOpenSes, 1);
+    }
+
+    private unsafe void GetYearDateFix(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 3, false, 10, datas, pProcessCallBack, IsOpenSes, 2);
+    }
+
+    private unsafe void GetYearDateBy(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetDayDataXXMask(Session, 3, true, 10, datas, pProcessCallBack, IsOpenSes, 2);
+    }
+
+    private unsafe void GetDayDataXXMask(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
+    {
+        if (dll.IsDLMS() && valueType == 1)
+        {
+            GetDayDataXXDLMS(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, 1);
+        }
+        else if (!dll.IsGroupRead() && !dll.IsGroupRead())
+        {
+            GetDayDataXXGroupPLC(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, valueType);
+        }
+        else if (dll.IsGroupRead())
+        {
+            GetDayDataXXGroup(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, valueType);
+        }
+        else
+        {
+            GetDayDataXXNormal(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, valueType);
+        }
+    }
+
+    private uint GetDataLastIndexMonth()
+    {
+        return (uint)Globals.ce;
+    }
+
+    private unsafe void GetDTCurrAndParamName(SESSION Session, int valueType, DateTime* DTcurr, string* param)
+    {
+        checked
+        {
+            switch (valueType)
+            {
+                case 0:
+                    *DTcurr = ReadDataTools.GetCurrentDate(ReadDataTools.GetCurrentDTTime(Session));
+                    *param = "EMD";
+                    break;
+                case 1:
+                {
+                    *param = "EMM";
+                    dll.Read("BILNG(1)");
+                    var billingDay = int.Parse(dll.valuesArr[0], NumberStyles.HexNumber);
+                    var currentDTTime2 = ReadDataTools.GetCurrentDTTime(Session);
+                    var currentMonth = ReadDataTools.GetCurrentMonth(currentDTTime2, billingDay);
+                    *DTcurr = currentMonth;
+                    break;
+                }
+                case 2:
+                {
+                    *param = "EMY";
+                    dll.Read("BILNG(1)");
+                    var billingDay2 = int.Parse(dll.valuesArr[0], NumberStyles.HexNumber);
+                    var currentDTTime = ReadDataTools.GetCurrentDTTime(Session);
+                    var currentYear = ReadDataTools.GetCurrentYear(currentDTTime, billingDay2);
+                    *DTcurr = currentYear;
+                    break;
+                }
+            }
+        }
+    }
+
+    private static unsafe void SetValueToDayData(string val, CData data, DateTime DTcurr, int cntInLST, bool isByDate, void* pProcessCallBack)
+    {
+        var v = Tools.ToDouble(val);
+        SetValueToDayData(v, data, DTcurr, cntInLST, isByDate, pProcessCallBack);
+    }
+
+    private static unsafe void SetValueToDayData40(string val, CData40 data, DateTime DTcurr, int cntInLST, bool isByDate, void* pProcessCallBack)
+    {
+        var v = Tools.ToDouble(val);
+        SetValueToDayData40(v, data, DTcurr, cntInLST, isByDate, pProcessCallBack);
+    }
+}

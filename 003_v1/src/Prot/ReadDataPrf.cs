@@ -1,0 +1,171 @@
+namespace v1;
+
+using ce308;
+using ce308.Prot;
+using System;
+using System.Globalization;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows.Forms;
+using ZALTETRA;
+using ZALTETRA.Data;
+using ZALTETRA.Prot.DLMS;
+
+internal partial class ReadDataPrf
+{
+    private static int taver;
+
+    private static byte[] profConfigfVal;
+
+    private static string[] profObis;
+
+    public ReadDataPrf()
+    {
+    }
+
+    public unsafe DataItem CreateItem(int id, int captID)
+    {
+        var readCmd = new DataItem(id, captID, true);
+        readCmd.InitDataItem(false, false, 1, 1, 30);
+        readCmd.AddTarif(6002);
+        var dataMC = new DataMC(7916, 3, 1, 10, false);
+        readCmd.AddMC(dataMC);
+        var dataMC2 = new DataMC(7911, 3, 1, 10, true);
+        readCmd.AddMC(dataMC2);
+        var dataMC3 = new DataMC(7912, 3, 1, 10, true);
+        readCmd.AddMC(dataMC3);
+        var dataMC4 = new DataMC(7913, 3, 1, 10, true);
+        readCmd.AddMC(dataMC4);
+        var dataMC5 = new DataMC(7914, 3, 1, 10, true);
+        readCmd.AddMC(dataMC5);
+        var dataMC6 = new DataMC(7915, 3, 1, 10, true);
+        readCmd.AddMC(dataMC6);
+        checked
+        {
+            var num = 0;
+            do
+            {
+                readCmd.MCList[num].OnGetMCInfo += GetProfMCInfo;
+                num++;
+            }
+            while (num < 6);
+            readCmd.OnGetData += GetProfData;
+            readCmd.OnGetDataInfo += GetProfDataInfo;
+            return readCmd;
+        }
+    }
+
+    public unsafe DataItem CreateItemProfil25(int id, int captID)
+    {
+        var readCmd = new DataItem(id, captID, true);
+        readCmd.InitDataItem(false, false, 1, 1, 30);
+        readCmd.AddTarif(6002);
+        var dataMC = new DataMC(7916, 3, 1, 10, true);
+        readCmd.AddMC(dataMC);
+        var dataMC2 = new DataMC(7911, 3, 1, 10, true);
+        readCmd.AddMC(dataMC2);
+        var dataMC3 = new DataMC(7912, 3, 1, 10, true);
+        readCmd.AddMC(dataMC3);
+        var dataMC4 = new DataMC(7913, 3, 1, 10, true);
+        readCmd.AddMC(dataMC4);
+        var dataMC5 = new DataMC(7914, 3, 1, 10, true);
+        readCmd.AddMC(dataMC5);
+        var dataMC6 = new DataMC(7915, 3, 1, 10, true);
+        readCmd.AddMC(dataMC6);
+        checked
+        {
+            var num = 0;
+            do
+            {
+                readCmd.MCList[num].OnGetMCInfo += GetProfMCInfo;
+                num++;
+            }
+            while (num < 6);
+            readCmd.OnGetData += GetProf25Data;
+            readCmd.OnGetDataInfo += GetProfDataInfo;
+            return readCmd;
+        }
+    }
+
+    private unsafe void ReadTaver(SESSION Session, bool* IsOpenSes, [MarshalAs(UnmanagedType.U1)] bool needClose)
+    {
+        var v = ZALTETRA.Data.DataSection.readMC;
+        if (!v)
+        {
+            if (dll.IsDLMS())
+            {
+                this.ReadTaverDLMS(Session, IsOpenSes, needClose);
+            }
+            else
+            {
+                var v2 = !*IsOpenSes;
+                if (v2)
+                {
+                    dll.OpenSesWhithIdentif(Session, true);
+                    *IsOpenSes = true;
+                }
+
+                dll.Read("PROFI(1)");
+                var array = dll.valuesArr[0].Split(':', '-', '.', ',');
+                taver = int.Parse(array[0], NumberStyles.HexNumber);
+                checked
+                {
+                    var num2 = 0;
+                    do
+                    {
+                        var num3 = int.Parse(array[num2 + 1], NumberStyles.HexNumber);
+                        profConfigfVal[num2] = (byte)num3;
+                        num2++;
+                    }
+                    while (num2 < 6);
+                    var isOpenSes = *IsOpenSes;
+                    if (isOpenSes && needClose)
+                    {
+                        dll.CloseSes();
+                        *IsOpenSes = false;
+                    }
+                }
+            }
+
+            ZALTETRA.Data.DataSection.readMC = true;
+        }
+    }
+
+    private unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
+    {
+        ReadTaver(Session, IsOpenSes, true);
+        *(sbyte*)((nint)pDataInfo + 5L) = (sbyte)1;
+        *(short*)((nint)pDataInfo + 6L) = (short)taver;
+        *(sbyte*)((nint)pDataInfo + 4L) = (sbyte)5;
+    }
+
+    private static unsafe void SetSelectParam(SelAccessParams* selParams_p, int fromEntry, int toEntry, int numbval)
+    {
+        *(int*)((nint)selParams_p + 48L) = fromEntry;
+        *(int*)((nint)selParams_p + 52L) = toEntry;
+        var value = (ushort)numbval;
+        *(ushort*)((nint)selParams_p + 56L) = value;
+        *(ushort*)((nint)selParams_p + 58L) = value;
+        *(sbyte*)selParams_p = 2;
+    }
+
+    private static uint GetDLMSState(int stat)
+    {
+        return stat switch
+        {
+            1 => 0U,
+            2 => 16U,
+            3 => 8U,
+            4 => 4U,
+            _ => 1U,
+        };
+    }
+
+    static ReadDataPrf()
+    {
+        taver = 0;
+        profConfigfVal = new byte[8];
+        profObis = new string[8] { "", "", "", "", "", "", "", "" };
+    }
+}

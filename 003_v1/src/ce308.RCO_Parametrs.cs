@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+using ZALTETRA;
+using ZALTETRA.Config;
+
+namespace v1
+{
+    class CRCOParametr
+    {
+        public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> str_to_read = new List<string>();
+            VALUE* selected = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (selected->SelectedIndex == 1) return str_to_read;
+
+            if (ParameterID != 0) return str_to_read;
+            str_to_read.Add(String.Format("RCO{0:D2}()", sender.paramIndex0 + 1));
+            return str_to_read;
+        }
+    }
+
+    class CRCO34Parametr
+    {
+        public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> str_to_read = new List<string>();
+            VALUE* selected = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (selected->SelectedIndex == 1) return str_to_read;
+
+            if (ParameterID != 0) return str_to_read;
+            str_to_read.Add(String.Format("RCO{0:D2}()", sender.paramIndex0 + 1));
+            return str_to_read;
+        }
+    }
+}

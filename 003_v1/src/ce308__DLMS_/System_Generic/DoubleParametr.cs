@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using ZALTETRA.Config;
+
+namespace v1
+{
+    class CDoubleParametr
+    {
+        unsafe public static List<String> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID
+            , int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<String> list = new List<string>();
+            byte isRead = *(byte*)(ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0) + (int)CELL_VALUE_FIELDS.READ_ING);
+            if (isRead == (byte)1)
+                return list; //параметр уже читали
+            int index = sender.paramIndex0;
+            if (index < 0)
+                list.Add(String.Format("{0}()", sender.paramName));
+            else
+                list.Add(String.Format("{0}({1})", sender.paramName, index));
+            return list;
+        }
+    }
+}

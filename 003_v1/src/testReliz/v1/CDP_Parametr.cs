@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using ZALTETRA.Config;
+using System;
+using SESSION = System.IntPtr;
+using ipVALUE = System.Collections.Generic.Dictionary<string, System.IntPtr>;
+using item = System.Collections.Generic.KeyValuePair<string, System.IntPtr>;
+
+// Число записей в журнале событий
+namespace v1
+{
+	class CCDPParametr
+	{
+		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, ipVALUE cValueList, void* pProcessCallBack)
+		{
+			List<string> ToReadParam = new List<string>();
+			if (*((byte*)(void*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID,  0) + 24) == 0x01) return ToReadParam;
+			ToReadParam.Add(string.Format("CDP{0:D2}()",sender.paramIndex0)); 
+            return ToReadParam;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using ZALTETRA;
+using ZALTETRA.State;
+using ZALTETRA.Config;
+
+namespace v0
+{
+    partial class ElPlStateitem
+    {
+        public unsafe static StateItem GetELPLState(int idItem)
+        {
+            StateItem lStateItem = new StateItem(idItem, 5122, true);
+
+            ConfigFlagsEditor lEditor = new ConfigFlagsEditor();
+            for (int i = 0; i < 4; i++)
+                lEditor.AddItem(5113 + i, 1);
+            lStateItem.AddViewer(lEditor);
+
+            ConfigIntEditor lIntEditor = new ConfigIntEditor(1, 100);
+            lStateItem.AddViewer(lIntEditor);
+
+            StateGroup lStateGroup = new StateGroup(5122);
+            lStateGroup.AddValue(5123);
+            lStateGroup.AddValue(5121);
+
+            StateParametr lFirstParametr = new StateParametr(5111, -1);
+            lFirstParametr.AddViewer(0);
+            lFirstParametr.AddViewer(1);
+
+            StateParametr lSecondParametr = new StateParametr(5112, -1);
+            lSecondParametr.AddViewer(0);
+            lSecondParametr.AddViewer(1);
+
+            lStateGroup.AddParametr(lFirstParametr);
+            lStateGroup.AddParametr(lSecondParametr);
+
+            lStateGroup.OnGetGroupValue +=
+                new StateGroup.GetGroupValueExecute(GetELPLState_EventExecute);
+
+            lStateItem.AddGroup(lStateGroup);
+
+            return lStateItem;
+        }
+
+        private static ConfigEditor CreateStringEditor()
+        {
+            return new ConfigStringEditor(0, 0);
+        }
+    }
+}

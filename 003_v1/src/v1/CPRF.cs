@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+
+using ZALTETRA.Config;
+
+namespace v1
+{
+    class CPRF_Parametr
+    {
+        /// <summary>
+        /// Обработчик для команды запроса данных
+        /// </summary>
+        public unsafe static System.Collections.Generic.List<string> GetToReadParam
+            (ConfigParametr sender,
+            SESSION Session, int ConfigID, int GroupID, int ParameterID,
+            Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> resList = new List<string>();
+
+            ZALTETRA.CONFIG_PARAMETR* val = (ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict(cValueList, ConfigID, 0, 0, 0);
+            if (val != null)
+                return resList;
+            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+                 (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
+            if (Disable == 1)
+                return resList;
+
+            if (ParameterID > 0)
+                return resList;
+
+            resList.Add(string.Format("{0}({1})", "PROFI", sender.paramIndex0));
+
+            return resList;
+        }
+
+        public static void SaveConstToFile(string fileName, string value)
+        {
+            System.IO.StreamWriter sw = null;
+            if (value.Length > 0)
+            {
+                try
+                {
+                    if (!System.IO.File.Exists(fileName))
+                        sw = System.IO.File.CreateText(fileName);
+                    else
+                        sw = System.IO.File.AppendText(fileName);
+
+                    sw.WriteLine(string.Format("{0}", value));
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message);
+                }
+                finally
+                {
+                    if (sw != null)
+                        sw.Dispose();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+using ZALTETRA.Config;
+
+namespace v1
+{
+    class CPRF_TAVER_Parametr
+    {
+        public unsafe static System.Collections.Generic.List<string> GetToReadParam
+          (ConfigParametr sender,
+          SESSION Session, int ConfigID, int GroupID, int ParameterID,
+          Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> resList = new List<string>();
+
+            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+                 (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
+            if (Disable == 1)
+                return resList;
+
+            if (ParameterID > 0)
+                return resList;
+
+            resList.Add(string.Format("{0}({1})", "PROFI", sender.paramIndex0));
+
+            return resList;
+        }
+    }
+}

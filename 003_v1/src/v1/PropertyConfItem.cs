@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using SESSION = System.IntPtr;
+using ZALTETRA.Config;
+
+namespace v1
+{
+	partial class CJKIItem : ConfigItem
+	{
+		public CJKIItem(int idItem): base()
+		{
+			bool bComplete = false;
+			try
+			{
+				Init(idItem, 5720, true);
+				InitItem();
+				bComplete = true;
+			}
+			finally
+			{
+				if (!bComplete)
+				{
+					Dispose(true);
+				}
+			}
+		}
+		// идентификация прибора
+		unsafe void AddDEPGR()
+		{
+			ConfigGroup DEPGroup = new ConfigGroup(5780);
+			DEPGroup.AddValue(6002);
+			q i0Item = new q(0, 99);
+			int i0 = AddEditor(i0Item);
+			ConfigParametr DEP01 = new ConfigParametr(5781, (byte)2, -1, "DEP01", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP01.AddEditor(i0);
+			DEPGroup.AddParametr(DEP01);
+			q i1Item = new q(0, 39);
+			int i1 = AddEditor(i1Item);
+			ConfigParametr DEP02 = new ConfigParametr(5782, (byte)2, -1, "DEP02", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP02.AddEditor(i1);
+			DEPGroup.AddParametr(DEP02);
+			q i2Item = new q(0, 9);
+			int i2 = AddEditor(i2Item);
+			ConfigParametr DEP03 = new ConfigParametr(5783, (byte)2, -1, "DEP03", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP03.AddEditor(i2);
+			DEPGroup.AddParametr(DEP03);
+			q i3Item = new q(1, 20);
+			int i3 = AddEditor(i3Item);
+			ConfigParametr DEP06 = new ConfigParametr(5786, (byte)2, -1, "DEP06", -1) { paramIndex3 = 1, OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP06.AddEditor(i3);
+			DEPGroup.AddParametr(DEP06);
+			q i4Item = new q(0, 12);
+			int i4 = AddEditor(i4Item);
+			ConfigParametr DEP05 = new ConfigParametr(5785, (byte)2, -1, "DEP05", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP05.AddEditor(i4);
+			DEPGroup.AddParametr(DEP05);
+			AddGroup(DEPGroup);
+		}
+		// уставки определения типа ТН
+		unsafe void AddWTIGroup()
+		{
+			ConfigGroup WTIGroup = new ConfigGroup(5787);
+			WTIGroup.AddValue(6002);
+			q iNItem = new q(5, 30);
+			int iN = AddEditor(iNItem);
+			ConfigParametr WTI01 = new ConfigParametr(5788, (byte)2, -1, "WTI01", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; WTI01.AddEditor(iN);
+			WTIGroup.AddParametr(WTI01);
+			ConfigParametr WTI02 = new ConfigParametr(5789, (byte)2, -1, "WTI02", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; WTI02.AddEditor(iN);
+			WTIGroup.AddParametr(WTI02);
+			AddGroup(WTIGroup);
+		}
+		// схема входов
+		unsafe void AddWENGroup()
+		{
+			ConfigGroup WENGroup = new ConfigGroup(5790);
+			WENGroup.AddValue(6004);
+			int i;
+			ai IW001 = new ai();
+			for (i = 0; i < 4; i++)
+			{
+				IW001.AddItem(i + 5791, 1);
+			}
+			int WEN0Id = AddEditor(IW001);
+			ConfigParametr WEN01 = new ConfigParametr(5798, (byte)2, -1, "WEN01", -1) { OnRead = CWENParametr.ReadValue, OnWrite = CWENParametr.WriteValue, OnGetToRead = CWENParametr.GetToReadParam, OnSetReadData = CWENParametr.SetReadValue }; WEN01.AddEditor(WEN0Id);
+			WENGroup.AddParametr(WEN01);
+			ConfigParametr WEN02 = new ConfigParametr(5799, (byte)2, -1, "WEN02", -1) { OnRead = CWENParametr.ReadValue, OnWrite = CWENParametr.WriteValue, OnGetToRead = CWENParametr.GetToReadParam, OnSetReadData = CWENParametr.SetReadValue }; WEN02.AddEditor(WEN0Id);
+			WENGroup.AddParametr(WEN02);
+			AddGroup(WENGroup);
+		}
+		// схема выходов
+		unsafe void AddWTRGroup()
+		{
+			ConfigGroup WTRGroup = new ConfigGroup(5880);
+			WTRGroup.AddValue(6004);
+			int i;
+			ai IW01 = new ai();
+			for (i = 0; i < 11; i++)
+			{
+				IW01.AddItem(i + 5881, 1);
+			}
+			IW01.AddItem(5892, 1);
+			IW01.AddItem(5893, 1);
+			int WEN0Id = AddEditor(IW01);
+			ConfigParametr WTR01 = new ConfigParametr(5798, (byte)2, -1, "WTR01", -1) { OnRead = CWTRParametr.ReadValue, OnWrite = CWTRParametr.WriteValue, OnGetToRead = CWTRParametr.GetToReadParam, OnSetReadData = CWTRParametr.SetReadValue }; WTR01.AddEditor(WEN0Id);
+			WTRGroup.AddParametr(WTR01);
+			ConfigParametr WTR02 = new ConfigParametr(5799, (byte)2, -1, "WTR02", -1) { OnRead = CWTRParametr.ReadValue, OnWrite = CWTRParametr.WriteValue, OnGetToRead = CWTRParametr.GetToReadParam, OnSetReadData = CWTRParametr.SetReadValue }; WTR02.AddEditor(WEN0Id);
+			WTRGroup.AddParametr(WTR02);
+			AddGroup(WTRGroup);
+		}
+		void InitItem()
+		{
+			AddCDWinGr();
+			AddDEPGR();
+			AddWTIGroup();
+			AddWENGroup();
+			AddWTRGroup();
+		}
+	}
+
+	//string parameters
+	class CStringParametr
+	{
+		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			List<string> ToReadParam = new List<string>();
+			if (*((byte*)(void*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0) + 24) == 0x01) return ToReadParam;
+
+			int iIndexParam = sender.paramIndex0;
+			if (iIndexParam < 0)
+			{
+				ToReadParam.Add(string.Format("{0}()", sender.paramName));
+				return ToReadParam;
+			}
+			ToReadParam.Add(string.Format("{0}({1})", sender.paramName, iIndexParam));
+			return ToReadParam;
+		}
+	}
+
+}

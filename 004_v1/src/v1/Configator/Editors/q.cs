@@ -1,0 +1,22 @@
+using ZALTETRA;
+using ZALTETRA.Config;
+
+namespace ZALTETRA.Config
+{
+	class q : ConfigEditor
+	{
+		long minLimit;
+		long maxLimit;
+		string format;
+
+		#region ConfigEditor Members
+
+		public override unsafe void GetViewerDesc(VIEWER_DESC *pDesc)
+		{
+			pDesc->type = (sbyte)0;
+			pDesc->count = 0;
+		}
+
+		#endregion
+	}
+}

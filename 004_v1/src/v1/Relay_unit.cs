@@ -1,0 +1,10 @@
+namespace v1
+{
+    class ParametrReleEvent
+    {
+    }
+
+    class ParametrReleAutoRecover
+    {
+    }
+}

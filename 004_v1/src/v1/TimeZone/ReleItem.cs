@@ -1,0 +1,76 @@
+namespace v1
+{
+    using ZALTETRA;
+    using ZALTETRA.Config;
+
+    internal partial class CReleItem : ConfigItem
+    {
+        public CReleItem(int idItem, byte sectionType)
+        {
+            bool flag = false;
+            try
+            {
+                this.Init(idItem, 0x1518, 1, -1, 1, sectionType);
+                this.InitRele();
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        private void InitRele()
+        {
+            av releOnUserEditor = new av();
+            releOnUserEditor.AddItem(0x304, (long) 0L);
+            releOnUserEditor.AddItem(0x305, (long) 1L);
+            int releOnUserEditorID = this.AddEditor(releOnUserEditor);
+            av userApplyEditor = new av();
+            userApplyEditor.AddItem(0x151a, (long) 0L);
+            userApplyEditor.AddItem(0x151b, (long) 1L);
+            int userApplyEditorID = this.AddEditor(userApplyEditor);
+            q delayEditor = new q(30L, 0x270fL);
+            int delayEditorID = this.AddEditor(delayEditor);
+            av autoRecoverEditor = new av();
+            autoRecoverEditor.AddItem(0x151d, (long) 0L);
+            autoRecoverEditor.AddItem(0x151e, (long) 1L);
+            int autoRecoverEditorID = this.AddEditor(autoRecoverEditor);
+            q countEditor = new q(0L, 0x270fL);
+            int countEditorID = this.AddEditor(countEditor);
+            this.AddReleUserApplyGroup(userApplyEditorID);
+            this.AddReleONEventSettGroup(releOnUserEditorID);
+            this.AddReleAutoRecoverGroup(delayEditorID, autoRecoverEditorID, countEditorID);
+        }
+
+        private void AddReleONEventSettGroup(int releOnUserEditorID)
+        {
+            ConfigGroup gr = new ConfigGroup(0x302);
+            gr.AddValue(0x303);
+            for (int i = 0; i < 10; i++)
+            {
+                ConfigParametr par = new ConfigParametr(780 + i, (byte)2, 0);
+                par.OnRead += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.ReadValue);
+                par.OnWrite += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.WriteValue);
+                par.AddEditor(releOnUserEditorID);
+                gr.AddParametr(par);
+            }
+            this.AddGroup(gr);
+        }
+
+        private void AddReleUserApplyGroup(int releOnUserEditorID)
+        {
+            ConfigGroup gr = new ConfigGroup(0x1519);
+            gr.AddValue(0xfb);
+            ConfigParametr par = new ConfigParametr(0x1519, (byte)2, -1);
+            par.OnRead += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.ReadValue);
+            par.OnWrite += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.WriteValue);
+            par.AddEditor(releOnUserEditorID);
+            gr.AddParametr(par);
+            this.AddGroup(gr);
+        }
+    }
+}

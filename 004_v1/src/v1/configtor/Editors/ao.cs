@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using ZALTETRA;
+using ZALTETRA.Config;
+
+namespace ZALTETRA.Config
+{
+	class ao : ConfigEditor
+	{
+		List<aq> items;
+
+		public void AddItem(int captionID, long value)
+		{
+			items.Add(new aq(captionID, value));
+		}
+
+		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
+		{
+			pDesc->access = 11;
+			pDesc->count = items.Count;
+		}
+
+		public override unsafe void GetViewerDesc(VIEWER_DESC *pDesc)
+		{
+			pDesc->type = 4 /* TYPE_COMBO */;
+			pDesc->count = items.Count;
+		}
+
+		public override unsafe void GetViewerItemDesc(int itemID, int *pCaptionID)
+		{
+			*pCaptionID = items[itemID].captionID;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace v1
+{
+    class RFParameter
+    {
+    }
+}

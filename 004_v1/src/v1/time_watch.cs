@@ -1,0 +1,10 @@
+namespace v1
+{
+    class ParameterIsSwitchSummerWinter
+    {
+    }
+
+    class ParameterSummerWinter
+    {
+    }
+}

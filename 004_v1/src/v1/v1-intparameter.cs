@@ -1,0 +1,9 @@
+using ZALTETRA;
+using ZALTETRA.Config;
+using v1;
+namespace v1
+{
+	class IntParameter
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using ZALTETRA;
+using ZALTETRA.Config;
+using ZALTETRA.Information;
+using ZALTETRA.Configurator;
+using ZALTETRA.Communications;
+using ZALTETRA.CommDevice;
+using v1;
+namespace v1
+{
+	class LossPhaseUILimit
+	{
+		private static String GetWriteFromDouble(double intvalue, int pointpos, int maxlength)
+		{
+			String rdata = "";
+
+			rdata = intvalue.ToString("F" + pointpos);
+			rdata=rdata.Replace(".","");
+			rdata=rdata.Replace(",","");
+			if (rdata.Length < maxlength)
+			{
+				do
+				{
+					rdata = rdata.Insert(0, "0");
+				} while (rdata.Length < maxlength);
+			}
+			return rdata;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using ZALTETRA;
+using ZALTETRA.Config;
+using ZALTETRA.Information;
+using ZALTETRA.Configurator;
+using ZALTETRA.Communications;
+using ZALTETRA.CommDevice;
+using v1;
+namespace v1
+{
+	class ParametrPowLimFull
+	{
+		unsafe static bool IsExecutedValue(int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+		{
+			int ValueID = 0;
+			do
+			{
+				VALUE* pValue = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ValueID, 1);
+				if ((pValue != null) && (pValue->IsExecuted == 1))
+					return true;
+				ValueID++;
+			} while (ValueID < 5);
+			return false;
+		}
+	}
+}

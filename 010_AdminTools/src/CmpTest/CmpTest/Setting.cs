@@ -1,0 +1,727 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+
+namespace AdminTools
+{
+    public partial class cSetting
+    {
+        #region Константы
+        //Имена используемых dll-файлов
+        public const string SETTING_DLL_FILE = "setting";
+        public const string USER_DLL_FILE = "users";
+        public const string PRINT_DLL_FILE = "print";
+
+        //Типы модулей
+        public const byte MAIN_DLL = 0;
+
+        //Типы файловдля настроек
+        public const byte ADD_DLL = 1;
+        #endregion
+
+        #region Типы данных модуля
+
+        //Тип данных для хранения разрешеных для использования dll-файлов
+        public static DEV_DLL_DESC[] DeviceDllList;
+        public static DLL_DESC[] ProtocolDllList;
+        public static DLL_DESC[] CommDllList;
+        public static DLL_DESC[] StorageDllList;
+        #endregion
+
+        #region Импорт функций из setting.dll
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int CheckFunction(byte DllType, byte DllKind, String FunctionName);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int SetUserType(byte UserType, String UserName, String UserPass);
+
+        [DllImport(SETTING_DLL_FILE, EntryPoint = "SetLanguage", CharSet = CharSet.Unicode)]
+        public static extern int SetSettingLanguage(ptrGetCaptionText fGetCaptionText);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetDllCount(byte DllType, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetDllCount34(byte DllType, int* pCount, byte UseCustomPath, IntPtr pLibPath);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetDllDesc(byte DllType, int Index, DESC* Desc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetDeviceDescription(int* CaptionID, int* SupportDeviceCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetSupportDeviceDescription(int Index, SUPPORT_DEVICE_DESCRIPTION* Description);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int LoadDll(byte DllType, byte DllKind, IntPtr pDllPath);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int FreeDll(byte DllType, byte DllKind);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int CheckFunction(byte DllType, byte DllKind, IntPtr pFunctionName);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int GetErrorDescription(int ErrorCode, IntPtr pDescription, byte Length);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int GetCaptionDescription(byte DllType, byte DllKind, int CaptionID, IntPtr pDescription, byte Length);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int ShowSetting(byte DllType, byte DllKind, IntPtr pApp, IntPtr pMainHWND);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceSetProtocol(IntPtr pFileName);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceSetCommunications(IntPtr pFileName);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetItemsCount(int DeviceID, byte SectionType, int* pItemCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetItemDescription(int DeviceID, byte SectionType, int ItemID, ITEM_DESC* pItemDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetInfoCount(int DeviceID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetInfoDesc(int DeviceID, int InfoID, int* pCaptionID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetCommandEditorCount(int DeviceID, int CommandID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetCommandEditorDesc(int DeviceID, int CommandID, int EditorID, COMMAND_EDITOR_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetCommandEditorItemDesc(int DeviceID, int CommandID, int EditorID, int ItemID, COMMAND_EDITOR_ITEM_DESC* pDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetCommandValueCount(int DeviceID, int CommandID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetCommandValueDesc(int DeviceID, int CommandID, int ValueID, COMMAND_VALUE_DESC* pDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceExecuteCommand(SESSION Session, int DeviceID, int CommandID, COMMAND_VALUE* pValue, uint Count);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEditorCount(int DeviceID, int ConfigID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEditorDesc(int DeviceID, int ConfigID, int EditorID, EDITOR_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEditorItemDesc(int DeviceID, int ConfigID, int EditorID, int ItemID, EDITOR_ITEM_DESC* pDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetConfigDesc(int DeviceID, int ConfigID, CONFIG_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetGroupDesc(int DeviceID, int ConfigID, int GroupID, GROUP_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetParameterDesc(int DeviceID, int ConfigID, int GroupID, int ParameterID, PARAMETER_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetParameterSubGroupIndex(int DeviceID, int ConfigID, int GroupID, int ParameterID, int* SubGroupIndex);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetValueDesc(int DeviceID, int ConfigID, int GroupID, int ValueID, int* pCaptionID);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetValueEditor(int DeviceID, int ConfigID, int GroupID, int ParameterID, int ValueID, int* pEditorID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetViewerCount(int DeviceID, int StateID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetViewerDesc(int DeviceID, int StateID, int ViewerID, VIEWER_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetViewerItemDesc(int DeviceID, int StateID, int ViewerID, int ItemID, int* pCaptionID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateGroupCount(int DeviceID, int StateID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateGroupDesc(int DeviceID, int StateID, int GroupID, STATE_GROUP_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateParameterDesc(int DeviceID, int StateID, int GroupID, int ParameterID, int* pCaptionID);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateParameterSubGroupIndex(int DeviceID, int StateID,  int GroupID, int ParameterID, int* SubGroupIndex);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateValueDesc(int DeviceID, int StateID, int GroupID, int ValueID, int* pCaptionID);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateValueViewer(int DeviceID, int StateID, int GroupID, int ParameterID, int ValueID, int* pViewerID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetDataDesc(int DeviceID, int DataID, DATA_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetMCDesc(int DeviceID, int DataID, int Index, MC_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetTariffDesc(int DeviceID, int DataID, int Index, TARIFF_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetAPCount(int DeviceID, int DataID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetAPDesc(int DeviceID, int DataID, int Index, AP_DESC* pDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetJournalSourceCount(int DeviceID, int JournalID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetJournalSourceDesc(int DeviceID, int JournalID, int Index, JOURNAL_SOURCE_DESC* pDesc);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEventValueCount(int DeviceID, int JournalID, int* pCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEventValueDesc(int DeviceID, int JournalID, int ValueID, EVENT_VALUE_DESC* pDesc);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetEventValueItemDesc(int DeviceID, int JournalID, int ValueID, int ItemID, int* pCaptionID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceSearch(SESSION Session, int DeviceID, IntPtr pSerialNumber, byte Length);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceConnect(SESSION Session, int DeviceID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceSearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceDisconnect(SESSION Session, int DeviceID);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetDateTime(SESSION Session, int DeviceID, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeviceSetDateTime(SESSION Session, int DeviceID, DATETIME GMT, DATETIME Local);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceTimeCorrection(SESSION Session, int DeviceID, CORRECTION* Сorrection);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetInformation(SESSION Session, int DeviceID, INFO_DESC* pInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceExecuteValue(SESSION Session, int DeviceID, byte Action, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetStateValue(SESSION Session, int DeviceID, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetDataInfo(SESSION Session, int DeviceID, DATA_INFO* pDataInfo, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetSeasonInfo(SESSION Session, int DeviceID, byte* SeasonChange, SEASON_CHANGE_DT* SeasonChangeDT, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetMeasuringPeriodInfo(SESSION Session, int DeviceID, MESURING_PERIOD* pMeasuringPeriod, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetMCInfo(SESSION Session, int DeviceID, MC_INFO* pMCInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetMCDevice(SESSION Session, int DeviceID, MC_DEVICE* pMCDevice, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetAPInfo(SESSION Session, int DeviceID, AP_INFO* pAPInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetData(SESSION Session, int DeviceID, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetDataEx(SESSION Session, int DeviceID, REQ_DATA_EX* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetJournalEvents(SESSION Session, int DeviceID, int JournalID, int SourceID, DATETIME StartDT, DATETIME EndDT, uint* pCount, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int DeviceGetJournalEventDesc(int DeviceID, int JournalID, int SourceID, int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count);
+
+        [DllImport(SETTING_DLL_FILE)]
+        public static extern int SplashDialogBox(IntPtr ParentHWND);
+        [DllImport(SETTING_DLL_FILE)]
+        public static extern int CreateSplashDialog(IntPtr ParentHWND);
+        [DllImport(SETTING_DLL_FILE)]
+        public static extern int DestroySplashDialog();
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int SetExchangeMonitorCallBack(byte DllType, ptrMonitorCallBack pExchangeMonitorCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int GetConnectionState(byte DllType, byte* pState);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int ActivateConnection(byte DllType, IntPtr ParentHWND);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int DeActivateConnection(byte DllType);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int CommConnectToDevice(byte Action, SESSION Session, IntPtr ParentHWND);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int ExecuteSetting(byte DllType, byte DllKind, byte Action, Byte[] SettingStruct, uint* SizeOfSetting);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int StorageLoadDevice(IntPtr pFileName);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int StorageFreeDevice();
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteDeviceInfo(byte Action, STORAGE_DEVICE StorageDevice, DEVICE_INFORMATION* pInfo);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteInformation(byte Action, STORAGE_DEVICE StorageDevice, INFO_DESC* pInfoDesc, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteValue(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteState(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteDataInfo(byte Action, STORAGE_DEVICE StorageDevice, DATA_INFO* pDataInfo, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteMCInfo(byte Action, STORAGE_DEVICE StorageDevice, MC_INFO* pMCInfo, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteMCDevice(byte Action, STORAGE_DEVICE StorageDevice, MC_DEVICE* pMCDevice, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageSaveTariffInfo(STORAGE_DEVICE StorageDevice, STORAGE_TARIFF_DESC* pDesc, uint Count);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteData(byte Action, STORAGE_DEVICE StorageDevice, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int StorageExecuteJournalEvents(STORAGE_DEVICE StorageDevice, int JournalID, int SourceIndex, DATETIME EventDT, EVENT_VALUE* RValue, bool IsLast);
+        #endregion
+
+        #region Импорт функций из print.dll
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "ShowSetting", CharSet = CharSet.Unicode)]
+        public static extern int PrintShowSetting(IntPtr App, IntPtr MainHWND);
+
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "Activate", CharSet = CharSet.Unicode)]
+        public static extern int PrintActivate(IntPtr ParentHWND);
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "DeActivate", CharSet = CharSet.Unicode)]
+        public static extern int PrintDeActivate();
+
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "LoadDevice", CharSet = CharSet.Unicode)]
+        public static extern int PrintLoadDevice(IntPtr pFileName);
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "FreeDevice", CharSet = CharSet.Unicode)]
+        public static extern int PrintFreeDevice();
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "ExecuteDeviceInfo", CharSet = CharSet.Unicode)]
+        public static extern unsafe int PrintExecuteDeviceInfo(byte Action, STORAGE_DEVICE StorageDevice, DEVICE_INFORMATION* pInfo);
+        [DllImport(PRINT_DLL_FILE, EntryPoint = "ExecuteValue", CharSet = CharSet.Unicode)]
+        public static extern unsafe int PrintExecuteValue(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+        #endregion
+
+        #region Импорт функций из users.dll
+        [DllImport(USER_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int AccessDialogBox(IntPtr MainHWND, string AppName, ACCOUNT* Account);
+
+        [DllImport(USER_DLL_FILE, EntryPoint = "ShowSetting", CharSet = CharSet.Unicode)]
+        public static extern int ShowUserSetting(IntPtr App, IntPtr MainHWND);
+
+        [DllImport(USER_DLL_FILE, EntryPoint = "SetLanguage", CharSet = CharSet.Unicode)]
+        public static extern int SetUserLanguage(ptrGetCaptionText fGetCaptionText);
+        #endregion
+
+        #region Импорт функций протокола
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int ProtocolSetCommunications(IntPtr pFileName);
+        
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern int ProtocolDeviceDetermination(SESSION Session, IntPtr Description);
+
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int ProtocolSendPackage(byte[] lpBuf, uint Length, uint* SendCount);
+        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
+        public static extern unsafe int ProtocolGetPackage(byte[] lpBuf, uint Length, uint* ReceiveCount);
+        #endregion
+
+        #region Типы данных устройства
+        //Данные:
+        //Идентификаторы записей
+        public struct DESC
+        {
+            public int CaptionID;
+            public IntPtr pDllPath;
+        }
+
+        //Описание файла
+        public struct DLL_DESC
+        {
+            public bool Visible;
+            public String DllPath;
+            public int DllCaptionID;
+            public string DllCaption;
+        }
+
+        // дерево - Модули
+        public struct DEV_DLL_DESC
+        {
+            public bool Visible;
+            public String DevCaption;
+            public int DllCaptionID;
+            public string DllCaption;
+            public String ModulePath;
+            public String ModuleName;
+            //дерево - Доступные на модуле устройства
+            public TREE_DEVICE_DESC[] Device;
+        }
+        // дерево - Доступные на модуле устройства 
+        public struct TREE_DEVICE_DESC
+        {
+            public bool Visible;
+            public String Caption;
+            public int ID;
+            public String Desc;
+            public TREE_SECTION_DESC[] Section;// дерево - группа
+        }
+        // дерево - 		группа
+        public struct TREE_SECTION_DESC
+        {
+            public TREE_ITEM_DESC[] Item;// дерево - элементы выбранной группы
+        }
+        // дерево - 		элементы выбранной группы
+        public struct TREE_ITEM_DESC
+        {
+            public bool Visible;
+            public int ParentID;
+            public int ID;
+            public String Caption;
+            public byte ItemType;// 1 - запрос, 0 - группа
+        }
+
+        //Информация об устройстве
+        public struct DEVICE_INFORMATION
+        {
+            public IntPtr Description;
+            public IntPtr SerialNumber;
+        }
+
+        //Описание списка доступных для устройства
+        public struct SUPPORT_DEVICE_DESCRIPTION
+        {
+            public int CaptionID;
+            public int DeviceID;
+            public IntPtr Description; //Reserved
+        }
+
+        //Даты и время
+        public struct DEV_DT
+        {
+            public UInt16 Year;
+            public UInt16 Month;
+            public UInt16 Day;
+            public UInt16 Hour;
+            public UInt16 Min;
+            public UInt16 Sec;
+            public UInt16 MSec;
+            public UInt16 DayOfWeek;
+        }
+        public struct DATETIME
+        {
+            public UInt16 Year;
+            public UInt16 Month;
+            public UInt16 Day;
+            public UInt16 Hour;
+            public UInt16 Min;
+            public UInt16 Sec;
+            public UInt16 MSec;
+        }
+        public struct DATETIME_EX
+        {
+            public UInt16 Year;
+            public UInt16 Month;
+            public UInt16 Day;
+            public UInt16 Hour;
+            public UInt16 Min;
+            public UInt16 Sec;
+            public UInt16 MSec;
+            public byte Season;
+        }
+        public struct CORRECTION
+        {
+            public DATETIME DT;
+            public Int32 Difference;
+        }
+
+        public struct INFO_DESC
+        {
+            public int InfoID;
+            public byte State;
+            public IntPtr Desc;
+        }
+
+        //Данные для введения
+        public struct COMMAND_EDITOR_DESC
+        {
+            public byte EditorType;
+            public IntPtr Format;
+            public IntPtr MinLimit;
+            public IntPtr MaxLimit;
+            public int ItemCount;
+        }
+        public struct COMMAND_EDITOR_ITEM_DESC
+        {
+            public int CaptionID;
+            public IntPtr ValueBuffer;
+        }
+
+        // Тип элемента выполнение комманды
+        public struct COMMAND_VALUE
+        {
+            public int ValueID;
+            public byte VType;
+            public UInt32 VSize;
+            public IntPtr VBuffer;
+        }
+        // Описание элемента выполнение комманды
+        public struct COMMAND_VALUE_DESC
+        {
+            public int CaptionID;
+            public int EditorID;
+        }
+
+        //Описание конфигурации
+        public struct CONFIG_DESC
+        {
+            public int GroupCount;
+        }
+        //Описание группы
+        public struct GROUP_DESC
+        {
+            public int CaptionID;
+            public int ParameterCount;
+            public int ValueCount;
+        }
+        //Описание параметра
+        public struct PARAMETER_DESC
+        {
+            public int CaptionID;
+            public byte ParamType;
+        }
+
+        //Тип для получения параметров
+        public struct REQ_VALUE
+        {
+            public int ID;
+            public int GroupID;
+            public int ParameterID;
+            public int ValueID;
+            public byte VType;
+            public UInt32 VSize;
+            public byte State;
+            public IntPtr VBuffer;
+        }
+
+        //Описание данных для ввода
+        public struct EDITOR_DESC
+        {
+            public byte EditorType;
+            public IntPtr Format;
+            public IntPtr MinLimit;
+            public IntPtr MaxLimit;
+            public int ItemCount;
+        };
+        public struct EDITOR_ITEM_DESC
+        {
+            public int CaptionID;
+            public IntPtr ValueBuffer;
+        }
+        public struct VIEWER_DESC
+        {
+            public byte ViewerType;
+            public IntPtr Format;
+            public int ItemCount;
+        };
+
+        //Описание группы состояния
+        public struct STATE_GROUP_DESC
+        {
+            public int CaptionID;
+            public int ParameterCount;
+            public int ValueCount;
+        }
+        //Идентификаторы для работы с данными
+        public struct DATA_DESC
+        {
+            public int MCCount;
+            public int TariffCount;
+            public byte EditType;// 0 - без ввода и редактирования
+            public byte ValType;// 1 - каждый день, 2 - один раз в N дней
+            public byte PeriodType;// 0 - час, 1 - день
+            public UInt16 PeriodCount;
+        }
+        public struct MC_DESC
+        {
+            public int CaptionID;
+            public int MCID;
+        }
+        public struct TARIFF_DESC
+        {
+            public int CaptionID;
+            public int TariffID;
+        }	
+        
+        //Описание запрашиваемого значения данных
+        public struct DATA_INFO
+        {
+            public int DataID;
+            public byte ValType;// 1 - каждый день, 2 - один раз в N дней
+            public byte PeriodType;// 0 - час, 1 - день
+            public UInt16 PeriodCount;
+        }
+        //Описание дат работы с данными
+        public struct SEASON_CHANGE_DT
+        {
+            byte SeasonType;
+            UInt16 Year;
+            UInt16 Month;
+            UInt16 Day;
+            UInt16 Hour;
+            UInt16 Min;
+            UInt16 Sec;
+            UInt16 MSec;
+        }
+        //Описание интервала измерения
+        public struct MESURING_PERIOD
+        {
+            public int DataID;
+            public byte PeriodType;
+            public UInt16 PeriodCount;
+        }
+        //тип для работы с данными
+        public struct MC_INFO
+        {
+            public int DataID;
+            public int MCID;
+            public int PQGroup;
+            public int PQType;
+            public int PQMSU;
+        }
+        //тип для работы с данными
+        public struct MC_DEVICE
+        {
+            public int DataID;
+            public int MCID;
+            public uint ID;
+            public uint NetAddr;
+            public uint Addr;
+            public IntPtr pIdentifier;
+        }
+        public struct AP_INFO
+        {
+            public int DataID;
+            public int APID;
+            public IntPtr MCNumber;
+        }
+        public struct AP_DESC
+        {
+            public int CaptionID;
+            public int APID;
+        }
+        //структура для работы с инетрвалом запросов
+        public struct REQ_DATA
+        {
+            public int DataID;
+            public int MCID;
+            public int TariffID;
+            public int State;
+            public double Value;
+            public DATETIME DT;
+        }
+        //структура для работы с инетрвалом запросов
+        public struct REQ_DATA_EX
+        {
+            public int DataID;
+            public int MCID;
+            public int TariffID;
+            public DATETIME_EX CDT;
+            public DATETIME_EX DDT;
+            public int State;
+            public double Value;
+        }
+        //Journal - Events
+        //Описание Источника журнала событий
+        public struct JOURNAL_SOURCE_DESC
+        {
+            public int CaptionID;
+            public int SourceID;
+        }
+        //Описание списка элементов события журнала
+        public struct EVENT_VALUE_DESC
+        {
+            public int CaptionID;
+            public byte ViewerType;
+            public IntPtr Format;
+            public int ItemCount;
+        }
+        //Описание события
+        public struct EVENT_VALUE
+        {
+            public int ValueID;
+            public byte VType;
+            public UInt32 VSize;
+            public IntPtr VBuffer;
+        }
+
+        public struct EVENT_VALUE_INT
+        {
+            public int SourceID;
+            public DATETIME EventDT;
+            public int ValueID;
+            public byte VType;
+            public UInt32 VSize;
+            public IntPtr VBuffer;
+        }
+        //для доступа
+        public struct ACCOUNT
+        {
+            public byte UserType;
+            public unsafe char* UserName;
+            public unsafe char* UserPass;
+            public byte Result0;
+            public byte Result1;
+            public byte Result2;
+            public byte Result3;
+            public byte Result4;
+            public byte Result5;
+            public byte Result6;
+            public byte Result7;
+            public byte Result8;
+            public byte Result9;
+            public byte Result10;
+            public byte Result11;
+            public byte Result12;
+            public byte Result13;
+            public byte Result14;
+            public byte Result15;
+        }
+        //для сессии
+        public struct SESSION
+        {
+            public uint sNetAddress;
+            public uint sAddress;
+            public uint dNetAddress;
+            public uint dAddress;
+            public IntPtr Identifier;
+            public byte UserType;
+            public IntPtr UserName;
+            public IntPtr UserPass;
+            public UInt32 TimeOut;
+        }
+        //Type - GlobalStorage
+        public struct STORAGE_DEVICE
+        {
+            public IntPtr pIdentifier;
+            public uint dNetAddress;
+            public uint dAddress;
+        }
+        public struct STORAGE_TARIFF_DESC
+        {
+            public int DataID;
+            public int TariffID;
+        }
+        //Type - ExchangeMonitor
+        public struct FILE_DATA
+        {
+            public int MCID;
+            public int TariffID;
+            public UInt16 CYear;
+            public byte CMonth;
+            public byte CDay;
+            public byte CHour;
+            public byte CMin;
+            public byte CSec;
+            public byte CSeason;
+            public UInt16 DYear;
+            public byte DMonth;
+            public byte DDay;
+            public byte DHour;
+            public byte DMin;
+            public byte DSec;
+            public byte DSeason;
+            public int State;
+            public double Value;
+        }
+        #endregion
+
+
+        #region функции вызова CallBack
+
+        public delegate int ptrGetCaptionText(byte ModuleType, int CaptionID, IntPtr pTextDesc, UInt32 TextLength, IntPtr pResDesc, UInt32 ResLength);
+        public delegate byte ptrProcessCallBack(UInt32 ExecuteCount);
+        public delegate byte ptrMonitorCallBack(byte DllType, IntPtr DllName, UInt32 DllNameLength, byte Action, DATETIME DT, IntPtr PackagePtr, UInt32 PackageSize);
+
+        #endregion
+
+    }
+}
