@@ -5,7 +5,7 @@ using System.IO;
 
 namespace AdminTools
 {
-    public class cGroup
+    public partial class cGroup
     {
         public struct OBJECT
         {
@@ -2250,7 +2250,7 @@ namespace AdminTools
             return false;
         }
 
-        public static int GetSelectedDeviceCount(string ModuleDesc, string VersionDesc)
+        public static int GetSelectedDeviceCount(string ModuleDesc = "", string VersionDesc = "")
         {
             int i, j;
             int Count = 0;
@@ -2314,7 +2314,7 @@ namespace AdminTools
             return Count;
         }
 
-        public static int GetObjectSelectedDeviceCount(int ObjectIndex, string ModuleDesc, string VersionDesc)
+        public static int GetObjectSelectedDeviceCount(int ObjectIndex, string ModuleDesc = "", string VersionDesc = "")
         {
             int i;
             int Count = 0;

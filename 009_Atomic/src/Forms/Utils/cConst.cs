@@ -1,5 +1,10 @@
 namespace stxmlsscsh
 {
+    /// <summary>
+    /// Функция получения заголовка по идентификатору
+    /// </summary>
+    public delegate string dlgtGetCaptionText(int CaptionID);
+
     public static partial class cConst
     {
         public const string DT_DEFAULT_FORMAT = "dd.MM.yyyy HH:mm:ss";

@@ -30,40 +30,18 @@ namespace AdminTools
         #endregion
 
         #region Импорт функций из setting.dll
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int CheckFunction(byte DllType, byte DllKind, String FunctionName);
 
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int SetUserType(byte UserType, String UserName, String UserPass);
 
-        [DllImport(SETTING_DLL_FILE, EntryPoint = "SetLanguage", CharSet = CharSet.Unicode)]
-        public static extern int SetSettingLanguage(ptrGetCaptionText fGetCaptionText);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetDllCount(byte DllType, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetDllCount34(byte DllType, int* pCount, byte UseCustomPath, IntPtr pLibPath);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetDllDesc(byte DllType, int Index, DESC* Desc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetDeviceDescription(int* CaptionID, int* SupportDeviceCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetSupportDeviceDescription(int Index, SUPPORT_DEVICE_DESCRIPTION* Description);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int LoadDll(byte DllType, byte DllKind, IntPtr pDllPath);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int FreeDll(byte DllType, byte DllKind);
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int CheckFunction(byte DllType, byte DllKind, IntPtr pFunctionName);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int GetErrorDescription(int ErrorCode, IntPtr pDescription, byte Length);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int GetCaptionDescription(byte DllType, byte DllKind, int CaptionID, IntPtr pDescription, byte Length);
 
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int ShowSetting(byte DllType, byte DllKind, IntPtr pApp, IntPtr pMainHWND);
@@ -219,8 +197,6 @@ namespace AdminTools
         [DllImport(SETTING_DLL_FILE)]
         public static extern int DestroySplashDialog();
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int SetExchangeMonitorCallBack(byte DllType, ptrMonitorCallBack pExchangeMonitorCallBack);
 
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern unsafe int GetConnectionState(byte DllType, byte* pState);
@@ -232,8 +208,6 @@ namespace AdminTools
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int CommConnectToDevice(byte Action, SESSION Session, IntPtr ParentHWND);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int ExecuteSetting(byte DllType, byte DllKind, byte Action, Byte[] SettingStruct, uint* SizeOfSetting);
 
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int StorageLoadDevice(IntPtr pFileName);

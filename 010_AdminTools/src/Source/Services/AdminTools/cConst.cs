@@ -273,7 +273,7 @@ namespace AdminTools
       //== Часовые пояса
       for (pi = 0; pi < TIME_ZONE_NAME.Length; pi++)
         TIME_ZONE_NAME[pi] = cLanguage.GetCaptionDesc(LangTable, TIME_ZONE_NAME_ID[pi]);
-      for (pi = 0; pi < ACCESS_ERR_CAP_ID; pi++)
+      for (pi = 0; pi < TIME_ZONE_NEW_NAME.Length; pi++)
         TIME_ZONE_NEW_NAME[pi] = cLanguage.GetCaptionDesc(LangTable, TZ_CAPTIONS_FIRST_INDEX + TIME_ZONE_NEW_NAME_ID[pi]);
 
       //== Класы точности ПКЭ

@@ -1,6 +1,6 @@
 namespace stxmlsscsh
 {
-    public static class cConst
+    public static partial class cConst
     {
         public enum eErrorsDesc
         {

@@ -1,0 +1,4 @@
+// Пространства имён, которые называют using-и частей программы; из них ничего не используется
+namespace audit { }
+namespace eLib { }
+namespace Library { }
