@@ -30,8 +30,8 @@ namespace AdminTools.Tests
             Form.Show();
             Application.DoEvents();
             Assert.Same(Form, cMain.ParentControl);
-            Assert.Equal(cConst.DEVICE_CAP, Form.tvDevice.Nodes[0].Text);
-            Assert.Equal(cConst.NETWORK_CAP, Form.tvNetwork.Nodes[0].Text);
+            Assert.Equal("Прибор", Form.tvDevice.Nodes[0].Text);
+            Assert.Equal("Сеть", Form.tvNetwork.Nodes[0].Text);
             Assert.Contains(Form.tvNetwork.Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text.Contains("Подстанция 1"));
             Form.Close();
 

@@ -40,11 +40,12 @@ namespace AdminTools
             Trees.Panel1.Controls.Add(tvDevice);
             Trees.Panel2.Controls.Add(tvNetwork);
 
-            SplitContainer Main = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 300 };
+            SplitContainer Main = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
             Main.Panel1.Controls.Add(Trees);
             pnlPage.Dock = DockStyle.Fill;
             Main.Panel2.Controls.Add(pnlPage);
             Controls.Add(Main);
+            Main.SplitterDistance = 300;
 
             Load += frmMain_Load;
             FormClosing += (s, e) => Program.Finish();
