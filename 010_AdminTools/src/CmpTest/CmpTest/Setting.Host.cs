@@ -12,7 +12,7 @@ namespace AdminTools
     {
         #region Типы и константы
         //Типы редакторов значений
-        public enum EDITORTYPE : byte { YESNO = 0, INT, FLOAT, STRING, DIR, DATETIME, CUSTOM, LIST_INT, LIST_FLOAT, LIST_STRING, LIST_DATETIME, LIST_CUSTOM_INT, LIST_CUSTOM_FLOAT, LIST_CUSTOM_DATETIME }
+        public enum EDITORTYPE : byte { YESNO = 0, LIST_INT, LIST_FLOAT, LIST_STRING, LIST_DATETIME, INT, FLOAT, STRING, DIR, DATETIME, CUSTOM, LIST_CUSTOM_INT, LIST_CUSTOM_FLOAT, LIST_CUSTOM_DATETIME }
         //Языковой модуль заголовков параметров (модуль устройств)
         public enum LANGUAGE { Russian = 2 }
         //Типы модулей
@@ -31,6 +31,66 @@ namespace AdminTools
         {
             int GetDeviceDescription(int* CaptionID, int* SupportDeviceCount);
             int GetSupportDeviceDescription(int Index, SUPPORT_DEVICE_DESCRIPTION* Description);
+            int SetProtocol(IntPtr pFileName);
+            int SetCommunications(IntPtr pFileName);
+            int GetItemsCount(int DeviceID, byte SectionType, int* pItemCount);
+            int GetItemDescription(int DeviceID, byte SectionType, int ItemID, ITEM_DESC* pItemDesc);
+            int GetInfoCount(int DeviceID, int* pCount);
+            int GetInfoDesc(int DeviceID, int InfoID, int* pCaptionID);
+            int GetCommandEditorCount(int DeviceID, int CommandID, int* pCount);
+            int GetCommandEditorDesc(int DeviceID, int CommandID, int EditorID, COMMAND_EDITOR_DESC* pDesc);
+            int GetCommandEditorItemDesc(int DeviceID, int CommandID, int EditorID, int ItemID, COMMAND_EDITOR_ITEM_DESC* pDesc);
+            int GetCommandValueCount(int DeviceID, int CommandID, int* pCount);
+            int GetCommandValueDesc(int DeviceID, int CommandID, int ValueID, COMMAND_VALUE_DESC* pDesc);
+            int ExecuteCommand(SESSION Session, int DeviceID, int CommandID, COMMAND_VALUE* pValue, uint Count);
+            int GetEditorCount(int DeviceID, int ConfigID, int* pCount);
+            int GetEditorDesc(int DeviceID, int ConfigID, int EditorID, EDITOR_DESC* pDesc);
+            int GetEditorItemDesc(int DeviceID, int ConfigID, int EditorID, int ItemID, EDITOR_ITEM_DESC* pDesc);
+            int GetConfigDesc(int DeviceID, int ConfigID, CONFIG_DESC* pDesc);
+            int GetGroupDesc(int DeviceID, int ConfigID, int GroupID, GROUP_DESC* pDesc);
+            int GetParameterDesc(int DeviceID, int ConfigID, int GroupID, int ParameterID, PARAMETER_DESC* pDesc);
+            int GetParameterSubGroupIndex(int DeviceID, int ConfigID, int GroupID, int ParameterID, int* SubGroupIndex);
+            int GetValueDesc(int DeviceID, int ConfigID, int GroupID, int ValueID, int* pCaptionID);
+            int GetValueEditor(int DeviceID, int ConfigID, int GroupID, int ParameterID, int ValueID, int* pEditorID);
+            int GetViewerCount(int DeviceID, int StateID, int* pCount);
+            int GetViewerDesc(int DeviceID, int StateID, int ViewerID, VIEWER_DESC* pDesc);
+            int GetViewerItemDesc(int DeviceID, int StateID, int ViewerID, int ItemID, int* pCaptionID);
+            int GetStateGroupCount(int DeviceID, int StateID, int* pCount);
+            int GetStateGroupDesc(int DeviceID, int StateID, int GroupID, STATE_GROUP_DESC* pDesc);
+            int GetStateParameterDesc(int DeviceID, int StateID, int GroupID, int ParameterID, int* pCaptionID);
+            int GetStateParameterSubGroupIndex(int DeviceID, int StateID,  int GroupID, int ParameterID, int* SubGroupIndex);
+            int GetStateValueDesc(int DeviceID, int StateID, int GroupID, int ValueID, int* pCaptionID);
+            int GetStateValueViewer(int DeviceID, int StateID, int GroupID, int ParameterID, int ValueID, int* pViewerID);
+            int GetDataDesc(int DeviceID, int DataID, DATA_DESC* pDesc);
+            int GetMCDesc(int DeviceID, int DataID, int Index, MC_DESC* pDesc);
+            int GetTariffDesc(int DeviceID, int DataID, int Index, TARIFF_DESC* pDesc);
+            int GetAPCount(int DeviceID, int DataID, int* pCount);
+            int GetAPDesc(int DeviceID, int DataID, int Index, AP_DESC* pDesc);
+            int GetJournalSourceCount(int DeviceID, int JournalID, int* pCount);
+            int GetJournalSourceDesc(int DeviceID, int JournalID, int Index, JOURNAL_SOURCE_DESC* pDesc);
+            int GetEventValueCount(int DeviceID, int JournalID, int* pCount);
+            int GetEventValueDesc(int DeviceID, int JournalID, int ValueID, EVENT_VALUE_DESC* pDesc);
+            int GetEventValueItemDesc(int DeviceID, int JournalID, int ValueID, int ItemID, int* pCaptionID);
+            int Search(SESSION Session, int DeviceID, IntPtr pSerialNumber, byte Length);
+            int Connect(SESSION Session, int DeviceID);
+            int SearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
+            int ConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
+            int Disconnect(SESSION Session, int DeviceID);
+            int GetDateTime(SESSION Session, int DeviceID, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst);
+            int SetDateTime(SESSION Session, int DeviceID, DATETIME GMT, DATETIME Local);
+            int TimeCorrection(SESSION Session, int DeviceID, CORRECTION* Сorrection);
+            int GetInformation(SESSION Session, int DeviceID, INFO_DESC* pInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+            int ExecuteValue(SESSION Session, int DeviceID, byte Action, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetStateValue(SESSION Session, int DeviceID, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetDataInfo(SESSION Session, int DeviceID, DATA_INFO* pDataInfo, uint Count);
+            int GetSeasonInfo(SESSION Session, int DeviceID, byte* SeasonChange, SEASON_CHANGE_DT* SeasonChangeDT, uint Count);
+            int GetMCInfo(SESSION Session, int DeviceID, MC_INFO* pMCInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetMCDevice(SESSION Session, int DeviceID, MC_DEVICE* pMCDevice, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetAPInfo(SESSION Session, int DeviceID, AP_INFO* pAPInfo, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetData(SESSION Session, int DeviceID, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetDataEx(SESSION Session, int DeviceID, REQ_DATA_EX* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
+            int GetJournalEvents(SESSION Session, int DeviceID, int JournalID, int SourceID, DATETIME StartDT, DATETIME EndDT, uint* pCount, ptrProcessCallBack fProcessCallBack);
+            int GetJournalEventDesc(int DeviceID, int JournalID, int SourceID, int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count);
         }
 
         #region Коды ошибок хоста (тексты - в языковом модуле хоста, идентификатор заголовка = код)
@@ -38,6 +98,7 @@ namespace AdminTools
         public const int ERR_DLL_NOT_LOADED = 2;
         public const int ERR_FUNCTION_NOT_FOUND = 3;
         public const int ERR_SETTING = 4;
+        public const int ERR_DEVICE = 12;
         public const int ERR_NO_CAPTION = 1000;
         #endregion
 
@@ -60,7 +121,7 @@ namespace AdminTools
         }
 
         /// <summary>Модули программы по типам</summary>
-        public static List<DLL_MODULE> DllModules = new List<DLL_MODULE>();
+        public static List<DLL_MODULE> DllModules = new List<DLL_MODULE> { new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() }, new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() } };
 
         /// <summary>Загруженные модули [тип, MAIN_DLL/ADD_DLL]</summary>
         public static LOADED_DLL[,] LoadedDll = new LOADED_DLL[6, 2];
@@ -167,6 +228,12 @@ namespace AdminTools
 
         public static int GetErrorDescription(int ErrorCode, IntPtr pDescription, byte Length)
         {
+            // исключение модуля устройств описывается своим текстом
+            if (ErrorCode == ERR_DEVICE && DeviceErrorText != "")
+            {
+                WriteBuffer(pDescription, DeviceErrorText, Length);
+                return 0;
+            }
             return GetCaptionDescription(cConst.LNG_MAIN, MAIN_DLL, ErrorCode, pDescription, Length);
         }
         #endregion

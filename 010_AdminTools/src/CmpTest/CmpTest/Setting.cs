@@ -46,149 +46,29 @@ namespace AdminTools
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern int ShowSetting(byte DllType, byte DllKind, IntPtr pApp, IntPtr pMainHWND);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceSetProtocol(IntPtr pFileName);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceSetCommunications(IntPtr pFileName);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetItemsCount(int DeviceID, byte SectionType, int* pItemCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetItemDescription(int DeviceID, byte SectionType, int ItemID, ITEM_DESC* pItemDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetInfoCount(int DeviceID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetInfoDesc(int DeviceID, int InfoID, int* pCaptionID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetCommandEditorCount(int DeviceID, int CommandID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetCommandEditorDesc(int DeviceID, int CommandID, int EditorID, COMMAND_EDITOR_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetCommandEditorItemDesc(int DeviceID, int CommandID, int EditorID, int ItemID, COMMAND_EDITOR_ITEM_DESC* pDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetCommandValueCount(int DeviceID, int CommandID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetCommandValueDesc(int DeviceID, int CommandID, int ValueID, COMMAND_VALUE_DESC* pDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceExecuteCommand(SESSION Session, int DeviceID, int CommandID, COMMAND_VALUE* pValue, uint Count);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEditorCount(int DeviceID, int ConfigID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEditorDesc(int DeviceID, int ConfigID, int EditorID, EDITOR_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEditorItemDesc(int DeviceID, int ConfigID, int EditorID, int ItemID, EDITOR_ITEM_DESC* pDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetConfigDesc(int DeviceID, int ConfigID, CONFIG_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetGroupDesc(int DeviceID, int ConfigID, int GroupID, GROUP_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetParameterDesc(int DeviceID, int ConfigID, int GroupID, int ParameterID, PARAMETER_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetParameterSubGroupIndex(int DeviceID, int ConfigID, int GroupID, int ParameterID, int* SubGroupIndex);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetValueDesc(int DeviceID, int ConfigID, int GroupID, int ValueID, int* pCaptionID);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetValueEditor(int DeviceID, int ConfigID, int GroupID, int ParameterID, int ValueID, int* pEditorID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetViewerCount(int DeviceID, int StateID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetViewerDesc(int DeviceID, int StateID, int ViewerID, VIEWER_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetViewerItemDesc(int DeviceID, int StateID, int ViewerID, int ItemID, int* pCaptionID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateGroupCount(int DeviceID, int StateID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateGroupDesc(int DeviceID, int StateID, int GroupID, STATE_GROUP_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateParameterDesc(int DeviceID, int StateID, int GroupID, int ParameterID, int* pCaptionID);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateParameterSubGroupIndex(int DeviceID, int StateID,  int GroupID, int ParameterID, int* SubGroupIndex);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateValueDesc(int DeviceID, int StateID, int GroupID, int ValueID, int* pCaptionID);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateValueViewer(int DeviceID, int StateID, int GroupID, int ParameterID, int ValueID, int* pViewerID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetDataDesc(int DeviceID, int DataID, DATA_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetMCDesc(int DeviceID, int DataID, int Index, MC_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetTariffDesc(int DeviceID, int DataID, int Index, TARIFF_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetAPCount(int DeviceID, int DataID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetAPDesc(int DeviceID, int DataID, int Index, AP_DESC* pDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetJournalSourceCount(int DeviceID, int JournalID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetJournalSourceDesc(int DeviceID, int JournalID, int Index, JOURNAL_SOURCE_DESC* pDesc);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEventValueCount(int DeviceID, int JournalID, int* pCount);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEventValueDesc(int DeviceID, int JournalID, int ValueID, EVENT_VALUE_DESC* pDesc);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetEventValueItemDesc(int DeviceID, int JournalID, int ValueID, int ItemID, int* pCaptionID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceSearch(SESSION Session, int DeviceID, IntPtr pSerialNumber, byte Length);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceConnect(SESSION Session, int DeviceID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceSearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceDisconnect(SESSION Session, int DeviceID);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetDateTime(SESSION Session, int DeviceID, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeviceSetDateTime(SESSION Session, int DeviceID, DATETIME GMT, DATETIME Local);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceTimeCorrection(SESSION Session, int DeviceID, CORRECTION* Сorrection);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetInformation(SESSION Session, int DeviceID, INFO_DESC* pInfo, uint Count, ptrProcessCallBack fProcessCallBack);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceExecuteValue(SESSION Session, int DeviceID, byte Action, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetStateValue(SESSION Session, int DeviceID, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetDataInfo(SESSION Session, int DeviceID, DATA_INFO* pDataInfo, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetSeasonInfo(SESSION Session, int DeviceID, byte* SeasonChange, SEASON_CHANGE_DT* SeasonChangeDT, uint Count);
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern unsafe int DeviceGetMeasuringPeriodInfo(SESSION Session, int DeviceID, MESURING_PERIOD* pMeasuringPeriod, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetMCInfo(SESSION Session, int DeviceID, MC_INFO* pMCInfo, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetMCDevice(SESSION Session, int DeviceID, MC_DEVICE* pMCDevice, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetAPInfo(SESSION Session, int DeviceID, AP_INFO* pAPInfo, uint Count, ptrProcessCallBack fProcessCallBack);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetData(SESSION Session, int DeviceID, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetDataEx(SESSION Session, int DeviceID, REQ_DATA_EX* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetJournalEvents(SESSION Session, int DeviceID, int JournalID, int SourceID, DATETIME StartDT, DATETIME EndDT, uint* pCount, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int DeviceGetJournalEventDesc(int DeviceID, int JournalID, int SourceID, int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count);
 
         [DllImport(SETTING_DLL_FILE)]
         public static extern int SplashDialogBox(IntPtr ParentHWND);
@@ -198,61 +78,17 @@ namespace AdminTools
         public static extern int DestroySplashDialog();
 
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int GetConnectionState(byte DllType, byte* pState);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int ActivateConnection(byte DllType, IntPtr ParentHWND);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int DeActivateConnection(byte DllType);
-
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int CommConnectToDevice(byte Action, SESSION Session, IntPtr ParentHWND);
 
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int StorageLoadDevice(IntPtr pFileName);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int StorageFreeDevice();
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteDeviceInfo(byte Action, STORAGE_DEVICE StorageDevice, DEVICE_INFORMATION* pInfo);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteInformation(byte Action, STORAGE_DEVICE StorageDevice, INFO_DESC* pInfoDesc, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteValue(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteState(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteDataInfo(byte Action, STORAGE_DEVICE StorageDevice, DATA_INFO* pDataInfo, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteMCInfo(byte Action, STORAGE_DEVICE StorageDevice, MC_INFO* pMCInfo, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteMCDevice(byte Action, STORAGE_DEVICE StorageDevice, MC_DEVICE* pMCDevice, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageSaveTariffInfo(STORAGE_DEVICE StorageDevice, STORAGE_TARIFF_DESC* pDesc, uint Count);
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteData(byte Action, STORAGE_DEVICE StorageDevice, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack);
 
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern unsafe int StorageExecuteJournalEvents(STORAGE_DEVICE StorageDevice, int JournalID, int SourceIndex, DATETIME EventDT, EVENT_VALUE* RValue, bool IsLast);
+
         #endregion
 
         #region Импорт функций из print.dll
         [DllImport(PRINT_DLL_FILE, EntryPoint = "ShowSetting", CharSet = CharSet.Unicode)]
         public static extern int PrintShowSetting(IntPtr App, IntPtr MainHWND);
 
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "Activate", CharSet = CharSet.Unicode)]
-        public static extern int PrintActivate(IntPtr ParentHWND);
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "DeActivate", CharSet = CharSet.Unicode)]
-        public static extern int PrintDeActivate();
 
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "LoadDevice", CharSet = CharSet.Unicode)]
-        public static extern int PrintLoadDevice(IntPtr pFileName);
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "FreeDevice", CharSet = CharSet.Unicode)]
-        public static extern int PrintFreeDevice();
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "ExecuteDeviceInfo", CharSet = CharSet.Unicode)]
-        public static extern unsafe int PrintExecuteDeviceInfo(byte Action, STORAGE_DEVICE StorageDevice, DEVICE_INFORMATION* pInfo);
-        [DllImport(PRINT_DLL_FILE, EntryPoint = "ExecuteValue", CharSet = CharSet.Unicode)]
-        public static extern unsafe int PrintExecuteValue(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack);
         #endregion
 
         #region Импорт функций из users.dll

@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using AdminTools;
+using Xunit;
+
+namespace AdminTools.Tests
+{
+    /// <summary>Ответ на следующий модальный диалог (окно сообщения, свойства) из таймера</summary>
+    public static class Dialog
+    {
+        public static void Answer(Action<Form> Act)
+        {
+            Timer t = new Timer { Interval = 100 };
+            t.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
+                if (f == null) return;
+                t.Stop();
+                Act(f);
+            };
+            t.Start();
+        }
+
+        /// <summary>Текст окна сообщения (в Mono - поле формы окна сообщения)</summary>
+        public static string Text(Form MessageForm)
+        {
+            return MessageForm.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(MessageForm)).FirstOrDefault(t => t != MessageForm.Text && !string.IsNullOrEmpty(t));
+        }
+    }
+
+    public class MainWindowTests
+    {
+        /// <summary>Главное окно с одной версией прибора (ce308, v1), выбранной как активная</summary>
+        static frmMain Open()
+        {
+            Fresh.Start();
+            cSetting.DeviceDllList = new[] { new cSetting.DEV_DLL_DESC { ModuleName = "ce308", Device = new[] { new cSetting.TREE_DEVICE_DESC { Desc = "v1", Caption = "СЕ308" } } } };
+            cGroup.ActiveModule.ModuleIdx = 0;
+            cGroup.ActiveModule.VersionIdx = 0;
+            frmMain Form = new frmMain();
+            Form.Show();
+            Application.DoEvents();
+            return Form;
+        }
+
+        static TreeNode Obj(frmMain Form, int i) { return Form.tvNetwork.Nodes[0].Nodes[i]; }
+
+        [Fact]
+        public void NetworkObjectsAndDevicesAreAddedEditedMovedTickedAndDeleted()
+        {
+            frmMain Form = Open();
+            Form.AddObject();
+            Form.AddObject();
+            Assert.Equal(2, Form.tvNetwork.Nodes[0].Nodes.Count);
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 1);
+            Dialog.Answer(f => { ((frmProperty)f).Boxes[0].Text = "ТП-2"; ((frmProperty)f).Boxes[1].Text = "17"; f.DialogResult = DialogResult.OK; });
+            Form.EditProperties();
+            Assert.Equal(("ТП-2", 17u), (cGroup.Network.Objects[1].Caption, cGroup.Network.Objects[1].Address));
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 1);
+            Form.MoveSelected();
+            Assert.Equal("ТП-2", cGroup.Network.Objects[0].Caption);
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 0);
+            Form.AddDevice();
+            TreeNode Device = Obj(Form, 0).Nodes[0];
+            Assert.Equal(("ce308", "v1"), (cGroup.Network.Objects[0].Devices[0].ModuleDesc, cGroup.Network.Objects[0].Devices[0].VersionDesc));
+            Device.Checked = true;
+            Assert.True(cGroup.Network.Objects[0].Devices[0].Checked);
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 0).Nodes[0];
+            Dialog.Answer(f => { ((frmProperty)f).Boxes[1].Text = "5"; ((frmProperty)f).Boxes[2].Text = "ABC"; ((frmProperty)f).Boxes[3].Text = "True"; ((frmProperty)f).Boxes[5].Text = "111"; f.DialogResult = DialogResult.OK; });
+            Form.EditProperties();
+            cGroup.DEVICE Dev = cGroup.Network.Objects[0].Devices[0];
+            Assert.Equal((5u, "ABC", true, "111"), (Dev.Address, Dev.Identifier, Dev.UseSessionParam, Dev.UserPass));
+            Assert.Equal(Dev.UniqueKey, cMain.DeviceDesc.UniqueKey);
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 0).Nodes[0];
+            Dialog.Answer(f => f.DialogResult = DialogResult.Yes);
+            Form.DeleteSelected();
+            Assert.Empty(cGroup.Network.Objects[0].Devices);
+            Form.Close();
+
+            Assert.True(cGroup.LoadNetwork(""));
+            Assert.Equal(new[] { "ТП-2", cConst.NETWORK_OBJECT_CAP }, cGroup.Network.Objects.Select(o => o.Caption));
+        }
+
+        [Fact]
+        public void WrongAddressIsRefusedWithTheProgramsMessage()
+        {
+            frmMain Form = Open();
+            Form.AddObject();
+            Form.tvNetwork.SelectedNode = Obj(Form, 0);
+            uint Address = cGroup.Network.Objects[0].Address;
+            string Message = null;
+            Dialog.Answer(f => { ((frmProperty)f).Boxes[1].Text = "x1"; f.DialogResult = DialogResult.OK; Dialog.Answer(m => { Message = Dialog.Text(m); m.Close(); }); });
+            Form.EditProperties();
+            Assert.Equal(cConst.NETWORK_OBJECT_ADDRESS_ERR_CAP, Message);
+            Assert.Equal(Address, cGroup.Network.Objects[0].Address);
+            Form.Close();
+        }
+
+        [Fact]
+        public void ChosenLanguageReloadsTheCaptions()
+        {
+            frmMain Form = Open();
+            Form.ChangeLanguage(0x409);
+            Assert.Equal(("Network", "Tools"), (Form.tvNetwork.Nodes[0].Text, Form.msMain.Items[0].Text));
+            Form.ChangeLanguage(0x419);
+            Assert.Equal("Сеть", Form.tvNetwork.Nodes[0].Text);
+            Form.Close();
+        }
+    }
+}
