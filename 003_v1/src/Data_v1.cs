@@ -3,7 +3,7 @@ using ZALTETRA.Data;
 
 namespace v1
 {
-	internal class Data_v1
+	internal partial class Data_v1
 	{
 		public DataSection data_section;
 

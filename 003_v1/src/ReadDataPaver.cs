@@ -1,7 +1,7 @@
 namespace v1;
 
 using ce308;
-using ce308.Prot;
+using static ce308.Prot;
 using System;
 using System.Globalization;
 using System.Windows.Forms;
@@ -51,15 +51,26 @@ internal partial class ReadDataPaver
             *IsOpenSes = false;
         }
 
-        *(sbyte*)((nint)pDataInfo + 5L) = (sbyte)1;
-        *(short*)((nint)pDataInfo + 6L) = (short)taver;
-        *(sbyte*)((nint)pDataInfo + 4L) = (sbyte)7;
+        pDataInfo->PeriodType = 1;
+        pDataInfo->PeriodCount = (ushort)taver;
+        pDataInfo->ValType = 7;
     }
 
     private unsafe void GetPAVERMCInfo(object sender, SESSION Session, bool* IsOpenSes, MC_INFO* pDesc)
     {
-        *(int*)((nint)pDesc + 8L) = 3;
-        *(int*)((nint)pDesc + 12L) = 57;
-        *(int*)((nint)pDesc + 16L) = 10;
+        pDesc->PQGroup = 3;
+        pDesc->PQType = 57;
+        pDesc->PQMSU = 10;
+    }
+
+    //чтение средних мощностей - задача чтения данных
+    private unsafe void GetPOVEPData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetPAVERData40(SESSION Session, System.Collections.Generic.List<CData40> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
     }
 }

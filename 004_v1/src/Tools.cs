@@ -90,12 +90,46 @@ namespace ZALTETRA
         /// <param name="dt"></param>
         public unsafe static void SetDateToBuffer(DATETIME* buffer, DateTime dt)
         {
-            *((Int16*)buffer) = (Int16)dt.Year;
-            *((Int16*)((Byte*)buffer + 2)) = (Int16)dt.Month;
-            *((Int16*)((Byte*)buffer + 4)) = (Int16)dt.Day;
-            *((Int16*)((Byte*)buffer + 6)) = (Int16)dt.Hour;
-            *((Int16*)((Byte*)buffer + 8)) = (Int16)dt.Minute;
-            *((Int16*)((Byte*)buffer + 10)) = (Int16)dt.Second;
+            buffer->Year = (UInt16)dt.Year;
+            buffer->Month = (UInt16)dt.Month;
+            buffer->Day = (UInt16)dt.Day;
+            buffer->Hour = (UInt16)dt.Hour;
+            buffer->Min = (UInt16)dt.Minute;
+            buffer->Sec = (UInt16)dt.Second;
+        }
+
+        /// <summary>
+        /// Дата из буфера DATETIME (без миллисекунд); неверная дата - DateTime.MinValue
+        /// </summary>
+        public static DateTime ToDateTime(DATETIME dt)
+        {
+            try
+            {
+                return new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, dt.Min, dt.Sec);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return DateTime.MinValue;
+            }
+        }
+
+        /// <summary>
+        /// Занести строку в буфер широких символов (с завершающим нулём)
+        /// </summary>
+        public unsafe static void StrToWchar(String str, char* pBuffer)
+        {
+            if (pBuffer == null)
+                return;
+            if (str == null)
+                str = "";
+            for (int i = 0; i < str.Length; i++)
+                pBuffer[i] = str[i];
+            pBuffer[str.Length] = '\0';
+        }
+
+        public unsafe static void StrToWchar(String str, IntPtr pBuffer)
+        {
+            StrToWchar(str, (char*)pBuffer.ToPointer());
         }
 
         public static byte GetDayOfWeek(DateTime dt)

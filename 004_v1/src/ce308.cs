@@ -12,18 +12,18 @@ namespace ce308
 		public bool isRadioChanel = false;
 		unsafe void ReleaseResources()
 		{
-			if(hProt != null)
+			if(hProt != IntPtr.Zero)
 			{
 				Module1.FreeLibrary(0);
 			}
-			hProt = null;
+			hProt = IntPtr.Zero;
 		}
 		public string GetError()
 		{
 			return errorCaption;
 		}
-		private unsafe HINSTANCE__* hProt = null;
-		private unsafe HINSTANCE__* hComm = null;
+		private IntPtr hProt = IntPtr.Zero;
+		private IntPtr hComm = IntPtr.Zero;
 		private string errorCaption = "";
 		public unsafe byte[] Read(char* pIdentifier, byte* param, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isoterwise)
 		{

@@ -11,7 +11,7 @@ namespace zaltetra.config
 		public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
 		{
 			pDesc->ViewerType = (Byte)0;
-			pDesc->ViewerDescription.NumericViewer.BufferSize = 0;
+			pDesc->ItemCount = 0;
 		}
 	}
 }

@@ -5,7 +5,7 @@ namespace zaltetra.config
 {
 	class ItemListEditor : CEditor
 	{
-		private List<ItemEntry> items;
+		private List<ItemEntry> items = new List<ItemEntry>();
 		public void AddItem(Int32 captionID, long value)
 		{
 			items.Add(new ItemEntry(captionID, value));
@@ -14,7 +14,7 @@ namespace zaltetra.config
 		public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
 		{
 			pDesc->ViewerType = (Byte)4;
-			pDesc->ViewerDescription.DropDownViewer.ItemsCount = items.Count;
+			pDesc->ItemCount = items.Count;
 		}
 		public override unsafe void GetViewerItemDesc(int itemID, Int32* pCaptionID)
 		{
@@ -31,7 +31,7 @@ namespace zaltetra.config
 		{
 			pDesc->ViewerType = (Byte)2;
 
-			pDesc->ViewerDescription.NumericViewer.BufferSize = 0;
+			pDesc->ItemCount = 0;
 		}
 	}
 

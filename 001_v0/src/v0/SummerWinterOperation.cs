@@ -1,4 +1,5 @@
 using System;
+using ZALTETRA.Config;
 
 namespace v0
 {

@@ -1,7 +1,7 @@
 namespace v1;
 
 using ce308;
-using ce308.Prot;
+using static ce308.Prot;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -152,5 +152,62 @@ internal partial class ReadDataArhiv
     {
         var v = Tools.ToDouble(val);
         SetValueToDayData40(v, data, DTcurr, cntInLST, isByDate, pProcessCallBack);
+    }
+
+    //чтение архивов энергии со счётчика - задача чтения данных
+    private unsafe void GetDayDataXXDLMS(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetDayDataXXGroupPLC(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetDayDataXXGroup(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetDayDataXXNormal(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetMonthDateFix40(SESSION Session, System.Collections.Generic.List<CData40> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    //значение архива в запись данных: по дате - сумма (8 - несколько значений), иначе - максимум; 2|16 - период не завершён
+    private static unsafe void SetValueToDayData(double value, CData data, DateTime DTcurr, int cntInLST, bool isByDate, void* pProcessCallBack)
+    {
+        data.State = 0;
+        if (isByDate)
+        {
+            data.Value += value;
+            if (cntInLST > 1)
+                data.State |= 8;
+        }
+        else if (value > data.Value)
+            data.Value = value;
+        if (data.DT > DTcurr)
+            data.State |= 2 | 16;
+    }
+
+    private static unsafe void SetValueToDayData40(double value, CData40 data, DateTime DTcurr, int cntInLST, bool isByDate, void* pProcessCallBack)
+    {
+        data.State = 0;
+        if (isByDate)
+        {
+            data.Value += value;
+            if (cntInLST > 1)
+                data.State |= 8;
+        }
+        else if (value > data.Value)
+            data.Value = value;
+        if (data.DT > DTcurr)
+            data.State |= 2 | 16;
     }
 }

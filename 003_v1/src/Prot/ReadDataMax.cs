@@ -28,4 +28,10 @@ internal partial class ReadDataMax
             return readCmd;
         }
     }
+
+    //чтение максимумов мощности - задача чтения данных
+    private unsafe void GetMaxData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
+    }
 }

@@ -1,7 +1,7 @@
 namespace v1;
 
 using ce308;
-using ce308.Prot;
+using static ce308.Prot;
 using System;
 using System.Globalization;
 using System.Runtime.ExceptionServices;
@@ -135,19 +135,19 @@ internal partial class ReadDataPrf
     private unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
     {
         ReadTaver(Session, IsOpenSes, true);
-        *(sbyte*)((nint)pDataInfo + 5L) = (sbyte)1;
-        *(short*)((nint)pDataInfo + 6L) = (short)taver;
-        *(sbyte*)((nint)pDataInfo + 4L) = (sbyte)5;
+        pDataInfo->PeriodType = 1;
+        pDataInfo->PeriodCount = (ushort)taver;
+        pDataInfo->ValType = 5;
     }
 
     private static unsafe void SetSelectParam(SelAccessParams* selParams_p, int fromEntry, int toEntry, int numbval)
     {
-        *(int*)((nint)selParams_p + 48L) = fromEntry;
-        *(int*)((nint)selParams_p + 52L) = toEntry;
+        selParams_p->FromEntry = fromEntry;
+        selParams_p->ToEntry = toEntry;
         var value = (ushort)numbval;
-        *(ushort*)((nint)selParams_p + 56L) = value;
-        *(ushort*)((nint)selParams_p + 58L) = value;
-        *(sbyte*)selParams_p = 2;
+        selParams_p->FromValue = value;
+        selParams_p->ToValue = value;
+        selParams_p->AccessSelector = 2;
     }
 
     private static uint GetDLMSState(int stat)
@@ -167,5 +167,26 @@ internal partial class ReadDataPrf
         taver = 0;
         profConfigfVal = new byte[8];
         profObis = new string[8] { "", "", "", "", "", "", "", "" };
+    }
+
+    //чтение профилей нагрузки и интервала усреднения (DLMS) - задача чтения данных
+    private unsafe void GetProfData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetProf25Data(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void GetProfMCInfo(object sender, SESSION Session, bool* IsOpenSes, MC_INFO* pDesc)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private unsafe void ReadTaverDLMS(SESSION Session, bool* IsOpenSes, bool needClose)
+    {
+        throw new System.NotImplementedException();
     }
 }

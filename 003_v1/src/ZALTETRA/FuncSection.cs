@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Utils;
-using ce308.Prot;
+using static ce308.Prot;
 using ZALTETRA;
 using ZALTETRA.Config;
 using ZALTETRA.Journal;
@@ -150,9 +150,8 @@ namespace ZALTETRA
                 do
                 {
                     IntPtr ptr = new IntPtr((void*)valuePtr);
-                    int* fields = (int*)valuePtr;
-                    this.cValueList.Add(MakeKeyValue(fields[0], fields[1], fields[2], fields[3]), ptr);
-                    valuePtr = (VALUE*)((byte*)valuePtr + 32);
+                    this.cValueList.Add(MakeKeyValue(valuePtr->ID, valuePtr->GroupID, valuePtr->ParameterID, valuePtr->ValueID), ptr);
+                    valuePtr++;
                     num--;
                 }
                 while (num > 0);
@@ -277,12 +276,12 @@ namespace ZALTETRA
                         num2 = Count;
                         do
                         {
-                            if (*(((int*)mc_infoPtr)) == itemID)
+                            if (mc_infoPtr->DataID == itemID)
                             {
                                 ptr = new IntPtr((void*)mc_infoPtr);
                                 list.Add(ptr);
                             }
-                            mc_infoPtr = (MC_INFO*)((byte*)mc_infoPtr + 0x14);
+                            mc_infoPtr++;
                             num2--;
                         }
                         while (num2 > 0);
@@ -314,11 +313,11 @@ namespace ZALTETRA
                         num2 = Count;
                         do
                         {
-                            if (*(((int*)dataPtr)) == this.itemsList[index].ItemID)
+                            if (dataPtr->DataID == this.itemsList[index].ItemID)
                             {
                                 list.Add(new CData(dataPtr));
                             }
-                            dataPtr = (DATA*)((byte*)dataPtr + 40);
+                            dataPtr++;
                             num2--;
                         }
                         while (num2 > 0);
@@ -446,12 +445,12 @@ namespace ZALTETRA
                         num2 = Count;
                         do
                         {
-                            if (*(((int*)state_valuePtr)) == this.itemsList[index].ItemID)
+                            if (state_valuePtr->ID == this.itemsList[index].ItemID)
                             {
                                 ptr = new IntPtr((void*)state_valuePtr);
                                 list.Add(ptr);
                             }
-                            state_valuePtr = (STATE_VALUE*)((byte*)state_valuePtr + 0x20);
+                            state_valuePtr++;
                             num2--;
                         }
                         while (num2 > 0);

@@ -8,7 +8,7 @@ namespace v0
 	using ZALTETRA.Device;
 	using System.Windows.Forms;
 	using ce308;
-	using ce308.Prot;
+	using static ce308.Prot;
 
 	unsafe partial class DateStateItem
 	{
@@ -91,22 +91,22 @@ namespace v0
 			return dateItem;
 		}
 
-		private static void GetDatedEventExecute(object sender, ce308.Prot.SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		private static void GetDatedEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
 			GetDatEventExecute("LST01", 128, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 
-		private static void GetDatEventEventExecute(object sender, ce308.Prot.SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		private static void GetDatEventEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
 			GetDatEventExecute("LST06", 20, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 
-		private static void GetDatMaxEventExecute(object sender, ce308.Prot.SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		private static void GetDatMaxEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
 			GetDatEventExecute("LST05", 13, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 
-		private static void GetDatPrfEventExecute(object sender, ce308.Prot.SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		private static void GetDatPrfEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
 			int countLine = 0;
 			if (dll.IsGroupRead() || dll.IsPLC())
@@ -121,6 +121,24 @@ namespace v0
 				countLine = 1440 / int.Parse(temp[0], System.Globalization.NumberStyles.HexNumber);
 			}
 			GetDatEventExecute("LST04", countLine, sender, Session, values, pProcessCallBack, IsOpenSes);
+		}
+
+		//чтение значений группы состояния - задача чтения состояния
+		private static unsafe void GetDatEventExecute(string paramName, int count, object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		{
+			throw new System.NotImplementedException();
+		}
+
+		//чтение значений группы состояния - задача чтения состояния
+		private static unsafe void GetDatemEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		{
+			throw new System.NotImplementedException();
+		}
+
+		//чтение значений группы состояния - задача чтения состояния
+		private static unsafe void GetDatYearEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		{
+			throw new System.NotImplementedException();
 		}
 	}
 }

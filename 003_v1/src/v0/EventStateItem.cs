@@ -57,5 +57,11 @@ namespace v0
         {
             maxEvent = 20;
         }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using ZALTETRA;
 using ZALTETRA.State;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 
 namespace v0
 {
@@ -108,6 +108,12 @@ namespace v0
                     break;
             }
             return valList;
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetCNT1Execute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
         }
     }
 }

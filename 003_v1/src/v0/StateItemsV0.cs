@@ -132,5 +132,23 @@ namespace v0
                 item.AddGroup(group);
                 return item;
         }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetELPLState_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetSTAT_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -34,5 +34,11 @@ namespace v0
 
             return lStateItem;
         }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetReleSMP_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

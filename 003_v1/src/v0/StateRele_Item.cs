@@ -40,5 +40,11 @@ namespace v0
         {
             return new ConfigStringEditor(0, 0);
         }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetRele_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -1,8 +1,10 @@
+using System;
+using System.Collections.Generic;
 using ZALTETRA.Config;
 
 namespace v1
 {
-    internal partial class CReleItemByIndex : ConfigItem
+    internal unsafe partial class CReleItemByIndex : ConfigItem
     {
         private int relNumb;
         public CReleItemByIndex(int ID,int relNumber,int captionID)
@@ -342,5 +344,61 @@ namespace v1
 		}
 
         
+
+        //режим реле прочитан: параметр подтверждения (следующий в группе) виден только при ненулевом режиме
+        unsafe void RCOValuesStateUpdatedHandler(object sender, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, REFRESH_VIEW* pView)
+        {
+            VALUE* mode = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (mode == null || mode->VBuffer == IntPtr.Zero)
+                return;
+            GetGroup(GroupID).GetParametr(ParameterID + 1).Visible = (byte)(*(long*)mode->VBuffer != 0 ? 1 : 0);
+            pView->Refresh = true;
+        }
+
+        unsafe void RCOValuesStateUpdatedHandler34(object sender, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, REFRESH_VIEW* pView)
+        {
+            RCOValuesStateUpdatedHandler(sender, ConfigID, GroupID, ParameterID, cValueList, pView);
+        }
 	}
+
+    //параметры активации данных реле (DATCF, RCO...): чтение/запись значения и конфигурации
+    class CDataActivParameter
+    {
+        public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> str_to_read = new List<string>();
+            if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 1)
+                return str_to_read; //параметр уже читали
+            if (sender.paramIndex0 < 0)
+                str_to_read.Add(String.Format("{0}()", sender.paramName));
+            else
+                str_to_read.Add(String.Format("{0}({1})", sender.paramName, sender.paramIndex0));
+            return str_to_read;
+        }
+
+        public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void ReadValueConf(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void WriteValueCnfg(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+    }
 }

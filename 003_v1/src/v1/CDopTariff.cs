@@ -2,7 +2,7 @@ using ZALTETRA.Config;
 
 namespace v1
 {
-    class CDopTarifItem : ConfigItem
+    unsafe class CDopTarifItem : ConfigItem
     {
         private int group;
         public CDopTarifItem(int captionID, int idItem, int group)

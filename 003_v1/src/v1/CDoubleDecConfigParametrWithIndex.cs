@@ -16,7 +16,7 @@ namespace v1
         {
             List<string> resList = new List<string>();
 
-            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+            sbyte Disable = ((VALUE*)ConfigSection.GetValueFomDict
                  (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
             if (Disable == 1)
                 return resList;
@@ -28,6 +28,23 @@ namespace v1
                 resList.Add(string.Format("{0}{1:X2}()", sender.paramName, sender.paramIndex0));
 
             return resList;
+        }
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValueGR(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
         }
     }
 }

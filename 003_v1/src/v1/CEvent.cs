@@ -1,8 +1,10 @@
+using System;
+using System.Collections.Generic;
 using ZALTETRA.Config;
 
 namespace v1
 {
-    class CEventItem : ConfigItem
+    unsafe class CEventItem : ConfigItem
     {
         private int group;
         public CEventItem(int captionID, int ID, int group)
@@ -154,5 +156,34 @@ namespace v1
         #endregion
     }
 
+    //пороги событий (EVM): "NAME(idx)"
+    class CEV_Pred
+    {
+        public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> str_to_read = new List<string>();
+            if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 1)
+                return str_to_read; //параметр уже читали
+            if (sender.paramIndex0 < 0)
+                str_to_read.Add(String.Format("{0}()", sender.paramName));
+            else
+                str_to_read.Add(String.Format("{0}({1})", sender.paramName, sender.paramIndex0));
+            return str_to_read;
+        }
 
+        public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+    }
 }

@@ -15,7 +15,7 @@ namespace v1
         {
             List<string> resList = new List<string>();
 
-            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+            sbyte Disable = ((VALUE*)ConfigSection.GetValueFomDict
                  (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
             if (Disable == 1)
                 return resList;
@@ -33,6 +33,27 @@ namespace v1
             Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
             isWrite = false;
+        }
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValueInOneItem(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValueWithApply(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
         }
     }
 }

@@ -17,13 +17,26 @@ namespace v1
         {
             List<string> resList = new List<string>();
 
-            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+            sbyte Disable = ((VALUE*)ConfigSection.GetValueFomDict
                  (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
             if (Disable == 1)
                 return resList;
             resList.Add(string.Format("{0}({1})", "MDTAR", sender.paramIndex0));
 
             return resList;
+        }
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
         }
     }
 }

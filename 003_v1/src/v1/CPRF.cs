@@ -17,10 +17,10 @@ namespace v1
         {
             List<string> resList = new List<string>();
 
-            ZALTETRA.CONFIG_PARAMETR* val = (ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict(cValueList, ConfigID, 0, 0, 0);
+            VALUE* val = (VALUE*)ConfigSection.GetValueFomDict(cValueList, ConfigID, 0, 0, 0);
             if (val != null)
                 return resList;
-            sbyte Disable = ((ZALTETRA.CONFIG_PARAMETR*)ConfigSection.GetValueFomDict
+            sbyte Disable = ((VALUE*)ConfigSection.GetValueFomDict
                  (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
             if (Disable == 1)
                 return resList;
@@ -57,6 +57,23 @@ namespace v1
                         sw.Dispose();
                 }
             }
+        }
+
+        public unsafe static void BeforeWriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
         }
     }
 }

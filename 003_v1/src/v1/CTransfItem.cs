@@ -2,7 +2,7 @@ using ZALTETRA.Config;
 
 namespace v1
 {
-    class CTransfItem : ConfigItem
+    unsafe class CTransfItem : ConfigItem
     {
         private int group;
         public CTransfItem(int idItem, int group)

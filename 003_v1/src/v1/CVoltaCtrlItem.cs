@@ -3,7 +3,7 @@ namespace v1
 	using ce308;
 	using ce308.MeteringDevice.Config;
 	using System.Windows.Forms;
-	using ce308.Prot;
+	using static ce308.Prot;
 
 	unsafe partial class CVoltaCtrlItem : ZALTETRA.Config.ConfigItem
 	{

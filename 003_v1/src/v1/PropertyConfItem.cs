@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
-using SESSION = System.IntPtr;
 using ZALTETRA.Config;
 
 namespace v1
 {
 	partial class CJKIItem : ConfigItem
 	{
+		//Параметры коммуникатора в разделе sectionType, в узле дерева parentId
+		public CJKIItem(int idItem, byte sectionType, int parentId): this(idItem)
+		{
+			SetParentID(parentId);
+		}
+
 		public CJKIItem(int idItem): base()
 		{
 			bool bComplete = false;
@@ -110,15 +115,34 @@ namespace v1
 			AddWENGroup();
 			AddWTRGroup();
 		}
+		// окно связи CDWIN: кнопка и синхронизация (как в группе TRSUM, CDoubleCORTIItem)
+		unsafe void AddCDWinGr()
+		{
+			ConfigGroup CDWinGroup = new ConfigGroup(0x170c);
+			CDWinGroup.AddValue(0x1772);
+			q iWItem = new q(0, 65535);
+			int iW = AddEditor(iWItem);
+			ConfigParametr CDWIN1 = new ConfigParametr(0x165c, (byte)2, -1, "CDWIN", -1) { OnRead = CDWIN_Parametr.ReadValue, OnWrite = CDWIN_Parametr.WriteValue, OnGetToRead = CDWIN_Parametr.GetToReadParam, OnSetReadData = CDWIN_Parametr.SetReadValue }; CDWIN1.AddEditor(iW);
+			CDWinGroup.AddParametr(CDWIN1);
+			ConfigParametr CDWIN2 = new ConfigParametr(0x165b, (byte)2, -1, "CDWIN", -1) { OnRead = CDWIN_Sync_Parametr.ReadValue, OnWrite = CDWIN_Sync_Parametr.WriteValue, OnGetToRead = CDWIN_Sync_Parametr.GetToReadParam, OnSetReadData = CDWIN_Sync_Parametr.SetReadValue }; CDWIN2.AddEditor(iW);
+			CDWinGroup.AddParametr(CDWIN2);
+			AddGroup(CDWinGroup);
+		}
 	}
 
 	//string parameters
-	class CStringParametr
+	class CStringParametr : ConfigParametr
 	{
+		//строковый параметр "NAME(idx)"
+		public CStringParametr(String paramName, int paramIndex0, int CaptionID, byte ParamType, int SubGroupIndex)
+			: base(CaptionID, ParamType, SubGroupIndex, paramName, paramIndex0)
+		{
+		}
+
 		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
 			List<string> ToReadParam = new List<string>();
-			if (*((byte*)(void*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0) + 24) == 0x01) return ToReadParam;
+			if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 0x01) return ToReadParam;
 
 			int iIndexParam = sender.paramIndex0;
 			if (iIndexParam < 0)
@@ -128,6 +152,19 @@ namespace v1
 			}
 			ToReadParam.Add(string.Format("{0}({1})", sender.paramName, iIndexParam));
 			return ToReadParam;
+		}
+
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
 		}
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using SESSION = System.IntPtr;
 using ZALTETRA.Config;
 
 namespace v1

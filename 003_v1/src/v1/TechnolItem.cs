@@ -7,7 +7,7 @@ namespace v1
 	using System.Windows.Forms;
 	using ZALTETRA.Protocol.CE303;
 	using ce308;
-	using ce308.Prot;
+	using static ce308.Prot;
 	using ce308.MeteringDevice.Config;
 
 	unsafe class TechnolItem : ConfigItem

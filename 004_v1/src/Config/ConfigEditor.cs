@@ -40,6 +40,27 @@ namespace ZALTETRA.Config
         public unsafe virtual void GetViewerItemDesc(int ItemID, int* pCaptionID)
         {
         }
+
+        /// <summary>
+        /// Описание редактора: тип, границы и формат - строками в буферы хоста
+        /// </summary>
+        protected unsafe static void SetEditorDesc(EDITOR_DESC* pDesc, byte editorType, String minLimit, String maxLimit, String format, int itemCount)
+        {
+            pDesc->EditorType = editorType;
+            Tools.StrToWchar(minLimit, pDesc->MinLimit);
+            Tools.StrToWchar(maxLimit, pDesc->MaxLimit);
+            Tools.StrToWchar(format, pDesc->Format);
+            pDesc->ItemCount = itemCount;
+        }
+
+        /// <summary>
+        /// Описание элемента списка: заголовок и значение строкой
+        /// </summary>
+        protected unsafe static void SetEditorItemDesc(EDITOR_ITEM_DESC* pDesc, int captionID, String value)
+        {
+            pDesc->CaptionID = captionID;
+            Tools.StrToWchar(value, pDesc->ValueBuffer);
+        }
 	}
 	
 	/// <summary>
@@ -49,7 +70,7 @@ namespace ZALTETRA.Config
 	{
 		public unsafe override void  GetEditorDesc(EDITOR_DESC* pDesc)
 		{
-            ((byte*)pDesc)[0] = 0;
+            pDesc->EditorType = 0;
 		}
 	}
 	    
@@ -61,6 +82,18 @@ namespace ZALTETRA.Config
         private DateTime minLimit;
         private DateTime maxLimit;
         private String format;
+
+        public DateTimeEditor(String format)
+            : this(DateTime.MinValue, DateTime.MaxValue, format)
+        {
+        }
+
+        public DateTimeEditor(DateTime minLimit, DateTime maxLimit, String format)
+        {
+            this.minLimit = minLimit;
+            this.maxLimit = maxLimit;
+            this.format = format;
+        }
         
         /// <summary>
         /// Poner la fecha en el buffer
@@ -69,29 +102,24 @@ namespace ZALTETRA.Config
         /// <param name="dt"></param>
         public unsafe static void SetDateToBuffer(DATETIME* buffer, DateTime dt)
         {
-            *((Int16*)buffer) = (Int16)dt.Year;
-            *((Int16*)((Byte*)buffer + 2)) = (Int16)dt.Month;
-            *((Int16*)((Byte*)buffer + 4)) = (Int16)dt.Day;
-            *((Int16*)((Byte*)buffer + 6)) = (Int16)dt.Hour;
-            *((Int16*)((Byte*)buffer + 8)) = (Int16)dt.Minute;
-            *((Int16*)((Byte*)buffer + 10)) = (Int16)dt.Second;
+            Tools.SetDateToBuffer(buffer, dt);
         }
 
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            ((Byte*)pDesc)[0] = 9;
-            *((int*)((Byte*)pDesc + 16)) = 0;
-            SetDateToBuffer(*(DATETIME**)((Byte*)pDesc + 12), maxLimit);
-            SetDateToBuffer(*(DATETIME**)((Byte*)pDesc + 8), minLimit);
-            Tools.StrToWchar(format, *(Char**)((Byte*)pDesc + 4));
+            pDesc->EditorType = 9;
+            pDesc->ItemCount = 0;
+            SetDateToBuffer((DATETIME*)pDesc->MaxLimit, maxLimit);
+            SetDateToBuffer((DATETIME*)pDesc->MinLimit, minLimit);
+            Tools.StrToWchar(format, pDesc->Format);
         }
 
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)
         {
-            ((byte*)pDesc)[0] = 3;
-            *(int*)((byte*)pDesc + 8) = 0;
-            Tools.StrToWchar(format, *(Char**)((Byte*)pDesc + 4));
+            pDesc->ViewerType = 3;
+            pDesc->ItemCount = 0;
+            Tools.StrToWchar(format, pDesc->Format);
         }
     }
 }

@@ -58,6 +58,23 @@ namespace ZALTETRA.Information
         /// <summary>
         /// Событие, вызывает метод обработчик, который получает информацию из элементов класса InfoItem
         /// </summary>
+        public InfoItem GetInfoItem(int InfoID)
+        {
+            return ConfigItemList[InfoID];
+        }
+
+        //чтение информации: обработчик раздела, иначе - элементы по InfoID
+        public unsafe void GetInformation(SESSION Session, INFO_DESC* pInfo, uint Count, void* pProcessCallBack)
+        {
+            if (OnGetGetInformation != null)
+            {
+                raise_OnGetGetInformation(Session, pInfo, Count, pProcessCallBack);
+                return;
+            }
+            for (uint i = 0; i < Count; i++)
+                GetInfoItem(pInfo[i].InfoID).ReadInfoValue((char*)Session.Identifier, (char*)pInfo[i].Desc);
+        }
+
         public event GetInformationEventHandler OnGetGetInformation;
        
         /// <summary>

@@ -58,6 +58,11 @@ namespace ZALTETRA.Information
         /// <summary>
         /// Делегат метода-обработчика группового параметра, ничего не возвращает
         /// </summary>
+        public unsafe void ReadInfoValue(char* Ident, char* pDesc)
+        {
+            raise_OnGetInfoValue(Ident, pDesc);
+        }
+
         public delegate void GetGroupInfoValue();
 
         /// <summary>

@@ -40,10 +40,10 @@ namespace ZALTETRA.Journal
         /// <param name="pDesc">Описание значения события</param>
         public unsafe void GetEventValueDesc(EVENT_VALUE_DESC* pDesc)
         {
-            *((int*)pDesc) = CaptionID;
-            ((byte*)pDesc)[4] = GetViewerType(vt);
-            *((int*)pDesc + 3) = items.Count;
-            Tools.StrToWchar(Format, *((char**)pDesc + 2));
+            pDesc->CaptionID = CaptionID;
+            pDesc->ViewerType = GetViewerType(vt);
+            pDesc->ItemCount = items.Count;
+            Tools.StrToWchar(Format, pDesc->Format);
         }
 
         /// <summary>

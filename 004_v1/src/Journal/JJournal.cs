@@ -25,6 +25,16 @@ namespace ZALTETRA.Journal
             eventValues.Clear();
         }
 
+        public JJournal(int ID, int CaptionID, bool Visible)
+            : this(ID, CaptionID, (byte)(Visible ? 1 : 0), -1, (byte)ItemType.PAGE, (byte)SectionType.JOURNAL)
+        {
+        }
+
+        public JJournal(int ID, int CaptionID)
+            : this(ID, CaptionID, true)
+        {
+        }
+
         private void OnDelete()
         {
             sourses.Clear();

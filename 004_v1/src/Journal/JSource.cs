@@ -47,8 +47,8 @@ namespace ZALTETRA.Journal
         /// <param name="pDesc">Описание источника журнала</param>
         public unsafe void GetJournalSourceDesc(JOURNAL_SOURCE_DESC* pDesc)
         {
-            *(int*)pDesc = CaptionID;
-            *((int*)pDesc + 1) = SourceID;
+            pDesc->CaptionID = CaptionID;
+            pDesc->SourceID = SourceID;
         }
 
         /// <summary>

@@ -17,8 +17,8 @@ namespace ZALTETRA.Command
 		}
 		public unsafe void GetCommandValueDesc(COMMAND_VALUE_DESC* pDesc)
 		{
-			*(int*)pDesc = captionID;
-			*(int*)((sbyte*)pDesc + 4) = editorID;
+			pDesc->CaptionID = captionID;
+			pDesc->EditorID = editorID;
 		}
 		public virtual unsafe void ExecuteCommand(SESSION Session, COMMAND_VALUE* pValue)
 		{
@@ -83,6 +83,10 @@ namespace ZALTETRA.Command
 		{
 			editorList[EditorID].GetEditorItemDesc(ItemID, pDesc);
 		}
+		public CommandValue GetValue(int ValueID)
+		{
+			return valueList[ValueID];
+		}
 		public unsafe void GetCommandValueCount(int* pCount)
 		{
 			*pCount = valueList.Count;
@@ -98,8 +102,8 @@ namespace ZALTETRA.Command
 				COMMAND_VALUE* pCurrent = pValue;
 				for(uint remaining = Count; 0u < remaining; remaining--)
 				{
-					GetValue(*(int*)pCurrent).ExecuteCommand(Session, pCurrent);
-					pCurrent = (COMMAND_VALUE*)((byte*)pCurrent + 16);
+					GetValue(pCurrent->ValueID).ExecuteCommand(Session, pCurrent);
+					pCurrent++;
 				}
 			}
 		}

@@ -11,9 +11,9 @@ namespace ZALTETRA.Data
 		public unsafe CData40(DATA40* pData)
 		{
 			pdata = pData;
-			MCID = *(int*)((sbyte*)pData + 4);
-			TariffID = *(int*)((sbyte*)pData + 8);
-			dt = Tools.ToDateTime(*(DATETIME*)((sbyte*)pData + 24));
+			MCID = pData->MCID;
+			TariffID = pData->TariffID;
+			dt = Tools.ToDateTime(pData->DT);
 			System.DateTime day = new System.DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 			dtByEndDay = new System.DateTime(day.Year, day.Month, day.Day, 0, 0, 0);
 			dtByEndMonth = new System.DateTime(day.Year, day.Month, 1, 0, 0, 0);
@@ -22,22 +22,22 @@ namespace ZALTETRA.Data
 		{
 			get
 			{
-				return *(int*)((sbyte*)pdata + 12);
+				return pdata->State;
 			}
 			set
 			{
-				*(int*)((sbyte*)pdata + 12) = value;
+				pdata->State = value;
 			}
 		}
 		public unsafe double Value
 		{
 			get
 			{
-				return *(double*)((sbyte*)pdata + 16);
+				return pdata->Value;
 			}
 			set
 			{
-				*(double*)((sbyte*)pdata + 16) = value;
+				pdata->Value = value;
 			}
 		}
 		public DateTime DTbyEndDate
@@ -74,23 +74,23 @@ namespace ZALTETRA.Data
 			[param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 			set
 			{
-				*(bool*)((sbyte*)pdata + 44) = value;
+				pdata->OldDataFl = value;
 			}
 			[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 			get
 			{
-				return *(byte*)((sbyte*)pdata + 44) != 0;
+				return pdata->OldDataFl;
 			}
 		}
 		public unsafe uint Index
 		{
 			get
 			{
-				return(uint)(*(int*)((sbyte*)pdata + 40));
+				return pdata->Index;
 			}
 			set
 			{
-				*(int*)((sbyte*)pdata + 40) = (int)value;
+				pdata->Index = value;
 			}
 		}
 		public unsafe DATA40* pdata = null;
@@ -106,9 +106,9 @@ namespace ZALTETRA.Data
 		public unsafe CData(DATA* pData)
 		{
 			pdata = pData;
-			MCID = *(int*)((sbyte*)pData + 4);
-			TariffID = *(int*)((sbyte*)pData + 8);
-			dt = Tools.ToDateTime(*(DATETIME*)((sbyte*)pData + 24));
+			MCID = pData->MCID;
+			TariffID = pData->TariffID;
+			dt = Tools.ToDateTime(pData->DT);
 			System.DateTime day = new System.DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 			dtByEndDay = new System.DateTime(day.Year, day.Month, day.Day, 0, 0, 0);
 			dtByEndMonth = new System.DateTime(day.Year, day.Month, 1, 0, 0, 0);
@@ -117,22 +117,22 @@ namespace ZALTETRA.Data
 		{
 			get
 			{
-				return *(int*)((sbyte*)pdata + 12);
+				return pdata->State;
 			}
 			set
 			{
-				*(int*)((sbyte*)pdata + 12) = value;
+				pdata->State = value;
 			}
 		}
 		public unsafe double Value
 		{
 			get
 			{
-				return *(double*)((sbyte*)pdata + 16);
+				return pdata->Value;
 			}
 			set
 			{
-				*(double*)((sbyte*)pdata + 16) = value;
+				pdata->Value = value;
 			}
 		}
 		public DateTime DTbyEndDate
@@ -190,9 +190,9 @@ namespace ZALTETRA.Data
 			GetMCInfoEventHandler getMCInfoEventHandler = onGetMCInfo;
             if (!neenReadMCInfo)
             {
-                *(int*)((sbyte*)pDesc + 8) = PQGroup;
-                *(int*)((sbyte*)pDesc + 12) = PQType;
-                *(int*)((sbyte*)pDesc + 16) = PQMSU;
+                pDesc->PQGroup = PQGroup;
+                pDesc->PQType = PQType;
+                pDesc->PQMSU = PQMSU;
             }
             else
             {

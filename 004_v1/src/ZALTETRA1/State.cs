@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace ZALTETRA.State
 {
-	public class StateParametr : IDisposable
+	public partial class StateParametr : IDisposable
 	{
 		public StateParametr(int captionID, int subGroupIndex)
 		{
@@ -316,7 +316,7 @@ namespace ZALTETRA.State
                 System.Collections.Generic.List<IntPtr> list = new List<IntPtr>();
 				for(int valueIndex = 0; valueIndex < values.Count; valueIndex++)
 				{
-					if(*(int*)((byte*)StateSection.GetValue(values[valueIndex]) + 4) == groupsList[groupIndex].GroupID)
+					if(StateSection.GetValue(values[valueIndex])->GroupID == groupsList[groupIndex].GroupID)
 					{
 						list.Add(values[valueIndex]);
 					}
@@ -473,12 +473,12 @@ namespace ZALTETRA.State
 					STATE_VALUE* pCurrent = pValue;
 					for(uint remaining = Count; 0u < remaining; remaining--)
 					{
-                        if (*(int*)pCurrent == itemsList[stateItemIndex].ItemID)
+                        if (pCurrent->ID == itemsList[stateItemIndex].ItemID)
                         {
 								IntPtr intPtr = new System.IntPtr(pCurrent);
 								listPtr.Add(intPtr);
 							}
-						pCurrent = (STATE_VALUE*)((byte*)pCurrent + 32);
+						pCurrent++;
 					}
 				}
 				if(listPtr.Count > 0)

@@ -5,7 +5,7 @@ namespace ZALTETRA.Config
 {
     class DoubleListEditor : ConfigEditor
     {
-        List<DoubleListItem> items;
+        List<DoubleListItem> items = new List<DoubleListItem>();
 
 
 
@@ -20,6 +20,10 @@ namespace ZALTETRA.Config
             pDesc->Count = items.Count;
         }
 
+        public unsafe override void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)
+        {
+            SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)
         {
             pDesc->Type = 4;

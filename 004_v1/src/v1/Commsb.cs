@@ -5,7 +5,7 @@ namespace ZALTETRA.Config
 {
     class LongListEditor : ConfigEditor
     {
-        List<aq> items;
+        List<aq> items = new List<aq>();
 
         public void AddItem(int captionID, long value)
         {
@@ -18,6 +18,10 @@ namespace ZALTETRA.Config
             pDesc->Count = items.Count;
         }
 
+        public unsafe override void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)
+        {
+            SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString());
+        }
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)
         {
             pDesc->Type = 4;

@@ -61,5 +61,13 @@ namespace v1
 
 	class ParametrGrf
 	{
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
 	}
 }

@@ -54,5 +54,17 @@ namespace v1
 			}
 			return gr;
 		}
+		//дата и время перехода на новые тарифные расписания
+		unsafe ConfigGroup CreateGroupTariffPerecl(int CaptionID, int EditorDT)
+		{
+			ConfigGroup gr = new ConfigGroup(CaptionID);
+			gr.AddValue(251);
+			ConfigParametr c1 = new ConfigParametr(CaptionID, 2, -1);
+			c1.OnRead += new ConfigParametr.ExecuteValueHandler(DatePerecl.ReadValue);
+			c1.OnWrite += new ConfigParametr.ExecuteValueHandler(DatePerecl.WriteValue);
+			c1.AddEditor(EditorDT);
+			gr.AddParametr(c1);
+			return gr;
+		}
 	}
 }

@@ -10,5 +10,9 @@ namespace v1
 {
 	class ParametrCurrentTariffStat
 	{
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
 	}
 }

@@ -17,11 +17,20 @@ namespace v1
 			do
 			{
 				VALUE* pValue = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ValueID, 1);
-				if ((pValue != null) && (pValue->IsExecuted == 1))
+				if ((pValue != null) && (pValue->State == 1))
 					return true;
 				ValueID++;
 			} while (ValueID < 5);
 			return false;
+		}
+
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
 		}
 	}
 }

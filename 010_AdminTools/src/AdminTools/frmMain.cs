@@ -230,6 +230,7 @@ namespace AdminTools
         {
             GetSelected(out int ObjIdx, out int DevIdx);
             if (DevIdx < 0) return;
+            if (Page != null) Page.SavePage();  // значения прежнего прибора
             cGroup.OBJECT Obj = cGroup.Network.Objects[ObjIdx];
             cGroup.DEVICE Dev = Obj.Devices[DevIdx];
             cMain.DeviceDesc.UniqueKey = Dev.UniqueKey;

@@ -13,18 +13,34 @@ namespace ZALTETRA.Config
 
         public override unsafe void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            pDesc->m_EditorType = 11;
-            pDesc->m_ItemCount = items.Count;
+            pDesc->EditorType = 11;
+            pDesc->ItemCount = items.Count;
+        }
+        public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC* pDesc)
+        {
+            SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString());
         }
         public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
         {
-            pDesc->m_ViewerType = 4;
-            pDesc->dataArray = items.Count;
+            pDesc->ViewerType = 4;
+            pDesc->ItemCount = items.Count;
         }
 
         public override unsafe void GetViewerItemDesc(int itemID, int* pCaptionID)
         {
             *pCaptionID = items[itemID].captionID;
+        }
+    }
+
+    //Элемент списка флагов: заголовок и значение
+    class ConfigEditorItem
+    {
+        public int captionID;
+        public long value;
+        public ConfigEditorItem(int captionID, long value)
+        {
+            this.captionID = captionID;
+            this.value = value;
         }
     }
 }

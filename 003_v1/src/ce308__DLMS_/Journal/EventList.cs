@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace ZALTETRA.Journal
 {
-    class JournalEvent
+    partial class JournalEvent
     {
         private DateTime dt;
         private int numbVal;
@@ -61,7 +61,7 @@ namespace ZALTETRA.Journal
         }
     }
 
-    class JournalEventList
+    partial class JournalEventList
     {
         private List<JournalEvent> eventsList;
 

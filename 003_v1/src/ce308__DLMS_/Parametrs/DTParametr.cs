@@ -12,7 +12,7 @@ namespace v1
             , int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
             List<String> list = new List<string>();
-            byte isRead = *(byte*)(ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0) + (int)CELL_VALUE_FIELDS.READ_ING);
+            byte isRead = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0)->State;
 
             if (isRead == (byte)1)
                 return list; //параметр уже читали

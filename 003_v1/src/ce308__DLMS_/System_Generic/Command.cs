@@ -47,7 +47,7 @@ namespace v1
 
             int i;
             byte[] cArr;
-            byte* buffStop = (byte*)(*(int*)((byte*)pValue + 12));
+            byte* buffStop = (byte*)(pValue->VBuffer);
 
             //формирование массива
             cArr = new byte[8];
@@ -78,7 +78,7 @@ namespace v1
                     default: break; //только время
                 }
             }
-            ulong val = ZALTETRA.Tools.BitsToInt(cArr);
+            ulong val = ZALTETRA.Tools.BitsToINT32(cArr);
             String sendStr = String.Format("{0}({1:X})", param, val);
             ce308.Prot.dll.Write(sendStr);  //команда коррекции
             ce308.Prot.dll.CloseSes();

@@ -14,8 +14,8 @@ namespace ZALTETRA.Config
 
         unsafe public override void GetViewerDesc(VIEWER_DESC* pDesc)
         {
-            pDesc->flags = (sbyte)1;
-            pDesc->valuesCount = 0;
+            pDesc->ViewerType = (byte)1;
+            pDesc->ItemCount = 0;
         }
 
     }

@@ -25,6 +25,20 @@ namespace v1
         protected uint lastIndex;
         protected JournalEventList list;
 
+        public Journal_ElPL()
+        {
+        }
+
+        public Journal_ElPL(int CaptionID, int SourceID, int logNumber, bool isWriteJournal, int maxCount)
+        {
+            Init(CaptionID, SourceID);
+            list = new JournalEventList();
+            list.ClearList();
+            this.logNumber = logNumber;
+            this.isWriteJournal = isWriteJournal;
+            this.maxCount = maxCount;
+        }
+
         //-----возвращает часть строки ответа после четвёртой запятой
         public String GetA32(String readVal)
         {

@@ -11,7 +11,7 @@ namespace v1
                 , int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
             List<string> list = new List<string>();
-            byte isRead = *(byte*)(ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0) + (int)CELL_VALUE_FIELDS.READ_ING);
+            byte isRead = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0)->State;
             if (isRead == (byte)1)
                 return list; //параметр уже читали
             list.Add(String.Format("{0}()", sender.paramName));
@@ -23,6 +23,19 @@ namespace v1
         {
             val_cdwin = -1;
         }
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
     }
 
 
@@ -32,15 +45,28 @@ namespace v1
         , int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
             List<string> list = new List<string>();
-            byte isRead = *(byte*)(ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0) + (int)CELL_VALUE_FIELDS.READ_ING);
+            byte isRead = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, (int)ParameterID, 0)->State;
             if (isRead == (byte)1)
                 return list; //параметр уже читали
             list.Add(String.Format("{0}()", sender.paramName));
             return list;
         }
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
     }
 
-    class CProtItem : ConfigItem
+    unsafe class CProtItem : ConfigItem
     {
         /// <summary>
         /// Инициализация нового экземпляра класса.

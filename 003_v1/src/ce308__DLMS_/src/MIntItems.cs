@@ -2,12 +2,12 @@ namespace ZALTETRA.Config
 {
 	using System.Collections.Generic;
 	using ce308;
-	using ce308.Prot;
+	using static ce308.Prot;
 	using ZALTETRA.Device;
 
 	unsafe class MLCDPoints : ConfigEditor
 	{
-		List<MLCDPoint> items;
+		List<MLCDPoint> items = new List<MLCDPoint>();
 
 		public void AddItem(int captionID, byte value)
 		{
@@ -16,13 +16,17 @@ namespace ZALTETRA.Config
 
 		public override void GetEditorDesc(EDITOR_DESC* pDesc)
 		{
-			*(EDITOR_DESC_TYPE*)pDesc = EDITOR_DESC_TYPE.Items;
-			pDesc->Items.ItemsCount = items.Count;
+			pDesc->EditorType = (byte)EDITOR_DESC_TYPE.Items;
+			pDesc->ItemCount = items.Count;
+		}
+		public override void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC* pDesc)
+		{
+			SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString());
 		}
 		public override void GetViewerDesc(VIEWER_DESC* pDesc)
 		{
-			*(VIEWER_DESC_TYPE*)pDesc = VIEWER_DESC_TYPE.SelectItems;
-			pDesc->SelectItems.ItemsCount = items.Count;
+			pDesc->ViewerType = (byte)VIEWER_DESC_TYPE.SelectItems;
+			pDesc->ItemCount = items.Count;
 		}
 		public override void GetViewerItemDesc(int itemID, int* pCaptionID)
 		{

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZALTETRA.Config;
 using System;
-using SESSION = System.IntPtr;
 using ipVALUE = System.Collections.Generic.Dictionary<string, System.IntPtr>;
 using item = System.Collections.Generic.KeyValuePair<string, System.IntPtr>;
 
@@ -13,7 +12,7 @@ namespace v1
 		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, ipVALUE cValueList, void* pProcessCallBack)
 		{
 			List<string> ToReadParam = new List<string>();
-			if (*((byte*)(void*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID,  0) + 24) == 0x01) return ToReadParam;
+			if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID,  0)->State == 0x01) return ToReadParam;
 			ToReadParam.Add(string.Format("CDP{0:D2}()",sender.paramIndex0)); 
             return ToReadParam;
 		}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZALTETRA.Config;
 using System;
-using SESSION = System.IntPtr;
 using ipVALUE = System.Collections.Generic.Dictionary<string, System.IntPtr>;
 using item = System.Collections.Generic.KeyValuePair<string, System.IntPtr>;
 
@@ -10,5 +9,9 @@ namespace v1
 {
 	class CPSWParametr
 	{
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZALTETRA.Config;
 using System;
-using SESSION = System.IntPtr;
 using ipVALUE = System.Collections.Generic.Dictionary<string, System.IntPtr>;
 using item = System.Collections.Generic.KeyValuePair<string, System.IntPtr>;
 
@@ -12,9 +11,22 @@ namespace v1
 		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, ipVALUE cValueList, void* pProcessCallBack)
 		{
 			List<string> ToReadParam = new List<string>();
-			if (*((byte*)(void*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID,  0) + 24) == 0x01) return ToReadParam;
+			if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID,  0)->State == 0x01) return ToReadParam;
 			ToReadParam.Add(string.Format("{0}()",sender.paramName)); 
             return ToReadParam;
+		}
+
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+		}
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
 		}
 	}
 } 

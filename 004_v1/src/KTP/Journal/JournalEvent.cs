@@ -6,16 +6,10 @@ namespace ZALTETRA.Journal
     /// <summary>
     /// Событие 
     /// </summary>
-    class JournalEvent
+    partial class JournalEvent
     {
-        /// <summary>
-        /// Время события
-        /// </summary>
-        private DateTime dt;
-        /// <summary>
-        /// Идентификатор события, который указывает на Caption в интерфейсе 
-        /// </summary>
-        private int numbVal;
+        // dt (время события) и numbVal (идентификатор события, который указывает на Caption в интерфейсе) -
+        // в части класса 003 ce308__DLMS_/Journal/EventList.cs
 
         /// <summary>
         /// Поля ниже не все используются для каждого журнала
@@ -77,18 +71,6 @@ namespace ZALTETRA.Journal
         }
 
         /// <summary>
-        /// Проверяет находится ли событие в интервале
-        /// </summary>
-        /// <param name="StartDT">Начало интервала</param>
-        /// <param name="EndDT">Конец интервала</param>
-        /// <returns></returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public bool InInterval(DateTime StartDT, DateTime EndDT)
-        {
-            return dt >= StartDT && dt <= EndDT ? true : false;
-        }
-
-        /// <summary>
         /// Возвращает идентификатор 
         /// </summary>
         /// <returns></returns>
@@ -116,30 +98,12 @@ namespace ZALTETRA.Journal
         }
 
         /// <summary>
-        /// Возвращает время события
-        /// </summary>
-        /// <returns></returns>
-        public DateTime GetDT()
-        {
-            return dt;
-        }
-
-        /// <summary>
         /// Возвращает время окончания события
         /// </summary>
         /// <returns></returns>
         public DateTime GetDTEnd()
         {
             return dtEnd;
-        }
-
-        /// <summary>
-        /// Возвращает номер события
-        /// </summary>
-        /// <returns></returns>
-        public UInt32 GetEvNumb()
-        {
-            return (UInt32)numbVal;
         }
 
         /// <summary>
@@ -158,15 +122,6 @@ namespace ZALTETRA.Journal
         public Int32 GetTimeelapsed()
         {
             return timeelapsed;
-        }
-
-        /// <summary>
-        /// Значение события
-        /// </summary>
-        /// <returns></returns>
-        public UInt32 GetEventValue()
-        {
-            return 0;
         }
     }
 }

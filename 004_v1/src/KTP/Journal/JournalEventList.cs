@@ -8,22 +8,8 @@ namespace ZALTETRA.Journal
     /// <summary>
     /// Список событий журнала
     /// </summary>
-    class JournalEventList
+    partial class JournalEventList
     {
-        private List<JournalEvent> eventsList;
-
-        private static UInt32 valID = UInt32.MaxValue;
-
-        public JournalEventList()
-        {
-            eventsList = new List<JournalEvent>();
-        }
-
-        public void ClearList()
-        {
-            eventsList.Clear();
-        }
-
         [return: MarshalAs(UnmanagedType.U1)]
         public bool AddEvent(DateTime dt, int numbVal, DateTime dtEnd, double maxValue, int timeelapsed)
         {
@@ -68,56 +54,5 @@ namespace ZALTETRA.Journal
                 return false;
         }
 
-        /// <summary>
-        /// Проверить есть ли событие в списке
-        /// </summary>
-        /// <param name="entity"></param>
-        /// <returns></returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-            private static bool FindByID(JournalEvent entity)
-        {
-            return entity.GetEvNumb() == valID ? true : false;
-        }
-
-
-        /// <summary>
-        /// Добавить событие
-        /// </summary>
-        /// <param name="ev"></param>
-        /// <param name="StartDT"></param>
-        /// <param name="EndDT"></param>
-        /// <returns></returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public bool AddEvent(JournalEvent ev, DateTime StartDT, DateTime EndDT)
-        {
-            if (ev.InInterval(StartDT, EndDT))
-            {
-                eventsList.Add(ev);
-                return true;
-            }
-            else
-                return false;
-        }
-
-        /// <summary>
-        /// Возвращает количество событий
-        /// </summary>
-        /// <returns></returns>
-        public int GetCount()
-        {
-            return eventsList.Count;
-        }
-
-        /// <summary>
-        /// Возвращает событие по индексу
-        /// </summary>
-        /// <param name="indexEvent"></param>
-        /// <returns></returns>
-        public JournalEvent GetEvent(int indexEvent)
-        {
-            if (indexEvent >= eventsList.Count)
-                return null;
-            return eventsList[indexEvent];
-        }
     }
 }

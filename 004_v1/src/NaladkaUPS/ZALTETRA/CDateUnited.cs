@@ -34,7 +34,7 @@ namespace ZALTETRA
 						IntPtr intPtr = new IntPtr((void*)dataPointer);
 						this.cValueList.Add(key, intPtr);
 					}
-					dataPointer = (DATA*)((byte*)dataPointer + 40);
+					dataPointer++;
 					count--;
 				}
 				while (count > 0);

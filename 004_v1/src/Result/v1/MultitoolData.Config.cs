@@ -20,6 +20,25 @@ namespace v1
             Config_section.AddItem(new CReleItem(7, 1));//Сезоны
             Config_section.AddItem(new CRFItem(8, 1));//Настройка параметров РЧ
             Config_section.AddItem(new CJKIItem(9, 1, -1));//Параметры коммуникатора
+            //Настройки ce308
+            Config_section.AddItem(new CEnLimItem(20));//Лимиты энергии
+            Config_section.AddItem(new CMigLimItem(21));//Лимит мощности
+            Config_section.AddItem(new CMinLimItem(22));//Лимит мощности (LIMLE)
+            Config_section.AddItem(new CPayItem(23));//Предоплата
+            Config_section.AddItem(new TechnolItem(24));//Технологические настройки
+            Config_section.AddItem(new CControlGenItem(25));//Общие настройки
+            Config_section.AddItem(new CTransfItem(26, 0));//Коэффициенты трансформации
+            Config_section.AddItem(new CEventItem(0xaf8, 27, 0));//Пороги событий
+            Config_section.AddItem(new CDopTarifItem(0x10e0, 28, 0));//Дополнительные тарифы
+            Config_section.AddItem(new CReleItemByIndex(29, 0, 3105));//Реле
+            Config_section.AddItem(new CProtItem(30));//Протокол
+            Config_section.AddItem(new CBeepItem(31));//Звуковой сигнал
+            Config_section.AddItem(new CUCHETItem(32));//Учёт
+            Config_section.AddItem(new CHCLItem(33));//HCL
+            Config_section.AddItem(new CActiveItem(34, 0));//Активация данных
+            Config_section.AddItem(new CCENItem(35, 0));//Стоимость энергии
+            Config_section.AddItem(new CPKEItem(36, 0));//Показатели качества
+            Config_section.AddItem(new CControlItem(37, 0));//Учёт: расчётный день, усреднение, тарифы, лимиты
         }
     }
 }

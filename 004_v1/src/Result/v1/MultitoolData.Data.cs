@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace v1
@@ -16,32 +17,16 @@ namespace v1
         }
     }
 
-    partial class Data_v1
+    unsafe partial class Data_v1
     {
-        public ZALTETRA.Data.DataSection data_section;
         private static int minMC = 0;
         private static int maxMC = 0;
         private static int taver = 0;
         private static byte[] profConfigfVal = new byte[6]{0,0,0,0,0,0};
         private static DateTime dtFind = new DateTime(2000, 1, 1);
 
-        public Data_v1()
-        {
-            data_section = new ZALTETRA.Data.DataSection();
-            data_section.AddItem(new ZALTETRA.Data.DataItem(0, 1310, 1, -1, 0, 3));
-            data_section.AddItem(new ZALTETRA.Data.DataItem(1, 1311, 1, -1, 0, 3));
-            data_section.AddItem(new ZALTETRA.Data.DataItem(2, 1312, 1, -1, 0, 3));
+        // раздел data_section и конструктор (дерево 1310-1312, архивы, качество, профили) - в части класса 003 Data_v1.cs
 
-            data_section.AddItem(createPeriodArhiv(5, 1307, 4, 6));
-            data_section.AddItem(createPeriodArhiv(12, 1300, 4, 4));
-            data_section.AddItem(createPeriodArhiv(10, 1301, 4, 3));
-            data_section.AddItem(createPeriodArhiv(14, 1304, 4, 5));
-
-            data_section.AddItem(createQual());
-            data_section.AddItem(createPRF());
-            data_section.AddItem(createPRF25());
-        }
-        
         public ZALTETRA.Data.DataItem createPRF()
         {
             ZALTETRA.Data.DataItem item = new ZALTETRA.Data.DataItem(
@@ -173,25 +158,25 @@ namespace v1
 
         private unsafe void SetValueToDayData(double value, ZALTETRA.Data.CData data, DateTime DTcurr, int cntInLST, bool isByDate)
         {
-            (*(int*)((UIntPtr)data.pdata + 4 + 4 + 4)) = 0;
+            data.pdata->State = 0;
             {
                 if (isByDate)
                 {
-                    ZALTETRA.Data.DATA* pData = (ZALTETRA.Data.DATA*)((UIntPtr)data.pdata + 4 + 4 + 8);
-                    *((double*)pData) += value;
+                    double* pData = &data.pdata->Value;
+                    *pData += value;
                     if (cntInLST > 1)
-                        (*(int*)((UIntPtr)data.pdata + 4 + 4 + 4)) |= 8;
+                        data.pdata->State |= 8;
                 }
                 else
                 {
-                    ZALTETRA.Data.DATA* pData = (ZALTETRA.Data.DATA*)((UIntPtr)data.pdata + 4 + 4 + 8);
-                    if (value > *((double*)pData))
-                        *((double*)pData) = value;
+                    double* pData = &data.pdata->Value;
+                    if (value > *pData)
+                        *pData = value;
                 }
                 if (data.DT > DTcurr)
                 {
-                    (*(int*)((UIntPtr)data.pdata + 4 + 4 + 4)) |= 2;
-                    (*(int*)((UIntPtr)data.pdata + 4 + 4 + 4)) |= 16;
+                    data.pdata->State |= 2;
+                    data.pdata->State |= 16;
                 }
             }
         }
@@ -247,5 +232,25 @@ namespace v1
             return entity.MCID >= minMC && entity.MCID <= maxMC;
         }
 
+        //чтение показателей качества, профилей нагрузки (PRF, PRF25) и описание данных профиля - задача чтения данных
+        private unsafe void GetQualData(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new NotImplementedException();
+        }
+
+        private unsafe void GetPRFDataXX(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new NotImplementedException();
+        }
+
+        private unsafe void GetPRF25Data(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new NotImplementedException();
+        }
+
+        private unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

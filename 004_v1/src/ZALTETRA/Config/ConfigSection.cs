@@ -30,13 +30,13 @@ namespace ZALTETRA.Config
 
         public event ValuesStateUpdatedHandler OnValuesStateUpdated;
         public delegate List<string> GetToReadValueHandler(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<String, IntPtr> cValueList, void *pProcessCallBack);
-        public event GetToReadValueHandler OnGetToRead;
+        public GetToReadValueHandler OnGetToRead;
         public delegate void ExecuteValueHandler(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<String, IntPtr> cValueList, void *pProcessCallBack);
-        public event ExecuteValueHandler OnSetReadData;
-        public event ExecuteValueHandler OnRead;
-        public event ExecuteValueHandler OnWrite;
-        public event ExecuteValueHandler OnBeforeExecute;
-        public event ExecuteValueHandler OnBeforeRead;
+        public ExecuteValueHandler OnSetReadData;
+        public ExecuteValueHandler OnRead;
+        public ExecuteValueHandler OnWrite;
+        public ExecuteValueHandler OnBeforeExecute;
+        public ExecuteValueHandler OnBeforeRead;
 
         private void CleanUp()
         {
@@ -219,6 +219,13 @@ namespace ZALTETRA.Config
             isTag = false;
             isDoBefore = false;
             Init(CaptionID, ParamType, SubGroupIndex);
+            if (!IsCommandID(param))
+            {
+                //ce308: имя параметра и его индекс
+                paramName = param;
+                paramIndex0 = ReadLength;
+                return;
+            }
             SetCommand(param);
             this.ReadLength = ReadLength;
         }
@@ -273,15 +280,15 @@ namespace ZALTETRA.Config
         }
         public void GetParameterDesc(PARAMETER_DESC *pDesc)
         {
-            *((int*)pDesc) = CaptionID;
-            *((byte*)((IntPtr)pDesc + 4)) = ParamType;
+            pDesc->CaptionID = CaptionID;
+            pDesc->ParamType = ParamType;
         }
 
         public void GetParameterDesc40(PARAMETER_DESC40 *pDesc)
         {
-            *((int*)pDesc) = CaptionID;
-            *((byte*)((IntPtr)pDesc + 4)) = ParamType;
-            *((byte*)((IntPtr)pDesc + 5)) = Visible;
+            pDesc->CaptionID = CaptionID;
+            pDesc->ParamType = ParamType;
+            pDesc->Visible = Visible;
         }
 
 
@@ -414,9 +421,9 @@ namespace ZALTETRA.Config
 
         public void GetGroupDesc(GROUP_DESC *pDesc)
         {
-            *((int*)pDesc) = CaptionID;
-            *((int*)((IntPtr)pDesc + 4)) = ParametrList.Count;
-            *((int*)((IntPtr)pDesc + 8)) = ValuesList.Count;
+            pDesc->CaptionID = CaptionID;
+            pDesc->ParameterCount = ParametrList.Count;
+            pDesc->ValueCount = ValuesList.Count;
         }
 
         public void GetParameterDesc(int ParameterID, PARAMETER_DESC *pDesc)
@@ -431,10 +438,10 @@ namespace ZALTETRA.Config
 
         public void GetGroupDesc40(GROUP_DESC40 *pDesc)
         {
-            *((int*)pDesc) = CaptionID;
-            *((int*)((IntPtr)pDesc + 4)) = ParametrList.Count;
-            *((int*)((IntPtr)pDesc + 8)) = ValuesList.Count;
-            *((bool*)((IntPtr)pDesc + 12)) = Visible;
+            pDesc->CaptionID = CaptionID;
+            pDesc->ParameterCount = ParametrList.Count;
+            pDesc->ValueCount = ValuesList.Count;
+            pDesc->Visible = Visible;
         }
 
 
@@ -547,7 +554,7 @@ namespace ZALTETRA.Config
                         {
                             GetParametr(i).ReadValue(Session, ConfigID, GroupID, i, cValueList, pProcessCallBack);
                             GetParametr(i).ValuesStateUpdated(ConfigID, GroupID, i, cValueList, pView);
-                            *((bool*)pView) = true;
+                            pView->Refresh = true;
                         }
                         else
                             GetParametr(i).WriteValue(Session, ConfigID, GroupID, i, cValueList, pProcessCallBack);

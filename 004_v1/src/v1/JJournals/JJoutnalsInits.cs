@@ -4,7 +4,7 @@ using ZALTETRA.Journal;
 
 namespace v1
 {
-    class JJournalsInits
+    partial class JJournalsInits
     {
 
 
@@ -20,7 +20,7 @@ namespace v1
         unsafe void SetDTEndToOneGetEventDesc(ZALTETRA.Journal.JournalEvent ev, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count)
         {
             DateTime dt = ev.GetDTEnd();
-            Tools.SetDateToBuffer(*((int*)pValue + 7), dt);
+            Tools.SetDateToBuffer((DATETIME*)pValue[1].VBuffer, dt);
         }
 
         unsafe void NullGetEventDesc(ZALTETRA.Journal.JournalEvent ev, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count)
@@ -32,7 +32,7 @@ namespace v1
         {
             byte* pData;
             int ce = ev.GetEvent_or_content();
-            pData = (byte*)*((int*)pValue + 7);
+            pData = (byte*)pValue[1].VBuffer;
             *pData = (byte)(ce & 0x1);
             *(pData+1) = (byte)((ce >> 1) & 0x1);
             
@@ -42,12 +42,12 @@ namespace v1
         {
             byte* pData;
             int ce = ev.GetEvent_or_content();
-            pData = (byte*)*((int*)pValue + 7);
+            pData = (byte*)pValue[1].VBuffer;
             *pData = (byte)(ce & 0x1);
             *(pData + 1) = (byte)((ce >> 1) & 0x1);
 
             DateTime dt = ev.GetDTEnd();
-            Tools.SetDateToBuffer(*((int*)pValue + 11), dt);
+            Tools.SetDateToBuffer((DATETIME*)pValue[2].VBuffer, dt);
 
 
         }

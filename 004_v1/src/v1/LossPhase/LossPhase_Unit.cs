@@ -1,7 +1,32 @@
 namespace v1
 {
-    class CLimitItem :ZALTETRA.Config.ConfigItem 
+    partial class CLimitItem :ZALTETRA.Config.ConfigItem 
     {
+        //Лимиты потребления и непревышения (элемент 3 конфигурации) в узле дерева parentId
+        public CLimitItem(int parentId)
+            : this(3, 1)
+        {
+            SetParentID(parentId);
+        }
+
+        //таблицы лимитов и группа доступа (пароли)
+        unsafe void InitLimit()
+        {
+            int checkEditorID = AddEditor(new ZALTETRA.Config.CheckEditor());
+            int powerEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 99.9999, "0.0000"));
+            int voltaEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 999.9, "0.0"));
+            int curreEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 99.999, "0.000"));
+            int timeEditorID = AddEditor(new ZALTETRA.Config.q(0, 99));
+            int judgingEditorID = AddEditor(new ZALTETRA.Config.q(0, 9999));
+            int idpasEditorID = AddEditor(new ZALTETRA.Config.ap(0, 16));
+            int pswEditorID = AddEditor(new ZALTETRA.Config.aw(6, 6));
+            AddPowLimitTable_Full(checkEditorID, powerEditorID, timeEditorID, judgingEditorID);
+            AddLossPhaseLimitTables(voltaEditorID, curreEditorID, judgingEditorID);
+            AddLossZeroTables(judgingEditorID, judgingEditorID);
+            AddCurreLimitTables(curreEditorID, judgingEditorID);
+            AddGroup(CreateACSESSGroup(idpasEditorID, pswEditorID));
+        }
+
         //Добавить таблицу максимальной мощности
         unsafe void AddPowLimitTable_Full(int LimEnabledEditor_ID, int P_LimEditorID,
             int Average_TimesEditorID, int Judging_Time_LimEditorID)

@@ -3,7 +3,7 @@ namespace v1
     using ZALTETRA;
     using ZALTETRA.Config;
 
-    internal partial class CReleItem : ConfigItem
+    internal unsafe partial class CReleItem : ConfigItem
     {
         public CReleItem(int idItem, byte sectionType)
         {
@@ -69,6 +69,23 @@ namespace v1
             par.OnRead += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.ReadValue);
             par.OnWrite += new ConfigParametr.ExecuteValueHandler(ParametrReleEvent.WriteValue);
             par.AddEditor(releOnUserEditorID);
+            gr.AddParametr(par);
+            this.AddGroup(gr);
+        }
+
+        //автовозврат реле: разрешение, задержка и число попыток - одним параметром
+        private void AddReleAutoRecoverGroup(int delayEditorID, int autoRecoverEditorID, int countEditorID)
+        {
+            ConfigGroup gr = new ConfigGroup(0x151c);
+            gr.AddValue(0x151c);
+            gr.AddValue(0xfb);
+            gr.AddValue(0xfb);
+            ConfigParametr par = new ConfigParametr(0x151c, (byte)2, -1);
+            par.OnRead += new ConfigParametr.ExecuteValueHandler(ParametrReleAutoRecover.ReadValue);
+            par.OnWrite += new ConfigParametr.ExecuteValueHandler(ParametrReleAutoRecover.WriteValue);
+            par.AddEditor(autoRecoverEditorID);
+            par.AddEditor(delayEditorID);
+            par.AddEditor(countEditorID);
             gr.AddParametr(par);
             this.AddGroup(gr);
         }

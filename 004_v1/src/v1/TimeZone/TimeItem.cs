@@ -5,7 +5,7 @@ namespace v1
     using ZALTETRA;
     using ZALTETRA.Config;
 
-    internal class CTimeItem : ConfigItem
+    internal unsafe class CTimeItem : ConfigItem
     {
         public CTimeItem(int idItem, byte sectionType)
         {

@@ -3,7 +3,7 @@ namespace v1
     using ZALTETRA;
     using ZALTETRA.Config;
 
-    internal class CRFItem : ConfigItem
+    internal unsafe class CRFItem : ConfigItem
     {
         public CRFItem(int idItem, byte sectionType)
         {

@@ -121,7 +121,12 @@ namespace AdminTools
         }
 
         /// <summary>Модули программы по типам</summary>
-        public static List<DLL_MODULE> DllModules = new List<DLL_MODULE> { new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() }, new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() } };
+        public static List<DLL_MODULE> DllModules = new List<DLL_MODULE>
+        {
+            new DLL_MODULE { DllType = 2, Name = global::DeviceModule.NAME, CaptionID = global::Module1.DLL_CAPTION_ID, Create = () => new global::DeviceModule() },
+            new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() },
+            new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() }
+        };
 
         /// <summary>Загруженные модули [тип, MAIN_DLL/ADD_DLL]</summary>
         public static LOADED_DLL[,] LoadedDll = new LOADED_DLL[6, 2];

@@ -205,6 +205,8 @@ namespace AdminTools
             public UInt16 Min;
             public UInt16 Sec;
             public UInt16 MSec;
+            //имя поля, которое использует модуль устройства
+            public UInt16 Minute { get { return Min; } set { Min = value; } }
         }
         public struct DATETIME_EX
         {
@@ -290,6 +292,15 @@ namespace AdminTools
             public UInt32 VSize;
             public byte State;
             public IntPtr VBuffer;
+            //имена полей, которые использует модуль устройства
+            public int ConfigID { get { return ID; } set { ID = value; } }
+            public int DataID { get { return ID; } set { ID = value; } }
+            public int SourceID { get { return ID; } set { ID = value; } }
+            public int index { get { return GroupID; } set { GroupID = value; } }
+            //признак "значение уже прочитано" (State = 1)
+            public byte SelectedIndex { get { return State; } set { State = value; } }
+            public byte IsRead { get { return State; } set { State = value; } }
+            public sbyte m_Disable { get { return (sbyte)State; } set { State = (byte)value; } }
         }
 
         //Описание данных для ввода
@@ -300,6 +311,11 @@ namespace AdminTools
             public IntPtr MinLimit;
             public IntPtr MaxLimit;
             public int ItemCount;
+            //имена полей, которые использует модуль устройства
+            public byte Type { get { return EditorType; } set { EditorType = value; } }
+            public sbyte access { get { return (sbyte)EditorType; } set { EditorType = (byte)value; } }
+            public int count { get { return ItemCount; } set { ItemCount = value; } }
+            public int Count { get { return ItemCount; } set { ItemCount = value; } }
         };
         public struct EDITOR_ITEM_DESC
         {
@@ -311,6 +327,11 @@ namespace AdminTools
             public byte ViewerType;
             public IntPtr Format;
             public int ItemCount;
+            //имена полей, которые использует модуль устройства
+            public byte Type { get { return ViewerType; } set { ViewerType = value; } }
+            public sbyte type { get { return (sbyte)ViewerType; } set { ViewerType = (byte)value; } }
+            public int Count { get { return ItemCount; } set { ItemCount = value; } }
+            public int count { get { return ItemCount; } set { ItemCount = value; } }
         };
 
         //Описание группы состояния
@@ -407,6 +428,9 @@ namespace AdminTools
             public int State;
             public double Value;
             public DATETIME DT;
+            //имена полей, которые использует модуль устройства
+            public int state { get { return State; } set { State = value; } }
+            public double Data { get { return Value; } set { Value = value; } }
         }
         //структура для работы с инетрвалом запросов
         public struct REQ_DATA_EX
@@ -521,6 +545,38 @@ namespace AdminTools
             public byte DSeason;
             public int State;
             public double Value;
+        }
+
+        //Описание группы и параметра для Device*40 (+ видимость)
+        public struct GROUP_DESC40
+        {
+            public int CaptionID;
+            public int ParameterCount;
+            public int ValueCount;
+            public bool Visible;
+        }
+        public struct PARAMETER_DESC40
+        {
+            public int CaptionID;
+            public byte ParamType;
+            public byte Visible;
+        }
+        //Признак обновления отображения (Device*40)
+        public struct REFRESH_VIEW
+        {
+            public bool Refresh;
+        }
+        //структура для работы с данными (Device*40): REQ_DATA + индекс записи и признак старых данных
+        public struct DATA40
+        {
+            public int DataID;
+            public int MCID;
+            public int TariffID;
+            public int State;
+            public double Value;
+            public DATETIME DT;
+            public uint Index;
+            public bool OldDataFl;
         }
         #endregion
 

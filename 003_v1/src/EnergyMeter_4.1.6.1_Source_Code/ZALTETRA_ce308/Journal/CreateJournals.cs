@@ -5,7 +5,7 @@ namespace v1
 	using ZALTETRA;
 	using ZALTETRA.Journal;
 
-	internal class JJournalsInits
+	internal partial class JJournalsInits
 {
 		public static JJournal CreateJournalElPl(int idItem)
 		{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZALTETRA.State;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 
 namespace v0
 {
@@ -102,10 +102,34 @@ namespace v0
                 {
                     STATE_VALUE* sv = ZALTETRA.State.StateSection.GetValue(values[1]);
                     dll.Read("SNUMB()");
-                    ZALTETRA.Tools.StrToWchar(dll.valuesArr[0], (Int32)(((STATE_FIXED_VALUE*)sv)->FixedValuePointer));
+                    ZALTETRA.Tools.StrToWchar(dll.valuesArr[0], sv->VBuffer);
                     sv->IsRead = 1;
                 }
             }
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetPeredEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetDatemEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetDatedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
         }
     }
 }

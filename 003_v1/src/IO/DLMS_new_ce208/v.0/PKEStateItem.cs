@@ -36,5 +36,11 @@ namespace v0
         {
             return new aj(0, 20);
         }
+
+        //чтение значений группы состояния - задача чтения состояния
+        private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -1,10 +1,10 @@
 using System;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 
 namespace v1
 {
-    partial class CLimZoneItem_ : ConfigItem
+    unsafe partial class CLimZoneItem_ : ConfigItem
     {
         Int32 groupID;
 

@@ -3,7 +3,7 @@ namespace ZALTETRA.Config
 	using System;
 	using ce308.MeteringDevice.Config;
 	using ce308;
-	using ce308.Prot;
+	using static ce308.Prot;
 
 	unsafe class ATT : ConfigEditor
 	{
@@ -12,10 +12,22 @@ namespace ZALTETRA.Config
 		Int64 maxLimit;
 		string format;
 
+		public ATT(Int64 minLimit, Int64 maxLimit)
+		{
+			this.minLimit = minLimit;
+			this.maxLimit = maxLimit;
+			format = "";
+		}
+
+		public override void GetEditorDesc(EDITOR_DESC* pDesc)
+		{
+			SetEditorDesc(pDesc, 5, minLimit.ToString(), maxLimit.ToString(), format, 0);
+		}
+
 		public override void GetViewerDesc(VIEWER_DESC* pDesc)
 		{
-			*(VIEWER_DESC_TYPE*)pDesc = VIEWER_DESC_TYPE.GetValue;
-			pDesc->GetValue.MaxBuffSize = 0;
+			pDesc->ViewerType = (byte)VIEWER_DESC_TYPE.GetValue;
+			pDesc->ItemCount = 0;
 		}
 
 	}

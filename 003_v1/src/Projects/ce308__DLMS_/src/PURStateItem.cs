@@ -6,7 +6,7 @@ namespace v0
 	using ZALTETRA.Device;
 	using System.Windows.Forms;
 
-	partial class PURStateItem
+	unsafe partial class PURStateItem
 	{
 		public static StateItem GetPURStateItem(int idItem)
 		{
@@ -29,6 +29,12 @@ namespace v0
 			curEndTime.AddViewer(0);
 			purItem.AddGroup(purGroup);
 			return purItem;
+		}
+
+		//чтение значений группы состояния - задача чтения состояния
+		private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		{
+			throw new System.NotImplementedException();
 		}
 	}
 }

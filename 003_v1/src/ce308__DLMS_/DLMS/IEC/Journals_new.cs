@@ -17,6 +17,20 @@ namespace v2
 
         protected int codeCaption;
 
+        public Journal_IEC()
+        {
+        }
+
+        public Journal_IEC(int CaptionID, int SourceID, string obis, int valCnt, int codeCaption)
+        {
+            this.Init(CaptionID, SourceID);
+            this.list = new JournalEventList();
+            this.list.ClearList();
+            this.obis = obis;
+            this.valCnt = valCnt;
+            this.codeCaption = codeCaption;
+        }
+
         /// <summary>
         /// определяет содержимое окошка журнала Комментарии
         /// </summary>
@@ -25,7 +39,7 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            Tools.StrToWchar((Service.GetCaption(codeCaption)), *(int*)((byte*)pValue + 12));
+            Tools.StrToWchar((Service.GetCaption(codeCaption)), pValue->VBuffer);
         }
 
         public override unsafe void GetJournalEventCode(Int32 EventID, DATETIME* pEventDT, Int64* pCode)
@@ -65,7 +79,7 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            Tools.StrToWchar(((sbyte)(ev.Gethex8())).ToString(), *(int*)((byte*)pValue + 12));
+            Tools.StrToWchar(((sbyte)(ev.Gethex8())).ToString(), pValue->VBuffer);
         }
     }
 
@@ -98,8 +112,8 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            byte* buf = (byte*)(*(int*)((byte*)pValue + 12));
-            Tools.IntToBin((int)ev.Gethex8(), buf, *(int*)((byte*)pValue + 8));
+            byte* buf = (byte*)(pValue->VBuffer);
+            Tools.IntToBin((uint)ev.Gethex8(), buf, (int)pValue->VSize);
         }
     }
 
@@ -173,10 +187,10 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            byte* buf1 = (byte*)(*(int*)((byte*)pValue + 12));
-            byte* buf0 = (byte*)(*(int*)((byte*)pValue + 28));
-            Tools.IntToBin((int)(ev.Gethex8() & 0xff), buf1, 8);
-            Tools.IntToBin((int)(ev.Gethex8() >> 8 & 0xff), buf0, 8);
+            byte* buf1 = (byte*)(pValue->VBuffer);
+            byte* buf0 = (byte*)(pValue[1].VBuffer);
+            Tools.IntToBin((uint)(ev.Gethex8() & 0xff), buf1, 8);
+            Tools.IntToBin((uint)(ev.Gethex8() >> 8 & 0xff), buf0, 8);
         }
     }
 
@@ -208,8 +222,8 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            byte* buf = (byte*)(*(int*)((byte*)pValue + 12));
-            Tools.IntToBin((int)ev.Gethex8(), buf, *(int*)((byte*)pValue + 8));
+            byte* buf = (byte*)(pValue->VBuffer);
+            Tools.IntToBin((uint)ev.Gethex8(), buf, (int)pValue->VSize);
         }
     }
 
@@ -241,8 +255,8 @@ namespace v2
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            byte* buf = (byte*)(*(int*)((byte*)pValue + 12));
-            Tools.IntToBin((int)ev.Gethex8(), buf, 3);
+            byte* buf = (byte*)(pValue->VBuffer);
+            Tools.IntToBin((uint)ev.Gethex8(), buf, 3);
             byte v = (byte)((ev.Gethex8() == 0) ? 1 : 0);
             *(byte*)(buf + 3) = v;
         }

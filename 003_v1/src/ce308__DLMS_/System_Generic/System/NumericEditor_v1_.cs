@@ -13,10 +13,22 @@ namespace ZALTETRA.Config
         Int64 maxLimit;
         string format;
 
+        public LevelNumericEditor(Int64 minLimit, Int64 maxLimit)
+        {
+            this.minLimit = minLimit;
+            this.maxLimit = maxLimit;
+            format = "";
+        }
+
+        unsafe public override void GetEditorDesc(EDITOR_DESC* pDesc)
+        {
+            SetEditorDesc(pDesc, 5, minLimit.ToString(), maxLimit.ToString(), format, 0);
+        }
+
         unsafe public override void GetViewerDesc(VIEWER_DESC* pDesc)
         {
-            pDesc->flags = (sbyte)2;
-            pDesc->valuesCount = 0;
+            pDesc->ViewerType = (byte)2;
+            pDesc->ItemCount = 0;
         }
 
     }

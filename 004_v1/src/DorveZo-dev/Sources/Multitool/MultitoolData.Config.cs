@@ -194,7 +194,7 @@ namespace ZALTETRA.Config
         }
     }
 
-    class ConfigSection : Section
+    partial class ConfigSection : Section
     {
         private Dictionary<string, IntPtr> cValueList;
         
@@ -360,7 +360,7 @@ namespace ZALTETRA.Config
                     IntPtr pv = new IntPtr(v);
                     string myKey = MakeKeyValue((int)v->ConfigID, (int)v->GroupID, (int)v->ParameterID, (int)v->ValueID);
                     cValueList.Add(myKey, pv);
-                    tv += 32;
+                    tv += sizeof(VALUE);
                 }
             }
         }

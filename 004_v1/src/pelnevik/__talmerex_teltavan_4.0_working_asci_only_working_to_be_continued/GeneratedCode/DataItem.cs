@@ -39,6 +39,11 @@ namespace ZALTETRA.Data
 			this.Init(ID, CaptionID, Visible, ParentID, ItemType, sectionType);
 		}
 
+		public DataItem(int ID, int CaptionID, bool Visible)
+		{
+			this.Init(ID, CaptionID, Visible);
+		}
+
 		public void AddMC(DataMC mc)
 		{
 			mc.MCID = this.MCList.Count;
@@ -135,13 +140,13 @@ namespace ZALTETRA.Data
 
 		public unsafe void GetDataDesc(DATA_DESC* pDesc)
 		{
-			*((int*)pDesc) = this.MCList.Count;
-			*(int*)((byte*)pDesc + 4) = this.TarifsList.Count;
+			pDesc->MCCount = this.MCList.Count;
+			pDesc->TariffCount = this.TarifsList.Count;
 			int variablePeriod = ((!this.isFixedPeriod) ? 1 : 0);
-			*((sbyte*)pDesc + 8) = (sbyte)variablePeriod;
-			*((byte*)pDesc + 9) = this.ValueType;
-			*((byte*)pDesc + 10) = this.PeriodType;
-			*(ushort*)((byte*)pDesc + 12) = this.PeriodCount;
+			pDesc->EditType = (byte)variablePeriod;
+			pDesc->ValType = this.ValueType;
+			pDesc->PeriodType = this.PeriodType;
+			pDesc->PeriodCount = this.PeriodCount;
 		}
 
 		public unsafe void GetDataInfo(SESSION Session, DATA_INFO* pDataInfo, uint Count, bool* IsOpenSes)
@@ -153,7 +158,7 @@ namespace ZALTETRA.Data
 			}
 			while (true)
 			{
-				if (*(int*)(pDataInfo + index) == this.ItemID)
+				if (pDataInfo[index].DataID == this.ItemID)
 				{
 					break;
 				}
@@ -166,9 +171,9 @@ namespace ZALTETRA.Data
 			DATA_INFO* info = pDataInfo + index;
 			if (this.isFixedPeriod)
 			{
-				*((byte*)info + 4) = this.ValueType;
-				*((byte*)info + 5) = this.PeriodType;
-				*(ushort*)((byte*)info + 6) = this.PeriodCount;
+				info->ValType = this.ValueType;
+				info->PeriodType = this.PeriodType;
+				info->PeriodCount = this.PeriodCount;
 				return;
 			}
 			this.raise_OnGetDataInfo(Session, info, IsOpenSes);
@@ -185,8 +190,8 @@ namespace ZALTETRA.Data
 
 		public unsafe void GetMCDesc(int Index, MC_DESC* pDesc)
 		{
-			*((int*)pDesc) = this.MCList[Index].GetCaptionID();
-			*(int*)((byte*)pDesc + 4) = this.MCList[Index].MCID;
+			pDesc->CaptionID = this.MCList[Index].GetCaptionID();
+			pDesc->MCID = this.MCList[Index].MCID;
 		}
 
 		public unsafe void GetMCInfo(SESSION Session, List<IntPtr> mcInfos, void* pProcessCallBack, bool* isOpenSes)
@@ -194,14 +199,14 @@ namespace ZALTETRA.Data
 			for (int index = 0; index < mcInfos.Count; index++)
 			{
 				MC_INFO* mcInfo = (MC_INFO*)mcInfos[index].ToPointer();
-				this.MCList[*(int*)((byte*)mcInfo + 4)].GetMCInfo(Session, isOpenSes, mcInfo);
+				this.MCList[mcInfo->MCID].GetMCInfo(Session, isOpenSes, mcInfo);
 			}
 		}
 
 		public unsafe void GetTariffDesc(int Index, TARIFF_DESC* pDesc)
 		{
-			*((int*)pDesc + 1) = Index;
-			*(int*)pDesc = this.TarifsList[Index];
+			pDesc->TariffID = Index;
+			pDesc->CaptionID = this.TarifsList[Index];
 		}
 
 		public void InitDataItem(bool isFixedPeriod, bool readByMC, sbyte ValueType, byte PeriodType, ushort PeriodCount)

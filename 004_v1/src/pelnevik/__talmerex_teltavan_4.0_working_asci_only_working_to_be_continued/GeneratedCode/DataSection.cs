@@ -22,7 +22,7 @@ namespace ZALTETRA.Data
 				DATA* entry = pData;
 				for (uint i = Count; i > 0; i = i - 1)
 				{
-					if (*(int*)entry == base.itemsList[index].ItemID)
+					if (entry->DataID == base.itemsList[index].ItemID)
 					{
 						cDatas.Add(new CData(entry));
 					}
@@ -44,7 +44,7 @@ namespace ZALTETRA.Data
 				DATA40* entry = pData;
 				for (uint i = Count; i > 0; i = i - 1)
 				{
-					if (*(int*)entry == base.itemsList[index].ItemID)
+					if (entry->DataID == base.itemsList[index].ItemID)
 					{
 						cData40s.Add(new CData40(entry));
 					}
@@ -89,7 +89,7 @@ namespace ZALTETRA.Data
 				MC_INFO* entry = pMCInfo;
 				for (uint i = Count; i > 0; i = i - 1)
 				{
-					if (*(int*)entry == itemID)
+					if (entry->DataID == itemID)
 					{
 						intPtrs.Add(new IntPtr(entry));
 					}

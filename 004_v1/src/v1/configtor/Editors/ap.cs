@@ -9,6 +9,18 @@ namespace ZALTETRA.Config
 		long maxLimit;
 		string format;
 
+		public ap(int minLimit, int maxLimit)
+		{
+			this.minLimit = minLimit;
+			this.maxLimit = maxLimit;
+			format = "";
+		}
+
+		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
+		{
+			SetEditorDesc(pDesc, 7, minLimit.ToString(), maxLimit.ToString(), format, 0);
+		}
+
 		#region ConfigEditor Members
 
 		public override unsafe void GetViewerDesc(VIEWER_DESC *pDesc)

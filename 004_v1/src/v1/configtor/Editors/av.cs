@@ -6,7 +6,7 @@ namespace ZALTETRA.Config
 {
 	class av : ConfigEditor
 	{
-		List<aq> items;
+		List<aq> items = new List<aq>();
 
 		public void AddItem(int captionID, long value)
 		{
@@ -19,6 +19,10 @@ namespace ZALTETRA.Config
 			pDesc->count = items.Count;
 		}
 
+		public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)
+		{
+			SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString());
+		}
 		public override unsafe void GetViewerDesc(VIEWER_DESC *pDesc)
 		{
 			pDesc->type = 4 /* TYPE_COMBO */;

@@ -28,12 +28,12 @@ namespace v2
             string codeStr = code < 126
                 ? $"{code}. {Service.GetCaption((int)code + 8749)}"
                 : $"{code}. ";
-            Tools.StrToWchar(codeStr, *(int*)((byte*)pValue + 12));
+            Tools.StrToWchar(codeStr, pValue->VBuffer);
 
             void Set(int captionId, string resultData)
             {
-                Tools.StrToWchar(Service.GetCaption(captionId), *(int*)((byte*)pValue + 28));
-                Tools.StrToWchar(resultData, *(int*)((byte*)pValue + 44));
+                Tools.StrToWchar(Service.GetCaption(captionId), pValue[1].VBuffer);
+                Tools.StrToWchar(resultData, pValue[2].VBuffer);
             }
 
             switch (code)

@@ -1,12 +1,12 @@
 using System;
 using ZALTETRA.Config;
 using ZALTETRA;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 
 namespace v1
 {
-    class CActiveItem : ConfigItem
+    unsafe class CActiveItem : ConfigItem
     {
         private Int32 groupID;
 

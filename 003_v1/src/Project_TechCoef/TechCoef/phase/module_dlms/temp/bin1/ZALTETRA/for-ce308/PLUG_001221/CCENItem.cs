@@ -1,11 +1,11 @@
 using System;
 using ZALTETRA.Config;
 using ZALTETRA;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
-    class CCENItem : ConfigItem
+    unsafe class CCENItem : ConfigItem
     {
         private Int32 groupId;
         public CCENItem(Int32 idItem, Int32 group)

@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using ZALTETRA;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
-    partial class CControlItem : ConfigItem
+    unsafe partial class CControlItem : ConfigItem
     {
         private Int32 group;
         
@@ -175,6 +176,65 @@ namespace v1
             }
             return group;
         }
+
+        //редакторы групп - те же, что у CControlGenItem (режимы энергии), CCENItem (CTE, CEN) и CEnLimItem (LEN)
+        void InitBuff()
+        {
+            Int32 eBILNG_ID = AddEditor(new q(1, 28));
+            Int32 eTAVER_ID = AddEditor(new q(1, 60));
+            MIntItems eDateTimeType = new MIntItems();
+            eDateTimeType.AddItem(4262, 0);
+            eDateTimeType.AddItem(4261, 1);
+            Int32 eCheck_ID = AddEditor(eDateTimeType);
+            MIntItems eCurWinter = new MIntItems();
+            eCurWinter.AddItem(4560, 0);
+            eCurWinter.AddItem(4561, 1);
+            Int32 eModeEnergy_ID = AddEditor(eCurWinter);
+            MIntItems eValueCalcClock = new MIntItems();
+            for (int i = 0; i < 11; i++)
+                eValueCalcClock.AddItem(3052 + i, i);
+            Int32 eHeapEnergy_ID = AddEditor(eValueCalcClock);
+            Int32 eCTE_ID = AddEditor(new al(0.0, 1000000, "F3"));
+            Int32 eCEN_ID = AddEditor(new al(0.0, 10000000.0, "F2"));
+            Int32 eLEN_ID = AddEditor(new MDouble(0, 9999.999, "F3"));
+
+            AddGroup(CreateGroupBILNG(eBILNG_ID));
+            AddGroup(CreateGroupTAVER(eTAVER_ID));
+            AddGroup(CreategroupMDENR(eCheck_ID, eModeEnergy_ID, eHeapEnergy_ID));
+            AddGroup(CreateGroupCTE(eCTE_ID));
+            AddGroup(CreateGroupCEN(eCEN_ID));
+            AddGroup(CreateGroupLEN(eLEN_ID));
+        }
    }
 
+    //расчётный день "BILNG(idx)"
+    class CBILNGParametr
+    {
+        public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<string> str_to_read = new List<string>();
+            if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 1)
+                return str_to_read; //параметр уже читали
+            if (sender.paramIndex0 < 0)
+                str_to_read.Add(String.Format("{0}()", sender.paramName));
+            else
+                str_to_read.Add(String.Format("{0}({1})", sender.paramName, sender.paramIndex0));
+            return str_to_read;
+        }
+
+        public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+    }
 }

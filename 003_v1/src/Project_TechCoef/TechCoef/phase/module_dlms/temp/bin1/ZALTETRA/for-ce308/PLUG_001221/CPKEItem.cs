@@ -1,13 +1,13 @@
 using System;
 using ZALTETRA.Config;
 using ZALTETRA;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 
 
 namespace v1
 {
-    class CPKEItem : ConfigItem
+    unsafe class CPKEItem : ConfigItem
     {
         private Int32 group;
         public CPKEItem(Int32 idItem, Int32 group)

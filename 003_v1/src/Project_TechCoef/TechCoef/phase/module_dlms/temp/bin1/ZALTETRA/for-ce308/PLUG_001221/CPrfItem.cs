@@ -1,11 +1,11 @@
 using System;
 using ZALTETRA.Config;
 using ZALTETRA;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
-    partial class CPrfItem : ConfigItem
+    unsafe partial class CPrfItem : ConfigItem
     {
         private Int32 group;
         public CPrfItem(Int32 idItem, Int32 group)

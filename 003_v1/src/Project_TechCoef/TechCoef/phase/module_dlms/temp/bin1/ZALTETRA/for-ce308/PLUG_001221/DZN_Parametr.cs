@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
@@ -12,8 +12,8 @@ namespace v1
 
             List<string> list = new List<string>();
 
-            IntPtr pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if ((*(Byte*)(pParameter + 24)) == 1)
+            VALUE* pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (pParameter->State == 1)
             { return list; }
             
             Int32 index = sender.paramIndex0;
@@ -33,5 +33,21 @@ namespace v1
             return list;
         }
 
+        public unsafe static void BeforWriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZALTETRA.Config;
 using ZALTETRA;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
@@ -13,8 +13,8 @@ namespace v1
 
             List<string> strList = new List<string>();
 
-            IntPtr pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if ((*(Byte*)(pParameter + 24)) == 1)
+            VALUE* pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (pParameter->State == 1)
             { return strList; }
 
             Int32 index = sender.paramIndex0;
@@ -31,5 +31,18 @@ namespace v1
         }
 
         
+
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALTETRA.Config;
-using ce308.Prot;
+using static ce308.Prot;
 using System.Windows.Forms;
 namespace v1
 {
@@ -13,8 +13,8 @@ namespace v1
 
             List<string> list = new List<string>();
 
-            IntPtr pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if ((*(Byte*)(pParameter + 24)) == 1)
+            VALUE* pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (pParameter->State == 1)
             { return list; }
             list.Add(String.Format("{0}()", sender.paramName));
 
@@ -25,8 +25,8 @@ namespace v1
         unsafe public static void SetReadValue(ConfigParametr sender, SESSION Session, Int32 ConfigID, Int32 GroupID, Int32 ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
          
-            IntPtr pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if ((*(Byte*)(pParameter + 24)) == 1)
+            VALUE* pParameter = ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (pParameter->State == 1)
             { return; }
 
              String[] des = null;
@@ -37,5 +37,19 @@ namespace v1
             }
         }
 
+        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+        }
+
+        //прочитанное значение в ячейку - задача чтения параметров
+        unsafe static void AddReadValue(String val, ConfigParametr sender, SESSION Session, Int32 ConfigID, Int32 GroupID, Int32 ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Глобальные функции модуля (в C++/CLI - функции &lt;Module&gt;): выделение памяти new/delete,
+/// освобождение библиотеки, признак отмены чтения состояния.
+/// </summary>
+internal partial class Module1
+{
+    //признак отмены чтения состояния (сбрасывается в начале StateSection.GetStateValue)
+    internal static bool IsCanceledStateRead;
+
+    //operator new: неуправляемый буфер, заполненный нулями
+    internal static unsafe byte* @new(int size)
+    {
+        byte* p = (byte*)Marshal.AllocHGlobal(size).ToPointer();
+        for (int i = 0; i < size; i++)
+            p[i] = 0;
+        return p;
+    }
+
+    //operator delete
+    internal static unsafe void delete(void* p)
+    {
+        if (p != null)
+            Marshal.FreeHGlobal(new IntPtr(p));
+    }
+
+    //протокол и канал связи теперь управляемые объекты: освобождать нечего
+    internal static int FreeLibrary(int hModule)
+    {
+        return 1;
+    }
+}
