@@ -12,9 +12,11 @@ namespace AdminTools.Tests
         public static void Answer(Action<Form> Act)
         {
             Timer t = new Timer { Interval = 100 };
+            int Ticks = 0;
             t.Tick += (s, e) =>
             {
                 Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
+                if (++Ticks > 50) t.Stop();   // диалог не появился: таймер не достаётся следующему тесту
                 if (f == null) return;
                 t.Stop();
                 Act(f);

@@ -92,6 +92,7 @@ namespace AdminTools
                 Language.DropDownItems.Add(new ToolStripMenuItem(Lang.Description, null, (s, e) => ChangeLanguage(ID)) { Checked = ID == cLanguage.LanguageID });
             }
             msMain.Items.Add(new ToolStripMenuItem(cConst.ITM_SERVICE_CAP, null, Language,
+                Item(cConst.EXCHANGE_MONITOR_CAP, (s, e) => new frmMonitor().Show(this)),
                 new ToolStripSeparator(), Item(cConst.ITM_EXIT_CAP, (s, e) => Close())));
 
             msMain.Items.Add(new ToolStripMenuItem(cConst.ITM_DIRECTORY_CAP, null,
