@@ -92,6 +92,8 @@ namespace AdminTools
                 Language.DropDownItems.Add(new ToolStripMenuItem(Lang.Description, null, (s, e) => ChangeLanguage(ID)) { Checked = ID == cLanguage.LanguageID });
             }
             msMain.Items.Add(new ToolStripMenuItem(cConst.ITM_SERVICE_CAP, null, Language,
+                Item(cConst.TASK_LIST_CAPTION, (s, e) => { using (frmTask Dialog = new frmTask(this)) Dialog.ShowDialog(this); }),
+                Item(cConst.ITM_REPORT_CAP, (s, e) => { using (frmReport Dialog = new frmReport()) Dialog.ShowDialog(this); FillNetwork(); }),
                 Item(cConst.EXCHANGE_MONITOR_CAP, (s, e) => new frmMonitor().Show(this)),
                 new ToolStripSeparator(), Item(cConst.ITM_EXIT_CAP, (s, e) => Close())));
 
