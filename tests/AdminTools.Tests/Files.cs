@@ -52,6 +52,7 @@ namespace AdminTools.Tests
         public void TaskIsListedAndLoadedBackFromItsFile()
         {
             Fresh.Start();
+            cTask.LoadTaskListFromFiles("ce308");
             Assert.True(cTask.AddNewTask("ce308", "Опрос"));
             cTask.ActiveTask.Desc.Description = "Ежедневный опрос";
             cTask.ActiveTask.Desc.PeriodCount = 15;
