@@ -63,14 +63,23 @@ internal partial class ReadDataPaver
         pDesc->PQMSU = 10;
     }
 
-    //чтение средних мощностей - задача чтения данных
+    //чтение средней мощности за последний период усреднения TAVER: POVEP
     private unsafe void GetPOVEPData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        var vals = ReadDataTools.ReadValues(Session, "POVEP()");
+        if (vals.Length == 0)
+            return;
+        foreach (var data in datas)
+        {
+            data.Value = Tools.ToDouble(vals[0]);
+            data.State = 0;
+        }
     }
 
+    //записи DATA40 начинаются полями DATA: читаются как DATA
     private unsafe void GetPAVERData40(SESSION Session, System.Collections.Generic.List<CData40> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        GetPOVEPData(Session, datas.ConvertAll(d => new CData((DATA*)d.pdata)), pProcessCallBack, IsOpenSes);
     }
 }

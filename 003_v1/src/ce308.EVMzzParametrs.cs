@@ -31,15 +31,35 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* flags = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            VALUE* time = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+            VALUE* time1 = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 2);
+            if (flags == null || time == null || time1 == null)
+                return;
+            long x = (ConfigValue.GetFlags(flags) & 0x1FF) | ((ConfigValue.GetLong(time) & 0xFF) << 16) | ((ConfigValue.GetLong(time1) & 0xFF) << 24);
+            if (ConfigValue.WriteAt(sender.paramName, 0, old => ConfigValue.LikeHex(old, x)))
+                flags->State = time->State = time1->State = 1;
+        }
+
+        //EVMnn: флажки событий - биты 0..8, время - байт 2, время 1 - байт 3 (число шестнадцатеричное)
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            if (values == null)
+                return;
+            long x = ConfigValue.Hex(values[0]);
+            ConfigValue.SetFlags(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), x & 0x1FF);
+            ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1), (x >> 16) & 0xFF);
+            ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 2), (x >> 24) & 0xFF);
         }
     }
 }

@@ -35,11 +35,35 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                return;
+            string[] values = ConfigValue.Read(sender.paramName + "()");
+            if (values == null)
+                return;
+            long x = ConfigValue.Hex(values[0]);
+            for (int i = 0; i < 2; i++)
+                ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, i), (x >> Bit(sender, i)) & 1);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v0 = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            VALUE* v1 = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+            if (v0 == null || v1 == null)
+                return;
+            if (ConfigValue.WriteAt(sender.paramName, 0, old =>
+                {
+                    long x = old == null ? 0 : ConfigValue.Hex(old);
+                    x &= ~((1L << Bit(sender, 0)) | (1L << Bit(sender, 1)));
+                    x |= ((ConfigValue.GetLong(v0) & 1) << Bit(sender, 0)) | ((ConfigValue.GetLong(v1) & 1) << Bit(sender, 1));
+                    return ConfigValue.LikeHex(old, x);
+                }))
+                v0->State = v1->State = 1;
+        }
+
+        //бит значения i (0 - начало, 1 - окончание события) для реле paramIndex3 в слове EVMnn
+        static int Bit(ConfigParametr sender, int i)
+        {
+            return 9 + 2 * Math.Max(sender.paramIndex3, 0) + i;
         }
     }
 }

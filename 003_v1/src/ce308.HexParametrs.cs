@@ -23,22 +23,34 @@ namespace v1
 
         public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValue(ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
 
         public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ConfigValue.WriteAt(sender.paramName, 0, old => ConfigValue.LikeHex(old, ConfigValue.GetLong(v))))
+                v->State = 1;
         }
 
         public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValue(ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
         }
 
         public unsafe static void SetReadValueTAVER(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            SetReadValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+    
+        //значение счётчика - шестнадцатеричное число
+        unsafe static void SetValue(string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            long x;
+            if (values != null && long.TryParse(values[0], System.Globalization.NumberStyles.HexNumber, null, out x))
+                ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), x);
         }
     }
 }

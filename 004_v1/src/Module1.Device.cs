@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using ZALTETRA;
 
@@ -132,8 +133,232 @@ internal partial class Module1
 
     internal static unsafe int GetInformation(SESSION Session, INFO_DESC* pInfo, uint Count, ptrProcessCallBack fProcessCallBack)
     {
-        v1.Sections.InfoSectionv1.iSection.GetInformation(Session, pInfo, Count, CallBack(fProcessCallBack));
+        try { v1.Sections.InfoSectionv1.iSection.GetInformation(Session, pInfo, Count, CallBack(fProcessCallBack)); }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
         return ERROR_OK;
+    }
+    #endregion
+
+    #region Поиск, сеанс, дата и время (ошибка обмена - код хоста; ERR_DEVICE - исключение с текстом ошибки)
+    private static ce308.Protocol Prot { get { return ce308.Prot.dll; } }
+
+    //строка в буфер вызывающего (не более Length символов с нулём)
+    private static unsafe void WriteString(IntPtr pBuffer, string Text, int Length)
+    {
+        Tools.StrToWchar(Text.Length < Length ? Text : Text.Substring(0, Length - 1), pBuffer);
+    }
+
+    //заводской номер счётчика открытой сессии: SNUMB (DL/T 645 - адрес счётчика)
+    internal static string SerialNumber()
+    {
+        if (Prot.IsDLT)
+            return Prot.GetCEAddress();
+        Prot.Read("SNUMB()");
+        return Prot.valuesArr.Count > 0 ? Prot.valuesArr[0] : "";
+    }
+
+    //описание версии устройства (DeviceDllList[].Device[].Desc) и номер; модель не этого модуля - устройство не найдено
+    private static unsafe void FillDeviceInformation(DEVICE_INFORMATION* pInfo)
+    {
+        if (Prot.Model == "" || DEVICE_DESCRIPTION.IndexOf(Prot.Model, StringComparison.OrdinalIgnoreCase) < 0)
+            throw new ce308.ProtocolException(ERR_NO_DEVICE);
+        WriteString(pInfo->Description, DEVICE_DESCRIPTION, AdminTools.cConst.MAX_STRING.Length);
+        WriteString(pInfo->SerialNumber, SerialNumber(), AdminTools.cConst.MAX_STRING.Length);
+    }
+
+    private static DateTime ParseDT(string Value, string Format)
+    {
+        DateTime dt;
+        if (!DateTime.TryParseExact(Value, Format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+            throw new ce308.ProtocolException(ERR_EXCHANGE);
+        return dt;
+    }
+
+    //часы счётчика: IEC 61107 - DATE_ (нн.дд.мм.гг) и TIME_ (чч:мм:сс), DL/T 645 - 04.00.01.01 (ГГММДДнн) и 04.00.01.02 (ччммсс)
+    private static DateTime ReadClock()
+    {
+        if (Prot.IsDLT)
+        {
+            Prot.Read("04.00.01.01");
+            string date = Prot.valuesArr[0];
+            Prot.Read("04.00.01.02");
+            return ParseDT(date.Substring(0, Math.Min(6, date.Length)) + Prot.valuesArr[0], "yyMMddHHmmss");
+        }
+        Prot.Read("DATE_()");
+        string d = Prot.valuesArr.Count > 0 ? Prot.valuesArr[0] : "";
+        Prot.Read("TIME_()");
+        return ParseDT(d.Substring(Math.Max(0, d.Length - 8)) + " " + (Prot.valuesArr.Count > 0 ? Prot.valuesArr[0] : ""), "dd.MM.yy HH:mm:ss");
+    }
+
+    //запись часов: дата (withDate) и время
+    private static void WriteClock(DateTime dt, bool withDate)
+    {
+        string ww = ((int)dt.DayOfWeek).ToString("00");
+        if (Prot.IsDLT)
+        {
+            if (withDate)
+                Prot.Write("04.00.01.01(" + dt.ToString("yyMMdd", CultureInfo.InvariantCulture) + ww + ")");
+            Prot.Write("04.00.01.02(" + dt.ToString("HHmmss", CultureInfo.InvariantCulture) + ")");
+            return;
+        }
+        if (withDate)
+            Prot.Write("DATE_(" + ww + "." + dt.ToString("dd.MM.yy", CultureInfo.InvariantCulture) + ")");
+        Prot.Write("TIME_(" + dt.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + ")");
+    }
+
+    //переход лето/зима: IEC 61107 - даты TSUWI, DL/T 645 - правила 04.00.05.B0/B1 (ГГ ММ неделя день_недели чч мм, как их читает
+    //CTimeItem); 2 - переход по датам, 0 - без перехода; Summer - летнее время
+    private static byte ReadDst(DateTime Local, out bool Summer)
+    {
+        DateTime start, end;
+        Summer = false;
+        if (Prot.IsDLT)
+        {
+            Prot.Read("04.00.05.B0");
+            start = DltRule(Local.Year, Prot.valuesArr[0]);
+            Prot.Read("04.00.05.B1");
+            end = DltRule(Local.Year, Prot.valuesArr[0]);
+        }
+        else
+        {
+            Prot.Read("TSUWI()");
+            if (Prot.valuesArr.Count < 2)
+                return 0;
+            start = ParseDT(Prot.valuesArr[0], "dd.MM.yy,HH:mm:ss");
+            end = ParseDT(Prot.valuesArr[1], "dd.MM.yy,HH:mm:ss");
+        }
+        Summer = Local >= start && Local < end;
+        return 2;
+    }
+
+    //дата перехода по правилу DL/T 645: год (00 - каждый), месяц, неделя месяца (5 - последняя), день недели (0 - воскресенье), время
+    private static DateTime DltRule(int Year, string Hex)
+    {
+        int yy, month, hh, mm;
+        if (Hex.Length < 10 || !int.TryParse(Hex.Substring(0, 2), out yy) || !int.TryParse(Hex.Substring(2, 2), out month) || month < 1 || month > 12
+            || !int.TryParse(Hex.Substring(6, 2), out hh) || !int.TryParse(Hex.Substring(8, 2), out mm))
+            throw new ce308.ProtocolException(ERR_EXCHANGE);
+        DateTime first = new DateTime(yy == 0 ? Year : 2000 + yy, month, 1);
+        DateTime day = first.AddDays(((Hex[5] - '0') - (int)first.DayOfWeek + 7) % 7 + 7 * Math.Max(0, (Hex[4] - '0') - 1));
+        while (day.Month != month)
+            day = day.AddDays(-7);
+        return day.AddHours(hh % 24).AddMinutes(mm % 60);
+    }
+
+    private static unsafe void SetDevDT(DEV_DT* p, DateTime t)
+    {
+        p->Year = (ushort)t.Year;
+        p->Month = (ushort)t.Month;
+        p->Day = (ushort)t.Day;
+        p->Hour = (ushort)t.Hour;
+        p->Min = (ushort)t.Minute;
+        p->Sec = (ushort)t.Second;
+        p->MSec = 0;
+        p->DayOfWeek = (ushort)t.DayOfWeek;
+    }
+
+    //поиск: идентификация и заводской номер
+    internal static int Search(SESSION Session, IntPtr pSerialNumber, byte Length)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            WriteString(pSerialNumber, SerialNumber(), Length);
+            return ERROR_OK;
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        finally { Prot.CloseSes(); }
+    }
+
+    //поиск: версия устройства по идентификации и заводской номер
+    internal static unsafe int SearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            FillDeviceInformation(DeviceInformation);
+            return ERROR_OK;
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        finally { Prot.CloseSes(); }
+    }
+
+    //сеанс: открыть (идентификация и пароль) и оставить открытым до Disconnect
+    internal static int Connect(SESSION Session)
+    {
+        try { Prot.OpenSesWhithIdentif(Session, true); }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        return ERROR_OK;
+    }
+
+    internal static unsafe int ConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            FillDeviceInformation(DeviceInformation);
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { Prot.CloseSes(); return e.Code; }
+        return ERROR_OK;
+    }
+
+    internal static int Disconnect(SESSION Session)
+    {
+        return Prot.CloseSes();
+    }
+
+    //дата и время счётчика (местные), пояс - пояс компьютера (часы счётчика идут по местному времени), переход лето/зима
+    internal static unsafe int GetDateTime(SESSION Session, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            DateTime local = ReadClock();
+            bool summer;
+            *pDst = ReadDst(local, out summer);
+            TimeSpan zone = TimeZoneInfo.Local.BaseUtcOffset;
+            *pTimeZone = (byte)Math.Max(0, Math.Min(24, 12 + zone.Hours));
+            SetDevDT(pLocal, local);
+            SetDevDT(pGMT, local - zone - (summer ? TimeSpan.FromHours(1) : TimeSpan.Zero));
+            return ERROR_OK;
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        finally { Prot.CloseSes(); }
+    }
+
+    //установка часов счётчика: местные дата и время компьютера
+    internal static int SetDateTime(SESSION Session, DATETIME GMT, DATETIME Local)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            WriteClock(new DateTime(Local.Year, Local.Month, Local.Day, Local.Hour, Local.Min, Local.Sec), true);
+            return ERROR_OK;
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        finally { Prot.CloseSes(); }
+    }
+
+    //коррекция: время счётчика (без даты) ставится по компьютеру; в CORRECTION - новое время и поправка в секундах
+    internal static unsafe int TimeCorrection(SESSION Session, CORRECTION* Correction)
+    {
+        try
+        {
+            Prot.OpenSesWhithIdentif(Session, true);
+            DateTime meter = ReadClock();
+            DateTime now = DateTime.Now;
+            WriteClock(now, false);
+            Correction->DT.Year = (ushort)now.Year;
+            Correction->DT.Month = (ushort)now.Month;
+            Correction->DT.Day = (ushort)now.Day;
+            Correction->DT.Hour = (ushort)now.Hour;
+            Correction->DT.Min = (ushort)now.Minute;
+            Correction->DT.Sec = (ushort)now.Second;
+            Correction->Difference = (int)Math.Round((now - meter).TotalSeconds);
+            return ERROR_OK;
+        }
+        catch (ce308.ProtocolException e) when (e.Code != ERR_DEVICE) { return e.Code; }
+        finally { Prot.CloseSes(); }
     }
     #endregion
 

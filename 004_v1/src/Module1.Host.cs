@@ -58,17 +58,17 @@ internal unsafe class DeviceModule : cSetting.IDeviceModule
     public int GetData(SESSION Session, int DeviceID, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack) { return Module1.GetData(Session, pReqData, Count, fProcessCallBack); }
     public int GetJournalEvents(SESSION Session, int DeviceID, int JournalID, int SourceID, DATETIME StartDT, DATETIME EndDT, uint* pCount, ptrProcessCallBack fProcessCallBack) { return Module1.GetJournalEvents(Session, JournalID, SourceID, StartDT, EndDT, pCount, fProcessCallBack); }
     public int GetJournalEventDesc(int DeviceID, int JournalID, int SourceID, int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count) { return Module1.GetJournalEventDesc(JournalID, SourceID, EventID, pEventDT, pValue, Count); }
+    public int Search(SESSION Session, int DeviceID, IntPtr pSerialNumber, byte Length) { return Module1.Search(Session, pSerialNumber, Length); }
+    public int Connect(SESSION Session, int DeviceID) { return Module1.Connect(Session); }
+    public int SearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation) { return Module1.SearchEx(Session, DeviceInformation); }
+    public int ConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation) { return Module1.ConnectEx(Session, DeviceInformation); }
+    public int Disconnect(SESSION Session, int DeviceID) { return Module1.Disconnect(Session); }
+    public int GetDateTime(SESSION Session, int DeviceID, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst) { return Module1.GetDateTime(Session, pGMT, pLocal, pTimeZone, pDst); }
+    public int SetDateTime(SESSION Session, int DeviceID, DATETIME GMT, DATETIME Local) { return Module1.SetDateTime(Session, GMT, Local); }
+    public int TimeCorrection(SESSION Session, int DeviceID, CORRECTION* Correction) { return Module1.TimeCorrection(Session, Correction); }
 
     int cSetting.IDeviceModule.GetAPCount(int DeviceID, int DataID, int* pCount) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
     int cSetting.IDeviceModule.GetAPDesc(int DeviceID, int DataID, int Index, AP_DESC* pDesc) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.Search(SESSION Session, int DeviceID, IntPtr pSerialNumber, byte Length) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.Connect(SESSION Session, int DeviceID) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.SearchEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.ConnectEx(SESSION Session, DEVICE_INFORMATION* DeviceInformation) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.Disconnect(SESSION Session, int DeviceID) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.GetDateTime(SESSION Session, int DeviceID, DEV_DT* pGMT, DEV_DT* pLocal, byte* pTimeZone, byte* pDst) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.SetDateTime(SESSION Session, int DeviceID, DATETIME GMT, DATETIME Local) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
-    int cSetting.IDeviceModule.TimeCorrection(SESSION Session, int DeviceID, CORRECTION* Сorrection) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
     int cSetting.IDeviceModule.GetSeasonInfo(SESSION Session, int DeviceID, byte* SeasonChange, SEASON_CHANGE_DT* SeasonChangeDT, uint Count) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
     int cSetting.IDeviceModule.GetMCDevice(SESSION Session, int DeviceID, MC_DEVICE* pMCDevice, uint Count, ptrProcessCallBack fProcessCallBack) { return cSetting.ERR_FUNCTION_NOT_FOUND; }
     int cSetting.IDeviceModule.GetAPInfo(SESSION Session, int DeviceID, AP_INFO* pAPInfo, uint Count, ptrProcessCallBack fProcessCallBack) { return cSetting.ERR_FUNCTION_NOT_FOUND; }

@@ -17,8 +17,8 @@ namespace ZALTETRA.Config
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            SetEditorDesc(pDesc, 6, minLimit.ToString(System.Globalization.CultureInfo.InvariantCulture),
-                maxLimit.ToString(System.Globalization.CultureInfo.InvariantCulture), format, 0);
+            //границы - в языке программы, как их разбирает хост (cMain.CheckConfiguration: Double.Parse)
+            SetEditorDesc(pDesc, 6, minLimit.ToString(), maxLimit.ToString(), format, 0);
         }
 
 

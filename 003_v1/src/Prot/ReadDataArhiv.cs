@@ -154,30 +154,72 @@ internal partial class ReadDataArhiv
         SetValueToDayData40(v, data, DTcurr, cntInLST, isByDate, pProcessCallBack);
     }
 
-    //чтение архивов энергии со счётчика - задача чтения данных
+    //чтение архивов энергии: DLMS-обмена у протокола нет (ce308.Protocol говорит IEC 61107), читается как обычно
     private unsafe void GetDayDataXXDLMS(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
     {
-        throw new System.NotImplementedException();
+        GetDayDataXXNormal(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, valueType);
     }
 
+    //список дат архивов - частями по 10 (PLC)
     private unsafe void GetDayDataXXGroupPLC(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        var dates = v0.SYMONStateItem.GetListPLC(Session, "LST0" + listNumb, maxRetroLength);
+        SetDayData(Session, dates, isByDate, maxRetroLength, datas, pProcessCallBack, valueType);
     }
 
+    //список дат архивов - групповым чтением с продолжением (ERR22)
     private unsafe void GetDayDataXXGroup(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        var dates = v0.SYMONStateItem.GetList(Session, "LST0" + listNumb, maxRetroLength);
+        SetDayData(Session, dates, isByDate, maxRetroLength, datas, pProcessCallBack, valueType);
     }
 
     private unsafe void GetDayDataXXNormal(SESSION Session, int listNumb, bool isByDate, int maxRetroLength, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes, int valueType)
     {
-        throw new System.NotImplementedException();
+        GetDayDataXXGroup(Session, listNumb, isByDate, maxRetroLength, datas, pProcessCallBack, IsOpenSes, valueType);
     }
 
+    //архивы по датам списка LST0n (не больше maxRetroLength): запись данных периода, который кончается в её DT,
+    //берёт значение архива EMD/EMM/EMY(дата начала периода): сумма и тарифы по порядку (TariffID)
+    private unsafe void SetDayData(SESSION Session, List<string> dates, bool isByDate, int maxRetroLength, List<CData> datas, void* pProcessCallBack, int valueType)
+    {
+        DateTime DTcurr;
+        string param;
+        GetDTCurrAndParamName(Session, valueType, &DTcurr, &param);
+        if (dates.Count > maxRetroLength)
+            dates.RemoveRange(maxRetroLength, dates.Count - maxRetroLength);
+        var done = new List<DateTime>();
+        foreach (var date in dates)
+        {
+            var dt = ReadDataTools.ToDate(date);
+            if (done.Contains(dt))
+                continue;
+            done.Add(dt);
+            var forDate = datas.FindAll(d => SamePeriod(ReadDataTools.GetPeriodStart(d.DT, valueType), dt, valueType));
+            if (forDate.Count == 0)
+                continue;
+            var cntInLST = dates.FindAll(d => ReadDataTools.ToDate(d) == dt).Count;
+            var vals = ReadDataTools.ReadValues(Session, string.Format("{0}({1})", param, date.Split(',')[0]));
+            foreach (var data in forDate)
+            {
+                if (data.TariffID < vals.Length)
+                    SetValueToDayData(vals[data.TariffID], data, DTcurr, cntInLST, isByDate, pProcessCallBack);
+            }
+        }
+    }
+
+    //одни сутки, один месяц или один год
+    private static bool SamePeriod(DateTime a, DateTime b, int valueType)
+    {
+        return a.Year == b.Year && (valueType == 2 || a.Month == b.Month) && (valueType != 0 || a.Day == b.Day);
+    }
+
+    //записи DATA40 начинаются полями DATA: читаются как DATA
     private unsafe void GetMonthDateFix40(SESSION Session, System.Collections.Generic.List<CData40> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        GetMonthDateFix(Session, datas.ConvertAll(d => new CData((DATA*)d.pdata)), pProcessCallBack, IsOpenSes);
     }
 
     //значение архива в запись данных: по дате - сумма (8 - несколько значений), иначе - максимум; 2|16 - период не завершён

@@ -31,9 +31,18 @@ internal partial class ReadDataCurrent
         readCmd.AddMC(new DataMC(1100, 3, 1, 10, false));
     }
 
-    // чтение текущих показаний (EMD/EMM/EMY-подобные запросы) - задача чтения данных
+    // чтение текущих показаний энергии ET0PE (сумма и тарифы по порядку, как в архивах EMD/EMM/EMY)
     private unsafe void GetCurrentData(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        var vals = ReadDataTools.ReadValues(Session, "ET0PE()");
+        foreach (var data in datas)
+        {
+            if (data.MCID == 0 && data.TariffID < vals.Length)
+            {
+                data.Value = Tools.ToDouble(vals[data.TariffID]);
+                data.State = 0;
+            }
+        }
     }
 }

@@ -114,7 +114,7 @@ internal partial class ReadDataPrf
                     var num2 = 0;
                     do
                     {
-                        var num3 = int.Parse(array[num2 + 1], NumberStyles.HexNumber);
+                        var num3 = num2 + 1 < array.Length ? int.Parse(array[num2 + 1], NumberStyles.HexNumber) : 0;
                         profConfigfVal[num2] = (byte)num3;
                         num2++;
                     }
@@ -132,7 +132,7 @@ internal partial class ReadDataPrf
         }
     }
 
-    private unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
+    internal unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
     {
         ReadTaver(Session, IsOpenSes, true);
         pDataInfo->PeriodType = 1;
@@ -169,24 +169,66 @@ internal partial class ReadDataPrf
         profObis = new string[8] { "", "", "", "", "", "", "", "" };
     }
 
-    //чтение профилей нагрузки и интервала усреднения (DLMS) - задача чтения данных
-    private unsafe void GetProfData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    //профили по коду канала профиля (PROFI(1): период:коды каналов 1..6): 1 - активная прямая, 2 - активная обратная,
+    //3 - реактивная прямая, 4 - реактивная обратная; значения суток - NAME(dd.mm.yy), по периоду профиля от 00:00
+    private static readonly string[] profNames = { "GRAPE", "GRAPI", "GRAQE", "GRAQI" };
+
+    //чтение профиля нагрузки: показатель (MCID) - канал профиля; запись периода, который кончается в её DT
+    internal unsafe void GetProfData(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        ReadTaver(Session, IsOpenSes, false);
+        if (taver <= 0)
+            return;
+        var days = new System.Collections.Generic.Dictionary<string, string[]>();
+        foreach (var data in datas)
+        {
+            var code = data.MCID < 6 ? profConfigfVal[data.MCID] : 0;
+            if (code < 1 || code > profNames.Length)
+                continue;
+            var start = data.DT.AddMinutes(-taver);
+            var param = string.Format(CultureInfo.InvariantCulture, "{0}({1:dd.MM.yy})", profNames[code - 1], start);
+            string[] vals;
+            if (!days.TryGetValue(param, out vals))
+                days[param] = vals = ReadDataTools.ReadValues(Session, param);
+            var index = (int)(start - start.Date).TotalMinutes / taver;
+            if (index < vals.Length)
+            {
+                data.Value = Tools.ToDouble(vals[index]);
+                data.State = 0;
+            }
+        }
     }
 
-    private unsafe void GetProf25Data(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    //профиль 25 - те же каналы профиля
+    internal unsafe void GetProf25Data(SESSION Session, System.Collections.Generic.List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
     {
-        throw new System.NotImplementedException();
+        GetProfData(Session, datas, pProcessCallBack, IsOpenSes);
     }
 
+    //описание показателя - по коду его канала профиля (группа 3, тип - код канала)
     private unsafe void GetProfMCInfo(object sender, SESSION Session, bool* IsOpenSes, MC_INFO* pDesc)
     {
-        throw new System.NotImplementedException();
+        ReadTaver(Session, IsOpenSes, false);
+        var mcid = ((DataMC)sender).MCID;
+        pDesc->PQGroup = 3;
+        pDesc->PQType = mcid < 6 ? profConfigfVal[mcid] : 0;
+        pDesc->PQMSU = 10;
     }
 
+    //DLMS-обмена у протокола нет (ce308.Protocol говорит IEC 61107): период и каналы профиля - из PROFI(1), как обычно
     private unsafe void ReadTaverDLMS(SESSION Session, bool* IsOpenSes, bool needClose)
     {
-        throw new System.NotImplementedException();
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        dll.Read("PROFI(1)");
+        var array = dll.valuesArr[0].Split(':', '-', '.', ',');
+        taver = int.Parse(array[0], NumberStyles.HexNumber);
+        for (var i = 0; i < 6; i++)
+            profConfigfVal[i] = (byte)(i + 1 < array.Length ? int.Parse(array[i + 1], NumberStyles.HexNumber) : 0);
+        if (*IsOpenSes && needClose)
+        {
+            dll.CloseSes();
+            *IsOpenSes = false;
+        }
     }
 }

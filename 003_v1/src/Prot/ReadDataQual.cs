@@ -39,13 +39,57 @@ internal partial class ReadDataQual
         {
             readCmd.AddMC(new DataMC(1500 + i, 3, pqTypes[i], 0, false));
         }
-        readCmd.OnGetData += GetQualData;
+        readCmd.OnGetData += GetAsymmetryData;
         return readCmd;
     }
 
-    // чтение показателей качества - задача чтения данных
-    private unsafe void GetQualData(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    // значение счётчика для каждого показателя таблицы качества (индекс - как в pqTypes, последний - 1545): "ИМЯ:номер значения",
+    // "" - счётчик его не даёт
+    private static readonly string[] qualValues =
     {
-        throw new System.NotImplementedException();
+        "VOLTA:0", "VOLTA:1", "VOLTA:2",                    // напряжения фаз
+        "CURRE:0", "CURRE:1", "CURRE:2",                    // токи фаз
+        "FREQU:0",                                          // частота
+        "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
+        "POWPP:0", "POWPP:1", "POWPP:2", "POWEP:0",         // активная мощность фаз и сумма
+        "POWPQ:0", "POWPQ:1", "POWPQ:2", "POWEQ:0",         // реактивная мощность фаз и сумма
+        "ASYMU:0", "ASYMU:1", "ASYMU:2", "ASYMU:3",         // несимметрия напряжений
+        "COS_f:0", "COS_f:1", "COS_f:2",                    // коэффициенты мощности фаз
+        "CORUU:0", "CORUU:1", "",                           // углы между напряжениями фаз
+        "", "", "", "", ""
+    };
+
+    // чтение показателей качества (текущие значения): показатель MCID - строка таблицы qualValues с номера first
+    internal unsafe void GetQualData(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetQualData(Session, datas, IsOpenSes, 0);
+    }
+
+    // несимметрия напряжений - показатели 31-34 таблицы
+    private unsafe void GetAsymmetryData(SESSION Session, List<CData> datas, void* pProcessCallBack, bool* IsOpenSes)
+    {
+        GetQualData(Session, datas, IsOpenSes, 31);
+    }
+
+    private unsafe void GetQualData(SESSION Session, List<CData> datas, bool* IsOpenSes, int first)
+    {
+        ReadDataTools.OpenSes(Session, IsOpenSes);
+        var read = new Dictionary<string, string[]>();
+        foreach (var data in datas)
+        {
+            var index = first + data.MCID;
+            if (index >= qualValues.Length || qualValues[index].Length == 0)
+                continue;
+            var name = qualValues[index].Split(':')[0];
+            var n = int.Parse(qualValues[index].Split(':')[1]);
+            string[] vals;
+            if (!read.TryGetValue(name, out vals))
+                read[name] = vals = ReadDataTools.ReadValues(Session, name + "()");
+            if (n < vals.Length)
+            {
+                data.Value = Tools.ToDouble(vals[n]);
+                data.State = 0;
+            }
+        }
     }
 }

@@ -91,7 +91,7 @@ namespace v0
 			return dateItem;
 		}
 
-		private static void GetDatedEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		internal static void GetDatedEventExecute(object sender, SESSION Session, List<IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
 			GetDatEventExecute("LST01", 128, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
@@ -123,22 +123,32 @@ namespace v0
 			GetDatEventExecute("LST04", countLine, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 
-		//чтение значений группы состояния - задача чтения состояния
+		//чтение значений группы состояния: даты списка paramName (не больше count, 0 - по числу значений группы);
+		//значение i - i-я дата списка, для всех параметров группы
 		private static unsafe void GetDatEventExecute(string paramName, int count, object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
-			throw new System.NotImplementedException();
+			if (count <= 0)
+				count = ((StateGroup)sender).ValueCount;
+			StateValue.Open(Session, IsOpenSes);
+			List<string> dates = SYMONStateItem.GetList(Session, paramName, count);
+			foreach (IntPtr ptr in values)
+			{
+				STATE_VALUE* sv = StateValue.Get(ptr);
+				if (sv->ValueID >= 0 && sv->ValueID < dates.Count && sv->ValueID < count)
+					StateValue.Set(ptr, dates[sv->ValueID]);
+			}
 		}
 
-		//чтение значений группы состояния - задача чтения состояния
-		private static unsafe void GetDatemEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+		//даты месячных архивов (LST02, 40 месяцев)
+		internal static unsafe void GetDatemEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
-			throw new System.NotImplementedException();
+			GetDatEventExecute("LST02", 40, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 
-		//чтение значений группы состояния - задача чтения состояния
+		//даты годовых архивов (LST03, 10 лет)
 		private static unsafe void GetDatYearEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
-			throw new System.NotImplementedException();
+			GetDatEventExecute("LST03", 10, sender, Session, values, pProcessCallBack, IsOpenSes);
 		}
 	}
 }

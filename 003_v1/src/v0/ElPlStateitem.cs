@@ -46,10 +46,23 @@ namespace v0
             return new ConfigStringEditor(0, 0);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
-        private static unsafe void GetELPLState_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        //чтение значений группы состояния: параметр 0 - лимит энергии 1, параметр 1 - лимит энергии 2;
+        //значение 0 - флажки состояния лимита (первое значение LEN0n), значение 1 - процент лимита (PERCE, PERCP)
+        private static readonly string[] lenNames = { "LEN01", "LEN02" };
+        private static readonly string[] percNames = { "PERCE", "PERCP" };
+
+        internal static unsafe void GetELPLState_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            foreach (System.IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = StateValue.Get(ptr);
+                if (sv->ParameterID < 0 || sv->ParameterID >= lenNames.Length || sv->ValueID > 1)
+                    continue;
+                string[] val = StateValue.Read(Session, (sv->ValueID == 0 ? lenNames : percNames)[sv->ParameterID] + "()");
+                if (val.Length > 0)
+                    StateValue.Set(ptr, val[0]);
+            }
         }
     }
 }

@@ -58,10 +58,21 @@ namespace v0
             maxEvent = 20;
         }
 
-        //чтение значений группы состояния - задача чтения состояния
-        private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        //чтение значений группы состояния: зафиксированные события группы g - EVFIX(g+1), по записи на событие (не больше maxEvent);
+        //параметр - номер события, значение - поле записи (поля через запятую)
+        internal static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            string[] events = StateValue.Read(Session, string.Format("EVFIX({0})", ((StateGroup)sender).GroupID + 1));
+            foreach (IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = StateValue.Get(ptr);
+                if (sv->ParameterID < 0 || sv->ParameterID >= events.Length || sv->ParameterID >= maxEvent)
+                    continue;
+                string[] fields = events[sv->ParameterID].Split(',');
+                if (sv->ValueID >= 0 && sv->ValueID < fields.Length)
+                    StateValue.Set(ptr, fields[sv->ValueID]);
+            }
         }
     }
 }

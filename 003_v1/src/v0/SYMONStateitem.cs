@@ -81,7 +81,7 @@ namespace v0
             while (true)
             {
                 bool isNextRead = false;
-                int len = maxLength - index;
+                int len = maxLength - index + 1;
                 if (index == 1)
                 {
                     dll.ReadGroup(Session, paramName + "()");
@@ -110,10 +110,22 @@ namespace v0
             return valList;
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: счётчики CNT01 (12 записей "число,дата,время"), параметр n - запись n;
+        //значение 0 - число, значение 1 - дата и время
         private static unsafe void GetCNT1Execute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            List<string> cnt = GetList(Session, "CNT01", 12);
+            foreach (IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = StateValue.Get(ptr);
+                if (sv->ParameterID < 0 || sv->ParameterID >= cnt.Count)
+                    continue;
+                Int64 ev;
+                string valDT;
+                CNTStateItem.ParseCntValue(cnt[sv->ParameterID], &ev, &valDT);
+                StateValue.Set(ptr, sv->ValueID == 0 ? ev.ToString() : valDT);
+            }
         }
     }
 }

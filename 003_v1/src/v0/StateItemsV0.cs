@@ -136,19 +136,19 @@ namespace v0
         //чтение значений группы состояния - задача чтения состояния
         private static unsafe void GetELPLState_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            ElPlStateitem.GetELPLState_EventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
 
         //чтение значений группы состояния - задача чтения состояния
         private static unsafe void GetSTAT_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            State_Item.GetSTAT_EventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
 
         //чтение значений группы состояния - задача чтения состояния
         private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            EventStateItem.GetFixedEventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
     }
 }

@@ -35,10 +35,10 @@ namespace v0
             return lStateItem;
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: состояние реле 1 (RELAY), как у StateRele_Item
         private static unsafe void GetReleSMP_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateRele_Item.GetRele_EventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
     }
 }

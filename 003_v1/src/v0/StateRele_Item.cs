@@ -41,10 +41,17 @@ namespace v0
             return new ConfigStringEditor(0, 0);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
-        private static unsafe void GetRele_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        //чтение значений группы состояния: состояние реле RELAY, параметр n - реле n (флажки - биты состояния)
+        internal static unsafe void GetRele_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            string[] val = StateValue.Read(Session, "RELAY()");
+            foreach (System.IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = StateValue.Get(ptr);
+                if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
+                    StateValue.Set(ptr, val[sv->ParameterID]);
+            }
         }
     }
 }

@@ -37,10 +37,14 @@ namespace v0
             return new ConfigStringEditor(0, 0);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
-        private static unsafe void GetSTAT_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
+        //чтение значений группы состояния: слово состояния STAT_ (hex), бит i - флажок i просмотрщика
+        internal static unsafe void GetSTAT_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            string[] val = StateValue.Read(Session, "STAT_()");
+            if (val.Length > 0)
+                foreach (System.IntPtr ptr in values)
+                    StateValue.Set(ptr, val[0]);
         }
     }
 }

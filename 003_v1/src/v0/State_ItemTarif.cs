@@ -37,10 +37,10 @@ namespace v0
             return new ConfigStringEditor(0, 0);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: слово состояния STAT_, как у State_Item (первые 13 флажков)
         private static unsafe void GetSTAT_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            State_Item.GetSTAT_EventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
     }
 }

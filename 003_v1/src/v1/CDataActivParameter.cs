@@ -378,27 +378,51 @@ namespace v1
 
         public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            ReadValueConf(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
 
         public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            WriteValueCnfg(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
 
         public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
         }
 
         public unsafe static void ReadValueConf(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
 
         public unsafe static void WriteValueCnfg(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* mode = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            VALUE* date = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+            if (mode == null)
+                return;
+            string value = ConfigValue.GetLong(mode) == 0 || date == null ? "00.00.00" : ConfigValue.GetDate(date).ToString("dd.MM.yy", ConfigValue.Inv);
+            if (ConfigValue.WriteAt(sender.paramName, Math.Max(sender.paramIndex0, 0), old => value))
+            {
+                mode->State = 1;
+                if (date != null) date->State = 1;
+            }
+        }
+
+        //DATCF(): дата активации "dd.MM.yy", значение paramIndex0 ответа; "00.00.00" - даты нет (режим 0), иначе режим 1 - по дате
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            string s = ConfigValue.At(values, Math.Max(sender.paramIndex0, 0)) ?? ConfigValue.At(values, 0);
+            if (s == null)
+                return;
+            DateTime dt;
+            bool isDate = DateTime.TryParseExact(s.Trim(), "dd.MM.yy", ConfigValue.Inv, System.Globalization.DateTimeStyles.None, out dt);
+            ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), isDate ? 1 : 0);
+            VALUE* date = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+            if (isDate) ConfigValue.SetDate(date, dt); else if (date != null) date->State = 1;
         }
     }
 }

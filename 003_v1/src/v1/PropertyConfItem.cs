@@ -134,9 +134,13 @@ namespace v1
 	class CStringParametr : ConfigParametr
 	{
 		//строковый параметр "NAME(idx)"
-		public CStringParametr(String paramName, int paramIndex0, int CaptionID, byte ParamType, int SubGroupIndex)
+		public unsafe CStringParametr(String paramName, int paramIndex0, int CaptionID, byte ParamType, int SubGroupIndex)
 			: base(CaptionID, ParamType, SubGroupIndex, paramName, paramIndex0)
 		{
+			OnRead = ReadValue;
+			OnWrite = WriteValue;
+			OnGetToRead = GetToReadParam;
+			OnSetReadData = SetReadValue;
 		}
 
 		public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID,  int ParameterID, Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
@@ -156,15 +160,31 @@ namespace v1
 
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+				SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
 		}
 		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+				SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			if (v != null && ConfigValue.WriteAt(sender.paramName, Index(sender), old => ConfigValue.GetText(v)))
+				v->State = 1;
+		}
+
+		//значение NAME(n) - n-е значение ответа (с 1), NAME() - первое
+		static int Index(ConfigParametr sender)
+		{
+			return sender.paramIndex0 > 0 ? sender.paramIndex0 - 1 : 0;
+		}
+
+		//значение строкой: строка, число или дата - как велит редактор
+		unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+		{
+			ConfigValue.SetText(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, Index(sender)) ?? ConfigValue.At(values, 0));
 		}
 	}
 

@@ -108,11 +108,9 @@ namespace ZALTETRA.Config
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            pDesc->EditorType = 9;
-            pDesc->ItemCount = 0;
-            SetDateToBuffer((DATETIME*)pDesc->MaxLimit, maxLimit);
-            SetDateToBuffer((DATETIME*)pDesc->MinLimit, minLimit);
-            Tools.StrToWchar(format, pDesc->Format);
+            //границы - строками, как их сравнивает хост (cMain.CheckConfiguration: DateTime.Parse)
+            SetEditorDesc(pDesc, 9, minLimit.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
+                maxLimit.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), format, 0);
         }
 
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)

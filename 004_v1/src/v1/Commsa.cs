@@ -22,7 +22,7 @@ namespace ZALTETRA.Config
 
         public unsafe override void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)
         {
-            SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            SetEditorItemDesc(pDesc, items[itemID].captionID, items[itemID].value.ToString()); //в языке программы: хост разбирает Double.Parse
         }
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)
         {

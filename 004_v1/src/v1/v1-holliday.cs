@@ -126,11 +126,34 @@ namespace v1
 	{
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			string hex = ConfigValue.ReadDIString(Session, Day(sender, ParameterID));
+			if (hex == null || hex.Length < 8)
+				return;
+			HolidayValue h = new HolidayValue(hex);
+			System.DateTime dt;
+			if (!System.DateTime.TryParseExact(hex.Substring(0, 6), "yyMMdd", ConfigValue.Inv, System.Globalization.DateTimeStyles.None, out dt))
+				dt = new System.DateTime(2000, 1, 1);
+			ConfigValue.SetDate(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), dt);
+			ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1), h.isnull() ? 0 : 1);
+			ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 2), h.gr);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			VALUE* date = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			VALUE* active = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+			VALUE* table = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 2);
+			if (date == null || active == null || table == null)
+				return;
+			System.DateTime dt = ConfigValue.GetDate(date);
+			HolidayValue h = new HolidayValue(dt.Day, dt.Month, ConfigValue.GetLong(active) == 0 ? 0 : (int)ConfigValue.GetLong(table), dt.Year % 100);
+			if (ConfigValue.WriteDIString(Session, Day(sender, ParameterID), h.isnull() ? "00000000" : h.GetWriteValue()))
+				date->State = active->State = table->State = 1;
+		}
+
+		//особый день n набора NumTable: 04.03.00.(n+1) (первый набор), 04.03.01.(n+1) (второй)
+		static byte[] Day(ZALTETRA.Config.ConfigParametr sender, int ParameterID)
+		{
+			return ConfigValue.DI(0x04, 0x03, sender.NumTable, ParameterID + 1);
 		}
 	}
 }

@@ -29,11 +29,16 @@ namespace v1
 
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			long? x = ConfigValue.BCD(ConfigValue.ReadDIString(Session, sender.Command));
+			if (v != null && x != null)
+				ConfigValue.SetDouble(v, x.Value / System.Math.Pow(10, sender.Pointpos));
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			if (v != null && ConfigValue.WriteDIString(Session, sender.Command, GetWriteFromDouble(ConfigValue.GetDouble(v), sender.Pointpos, sender.Maxlength)))
+				v->State = 1;
 		}
 	}
 }

@@ -11,7 +11,11 @@ namespace v1
 	{
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			//04.00.0C.nn (пароль уровня nn - 1): PA + 6 цифр; параметры группы - уровни 0, 1, 4 (651, 652, 655)
+			VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			int level = ParameterID == 2 ? 4 : ParameterID;
+			if (v != null && ConfigValue.WriteDIString(Session, ConfigValue.DI(0x04, 0x00, 0x0C, level + 1), level.ToString("D2") + ConfigValue.GetString(v).Trim()))
+				v->State = 1;
 		}
 	}
 }

@@ -115,11 +115,36 @@ namespace v1
 
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			string hex = ConfigValue.ReadDIString(Session, Table(sender));
+			int n = hex == null ? 0 : hex.Length / 6;
+			if (ParameterID >= n)
+				return;
+			SesonValue s = new SesonValue(hex, n - 1 - ParameterID);
+			ConfigValue.SetDate(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), new System.DateTime(2000, s.mm, s.dd));
+			ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1), s.gr);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			//запись блока: прочитанные записи, запись n заменяется
+			VALUE* date = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			VALUE* week = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 1);
+			if (date == null || week == null)
+				return;
+			string hex = (ConfigValue.ReadDIString(Session, Table(sender)) ?? "").PadLeft(6 * SESON_COUNT, '0');
+			int n = hex.Length / 6;
+			System.DateTime dt = ConfigValue.GetDate(date);
+			int pos = (n - 1 - ParameterID) * 6;
+			hex = hex.Substring(0, pos) + new SesonValue(dt.Day, dt.Month, (int)ConfigValue.GetLong(week)).GetWriteValue() + hex.Substring(pos + 6);
+			if (ConfigValue.WriteDIString(Session, Table(sender), hex))
+				date->State = week->State = 1;
+		}
+
+		const int SESON_COUNT = 12;
+
+		//таблица сезонов набора NumTable: 04.01.00.00 - первый набор, 04.02.00.00 - второй
+		static byte[] Table(ZALTETRA.Config.ConfigParametr sender)
+		{
+			return ConfigValue.DI(0x04, 0x01 + sender.NumTable, 0x00, 0x00);
 		}
 	}
 }

@@ -66,11 +66,35 @@ namespace v1
 	{
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			string hex = ConfigValue.ReadDIString(Session, Table(sender, ParameterID));
+			if (hex == null || hex.Length < 14)
+				return;
+			byte[] b = new byte[7];
+			for (int i = 0; i < 7; i++)
+				b[6 - i] = System.Convert.ToByte(hex.Substring(2 * i, 2), 16);
+			WeekValue w = new WeekValue(b, 0);
+			for (int i = 0; i < 7; i++)
+				ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, i), w.gr[i]);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			WeekValue w = new WeekValue();
+			for (int i = 0; i < 7; i++)
+			{
+				VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, i);
+				if (v == null)
+					return;
+				w.gr[i] = (int)ConfigValue.GetLong(v);
+			}
+			if (ConfigValue.WriteDIString(Session, Table(sender, ParameterID), w.GetWriteValue()))
+				for (int i = 0; i < 7; i++)
+					ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, i)->State = 1;
+		}
+
+		//недельный график n набора NumTable (идентификатор выбран здесь по образцу суточных таблиц)
+		static byte[] Table(ZALTETRA.Config.ConfigParametr sender, int ParameterID)
+		{
+			return ConfigValue.DI(0x04, 0x01 + sender.NumTable, 0x01, ParameterID + 1);
 		}
 	}
 }

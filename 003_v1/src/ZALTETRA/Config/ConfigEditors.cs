@@ -74,8 +74,8 @@ namespace ZALTETRA.Config
     /// </summary>
     class RangeEditorBase : ConfigEditor
     {
-        protected string minLimit;
-        protected string maxLimit;
+        protected double minLimit;
+        protected double maxLimit;
         protected string format;
         protected byte editorType;
         protected byte viewerType;
@@ -84,14 +84,15 @@ namespace ZALTETRA.Config
         {
             this.editorType = editorType;
             this.viewerType = viewerType;
-            this.minLimit = minLimit.ToString(CultureInfo.InvariantCulture);
-            this.maxLimit = maxLimit.ToString(CultureInfo.InvariantCulture);
+            this.minLimit = minLimit;
+            this.maxLimit = maxLimit;
             this.format = format;
         }
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            SetEditorDesc(pDesc, editorType, minLimit, maxLimit, format, 0);
+            //границы - в языке программы, как их разбирает хост (cMain.CheckConfiguration: Double.Parse)
+            SetEditorDesc(pDesc, editorType, minLimit.ToString(), maxLimit.ToString(), format, 0);
         }
 
         public unsafe override void GetViewerDesc(VIEWER_DESC* pDesc)
@@ -109,7 +110,6 @@ namespace ZALTETRA.Config
     class EnumEditorExt : ListEditorBase { }
     class Editors : ListEditorBase { }
     class ConfigListEditor : ListEditorBase { }
-    class ai : ListEditorBase { }
     class s : ListEditorBase { }
     class am : ListEditorBase { }
 
@@ -121,6 +121,8 @@ namespace ZALTETRA.Config
             SetEditorDesc(pDesc, (byte)(items.Count > 0 ? 11 : 0), "0", "0", "", items.Count);
         }
     }
+    //флажки входов и выходов (WENnn, WTRnn)
+    class ai : ConfigCheckEditor { }
 
     //целые в границах
     class NumericEditor : RangeEditorBase

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace ZALTETRA.Journal
 {
@@ -166,6 +167,33 @@ namespace ZALTETRA.Journal
         public void Revers()
         {
             this.eventsList.Reverse();
+        }
+
+        /// <summary>
+        /// Чтение записей журнала name из счётчика (списком: name(), далее name(start,len) до конца, SYMONStateItem.GetList).
+        /// Запись - "дд.мм.гг,чч:мм:сс,номер,код hex8,данные hex32"; в список - записи интервала, по времени.
+        /// Сессию открывает, если не открыта (закрывает раздел журналов).
+        /// </summary>
+        /// <returns>количество событий в списке</returns>
+        public int ReadFromMeter(SESSION Session, String name, int maxCount, DateTime StartDT, DateTime EndDT)
+        {
+            ClearList();
+            if (!JournalSection.isOpenSes)
+            {
+                ce308.Prot.dll.OpenSesWhithIdentif(Session, true);
+                JournalSection.isOpenSes = true;
+            }
+            foreach (String rec in v0.SYMONStateItem.GetList(Session, name, maxCount))
+            {
+                String[] f = rec.Split(',');
+                DateTime dt;
+                int numb, hex8;
+                if (f.Length < 4 || !DateTime.TryParseExact(f[0] + " " + f[1], "dd.MM.yy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt)
+                    || !int.TryParse(f[2], out numb) || !int.TryParse(f[3], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out hex8))
+                    continue; //пустая запись
+                AddEvent(dt, numb, hex8, f.Length > 4 ? String.Join(",", f, 4, f.Length - 4) : "", StartDT, EndDT);
+            }
+            return GetCount();
         }
     }
 }

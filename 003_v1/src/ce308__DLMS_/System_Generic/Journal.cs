@@ -61,6 +61,45 @@ namespace v1
             ZALTETRA.Tools.SetDateToBuffer(pEventDT, dt);
             *(UInt64*)pCode = ev.Gethex8() + ((uint)this.SourceID) * 256; // Значение события для подтверждения
         }
+
+        //-----читает из счётчика записи журнала JRNxx (xx - номер журнала, hex) за интервал
+        unsafe public override void GetJournalEvents(SESSION Session, DATETIME StartDT, DATETIME EndDT, uint* pCount, void* pProcessCallBack)
+        {
+            *pCount = (uint)list.ReadFromMeter(Session, String.Format("JRN{0:X2}", logNumber), maxCount,
+                ZALTETRA.Tools.ToDateTime(StartDT), ZALTETRA.Tools.ToDateTime(EndDT));
+        }
+
+        //-----текст события (окно строкой): данные hex32
+        protected virtual String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex32();
+        }
+
+        //-----записывает дату и значения события по его индексу: первое число - номер события,
+        //-----признаки (список) - биты кода hex8 по порядку, строка - текст события, другое число - данные hex32
+        unsafe public override void GetJournalEventDesc(int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count)
+        {
+            JournalEvent ev = list.GetEvent(EventID);
+            ZALTETRA.Tools.SetDateToBuffer(pEventDT, ev.GetDT());
+            uint bits = ev.Gethex8();
+            for (uint i = 0; i < Count; i++, pValue++)
+            {
+                switch (pValue->VType)
+                {
+                    case 0: //INT64
+                        ulong data;
+                        *(long*)pValue->VBuffer = i == 0 ? ev.GetEvNumb() : (long)(UInt64.TryParse(ev.Gethex32(), System.Globalization.NumberStyles.HexNumber, null, out data) ? data : 0);
+                        break;
+                    case 2: //STRING
+                        ZALTETRA.Tools.StrToWchar(GetEventText(ev), pValue->VBuffer);
+                        break;
+                    case 4: //STRUCT - признаки списка
+                        ZALTETRA.Tools.IntToBin(bits, (byte*)pValue->VBuffer, (int)pValue->VSize);
+                        bits = pValue->VSize < 32 ? bits >> (int)pValue->VSize : 0;
+                        break;
+                }
+            }
+        }
     }
     //
     // ------Журнал Запись------
@@ -182,6 +221,12 @@ namespace v1
             this.isWriteJournal = isWriteJournal;
             this.maxCount = maxCount;
         }
+
+        //-----нет события (код 0) - текст capt_V0
+        protected override String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex8() == 0 ? ZALTETRA.Service.GetCaption(capt_V0) : ev.Gethex32();
+        }
     }
 
 
@@ -220,6 +265,12 @@ namespace v1
             this.maxCount = maxCount;
             this.ignorPort = ignorPort;
         }
+
+        //-----нет события (код 0) - текст capt_V0
+        protected override String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex8() == 0 ? ZALTETRA.Service.GetCaption(capt_V0) : ev.Gethex32();
+        }
     }
 
     //
@@ -240,6 +291,12 @@ namespace v1
             this.capt_V0 = capt_V0;
             this.isWriteJournal = isWriteJournal;
             this.maxCount = maxCount;
+        }
+
+        //-----нет события (код 0) - текст capt_V0
+        protected override String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex8() == 0 ? ZALTETRA.Service.GetCaption(capt_V0) : ev.Gethex32();
         }
     }
 
@@ -281,6 +338,12 @@ namespace v1
             this.capt_none = 5341;
             this.maxCount = maxCount;
         }
+
+        //-----нет события (код 0) - текст capt_V0
+        protected override String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex8() == 0 ? ZALTETRA.Service.GetCaption(capt_V0) : ev.Gethex32();
+        }
     }
 
     //
@@ -303,6 +366,12 @@ namespace v1
             this.capt_Info = capt_Info;
             this.isWriteJournal = isWriteJournal;
             this.maxCount  = maxCount;
+        }
+
+        //-----нет события (код 0) - текст capt_V0
+        protected override String GetEventText(JournalEvent ev)
+        {
+            return ev.Gethex8() == 0 ? ZALTETRA.Service.GetCaption(capt_V0) : ev.Gethex32();
         }
     }
 

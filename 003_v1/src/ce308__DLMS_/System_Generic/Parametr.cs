@@ -26,15 +26,25 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ConfigValue.WriteAt(sender.paramName, 0, old => ConfigValue.ToMeter(old, v)))
+                v->State = 1;
+        }
+
+        //WINnn - шестнадцатеричное число
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, 0));
         }
     }
 
@@ -54,15 +64,25 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ConfigValue.WriteAt(sender.paramName, ParameterID, old => ConfigValue.ToMeter(old, v)))
+                v->State = 1;
+        }
+
+        //CMDDI(адрес)(интерфейс): параметр n группы - значение n, шестнадцатеричное
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, ParameterID));
         }
     }
 

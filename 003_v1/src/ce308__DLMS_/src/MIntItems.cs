@@ -16,8 +16,7 @@ namespace ZALTETRA.Config
 
 		public override void GetEditorDesc(EDITOR_DESC* pDesc)
 		{
-			pDesc->EditorType = (byte)EDITOR_DESC_TYPE.Items;
-			pDesc->ItemCount = items.Count;
+			SetEditorDesc(pDesc, (byte)EDITOR_DESC_TYPE.Items, "0", "0", "", items.Count); //нижняя граница - значение невыбранного элемента
 		}
 		public override void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC* pDesc)
 		{

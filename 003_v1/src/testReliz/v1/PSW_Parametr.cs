@@ -11,7 +11,10 @@ namespace v1
 	{
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+			//PSW0n(уровень): уровень доступа группы пользователей n
+			VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+			if (v != null && ConfigValue.Write(sender.paramName + sender.paramIndex0, ConfigValue.ToMeter(null, v)))
+				v->State = 1;
 		}
 	}
 }

@@ -37,6 +37,17 @@ namespace v1
             CommandSNUMB c_snum = new CommandSNUMB(1607, ri3);
             com3.AddValue(c_snum);
             ConfigSection.AddItem(com3);
+
+            //КОМАНДА РЕЛЕ n (CMDCT(n), ce308): реле 1, 2; значение редактора команда не использует
+            for (int i = 0; i < 2; i++)
+            {
+                CommandItem com = new CommandItem(15 + i, 3101 + i, 1, -1, 1, 0);
+                int re = com.AddEditor(new CheckEditor());
+                ELPLCommandValue rele = new ELPLCommandValue { relN = i + 1 };
+                rele.Init(3850, re);
+                com.AddValue(rele);
+                ConfigSection.AddItem(com);
+            }
         }
     }
 }

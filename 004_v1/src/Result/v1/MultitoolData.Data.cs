@@ -232,25 +232,25 @@ namespace v1
             return entity.MCID >= minMC && entity.MCID <= maxMC;
         }
 
-        //чтение показателей качества, профилей нагрузки (PRF, PRF25) и описание данных профиля - задача чтения данных
+        //чтение показателей качества, профилей нагрузки (PRF, PRF25) и описание данных профиля - читатели части 003 (ReadDataQual, ReadDataPrf)
         private unsafe void GetQualData(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new NotImplementedException();
+            readDataQual.GetQualData(Session, datas, pProcessCallBack, IsOpenSes);
         }
 
         private unsafe void GetPRFDataXX(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new NotImplementedException();
+            readDataPrf.GetProfData(Session, datas, pProcessCallBack, IsOpenSes);
         }
 
         private unsafe void GetPRF25Data(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new NotImplementedException();
+            readDataPrf.GetProf25Data(Session, datas, pProcessCallBack, IsOpenSes);
         }
 
         private unsafe void GetProfDataInfo(SESSION Session, DATA_INFO* pDataInfo, bool* IsOpenSes)
         {
-            throw new NotImplementedException();
+            readDataPrf.GetProfDataInfo(Session, pDataInfo, IsOpenSes);
         }
     }
 }

@@ -63,11 +63,15 @@ namespace v1
     {
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            string hex = ConfigValue.ReadDIString(Session, sender.Command);
+            if (hex != null && sender.DateParamOperation != null)
+                ConfigValue.SetDate(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), sender.DateParamOperation.TranslateRead(hex));
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && sender.DateParamOperation != null && ConfigValue.WriteDIString(Session, sender.Command, sender.DateParamOperation.TranslateToWrite(ConfigValue.GetDate(v))))
+                v->State = 1;
         }
     }
 }

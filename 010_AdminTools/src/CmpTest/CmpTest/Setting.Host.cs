@@ -124,6 +124,8 @@ namespace AdminTools
         public static List<DLL_MODULE> DllModules = new List<DLL_MODULE>
         {
             new DLL_MODULE { DllType = 2, Name = global::DeviceModule.NAME, CaptionID = global::Module1.DLL_CAPTION_ID, Create = () => new global::DeviceModule() },
+            new DLL_MODULE { DllType = cConst.DLL_PROTOCOL, Name = ce308.Protocol.IEC61107, CaptionID = 1, Create = () => new ce308.Protocol(ce308.Protocol.IEC61107) },
+            new DLL_MODULE { DllType = cConst.DLL_PROTOCOL, Name = ce308.Protocol.DLT645, CaptionID = 1, Create = () => new ce308.Protocol(ce308.Protocol.DLT645) },
             new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() },
             new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() }
         };

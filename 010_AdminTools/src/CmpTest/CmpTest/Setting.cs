@@ -104,12 +104,6 @@ namespace AdminTools
 
         #region Импорт функций протокола
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int ProtocolSetCommunications(IntPtr pFileName);
-        
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
-        public static extern int ProtocolDeviceDetermination(SESSION Session, IntPtr Description);
-
-        [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern unsafe int ProtocolSendPackage(byte[] lpBuf, uint Length, uint* SendCount);
         [DllImport(SETTING_DLL_FILE, CharSet = CharSet.Unicode)]
         public static extern unsafe int ProtocolGetPackage(byte[] lpBuf, uint Length, uint* ReceiveCount);

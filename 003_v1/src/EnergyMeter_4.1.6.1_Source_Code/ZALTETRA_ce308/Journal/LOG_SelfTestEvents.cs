@@ -36,5 +36,11 @@ namespace v1
 			this.maxCount = maxCount;
 		}
 
+		//нет события (код 0) - текст capt_V0
+		protected override string GetEventText(JournalEvent ev)
+		{
+			return ev.Gethex8() == 0 ? Service.GetCaption(capt_V0) : ev.Gethex32();
+		}
+
 }
 }

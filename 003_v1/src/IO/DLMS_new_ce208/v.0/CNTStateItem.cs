@@ -6,7 +6,7 @@ namespace v0
 {
     class CNTStateItem
     {
-        unsafe static private void ParseCntValue(string readValue, Int64* ev, string* valDT)
+        unsafe static internal void ParseCntValue(string readValue, Int64* ev, string* valDT)
         {
             string[] valueList = readValue.Split(new char[2] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             *ev = Int64.Parse(valueList[0]);

@@ -108,28 +108,41 @@ namespace v0
             }
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: контроль от события - маски событий реле 1 и 2 (EVM01, EVM02, hex), бит i - флажок i
         private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            foreach (IntPtr ptr in values)
+            {
+                string[] val = StateValue.Read(Session, string.Format("EVM{0:D2}()", StateValue.Get(ptr)->ValueID + 1));
+                if (val.Length > 0)
+                    StateValue.Set(ptr, val[0]);
+            }
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: состояние перепада эл. энергии PERED, значение n - параметр n
         private static unsafe void GetPeredEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            string[] val = StateValue.Read(Session, "PERED()");
+            foreach (IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = StateValue.Get(ptr);
+                if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
+                    StateValue.Set(ptr, val[sv->ParameterID]);
+            }
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //даты месячных архивов (LST02), как у DateStateItem
         private static unsafe void GetDatemEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            DateStateItem.GetDatemEventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //даты суточных архивов (LST01), как у DateStateItem
         private static unsafe void GetDatedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            DateStateItem.GetDatedEventExecute(sender, Session, values, pProcessCallBack, IsOpenSes);
         }
     }
 }

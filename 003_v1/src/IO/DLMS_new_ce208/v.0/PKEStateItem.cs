@@ -37,10 +37,16 @@ namespace v0
             return new aj(0, 20);
         }
 
-        //чтение значений группы состояния - задача чтения состояния
+        //чтение значений группы состояния: режим работы передатчика ПКЭ QUALM (номер режима 0..4 - флажок просмотрщика)
         private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            throw new System.NotImplementedException();
+            StateValue.Open(Session, IsOpenSes);
+            string[] val = StateValue.Read(Session, "QUALM()");
+            if (val.Length == 0)
+                return;
+            int mode = int.Parse(val[0], System.Globalization.NumberStyles.HexNumber);
+            foreach (IntPtr ptr in values)
+                StateValue.Set(ptr, StateValue.Get(ptr)->VType == 4 ? (1UL << mode).ToString("X") : mode.ToString());
         }
     }
 }

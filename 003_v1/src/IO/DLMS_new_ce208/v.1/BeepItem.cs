@@ -18,15 +18,28 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group("TIMBP"), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            int shift = ParameterID == 0 ? 6 : 0, mask = ParameterID == 0 ? 7 : 0x3F;
+            if (v != null && ConfigValue.WriteAt("TIMBP", 0, old => ConfigValue.LikeHex(old, ((old == null ? 0 : ConfigValue.Hex(old)) & ~((long)mask << shift)) | ((ConfigValue.GetLong(v) & mask) << shift))))
+                v->State = 1;
+        }
+
+        //TIMBP: звук (параметр 0 группы) - биты 6-8, длительность (параметр 1) - биты 0-5 шестнадцатеричного числа
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            string s = ConfigValue.At(values, 0);
+            if (s != null)
+                ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ParameterID == 0 ? (ConfigValue.Hex(s) >> 6) & 7 : ConfigValue.Hex(s) & 0x3F);
         }
     }
 
@@ -43,15 +56,25 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group("CDWIN"), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ConfigValue.WriteAt("CDWIN", 1, old => ConfigValue.ToMeter(old, v)))
+                v->State = 1;
+        }
+
+        //очистка: CDWIN(окно)(очистка) - значение 1
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, 1));
         }
     }
 
@@ -68,15 +91,25 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group("CDUSE"), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ConfigValue.WriteAt("CDUSE", 0, old => ConfigValue.ToMeter(old, v)))
+                v->State = 1;
+        }
+
+        //CDUSE - шестнадцатеричное число
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, 0));
         }
     }
 

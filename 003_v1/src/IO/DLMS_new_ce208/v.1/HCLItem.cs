@@ -19,15 +19,34 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (!ConfigValue.IsDone(v))
+                SetValues(sender, ConfigValue.Read(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0) + "()"), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetValues(sender, ConfigValue.Group(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0)), ConfigID, GroupID, ParameterID, cValueList);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            throw new System.NotImplementedException(); //обмен со счётчиком - задача чтения/записи параметров
+            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            int bit = Bit(sender, ParameterID);
+            if (v != null && ConfigValue.WriteAt(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0), 0, old => ConfigValue.LikeHex(old, ((old == null ? 0 : ConfigValue.Hex(old)) & ~(1L << bit)) | ((ConfigValue.GetLong(v) & 1) << bit))))
+                v->State = 1;
+        }
+
+        //HCLnn: параметр группы - бит paramIndex1 (без него - бит номера параметра) шестнадцатеричного числа
+        static int Bit(ConfigParametr sender, int ParameterID)
+        {
+            return sender.paramIndex1 >= 0 ? sender.paramIndex1 : ParameterID;
+        }
+
+        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            string s = ConfigValue.At(values, 0);
+            if (s != null)
+                ConfigValue.SetLong(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), (ConfigValue.Hex(s) >> Bit(sender, ParameterID)) & 1);
         }
     }
 

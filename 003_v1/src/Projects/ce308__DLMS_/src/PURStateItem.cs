@@ -31,10 +31,17 @@ namespace v0
 			return purItem;
 		}
 
-		//чтение значений группы состояния - задача чтения состояния
+		//чтение значений группы состояния: PURTM - текущее время и установленное время конца лимита (параметры 0 и 1)
 		private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
-			throw new System.NotImplementedException();
+			StateValue.Open(Session, IsOpenSes);
+			string[] val = StateValue.Read(Session, "PURTM()");
+			foreach (System.IntPtr ptr in values)
+			{
+				STATE_VALUE* sv = StateValue.Get(ptr);
+				if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
+					StateValue.Set(ptr, val[sv->ParameterID]);
+			}
 		}
 	}
 }

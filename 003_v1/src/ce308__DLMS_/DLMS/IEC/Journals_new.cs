@@ -31,15 +31,28 @@ namespace v2
             this.codeCaption = codeCaption;
         }
 
+        protected const int maxCount = 100; //!< записей журнала, не больше
+
         /// <summary>
-        /// определяет содержимое окошка журнала Комментарии
+        /// читает из счётчика записи журнала по его OBIS коду за интервал
+        /// </summary>
+        public override unsafe void GetJournalEvents(SESSION Session, DATETIME StartDT, DATETIME EndDT, UInt32* pCount, void* pProcessCallBack)
+        {
+            *pCount = (UInt32)list.ReadFromMeter(Session, obis, maxCount, Tools.ToDateTime(StartDT), Tools.ToDateTime(EndDT));
+        }
+
+        /// <summary>
+        /// определяет содержимое окошка журнала Комментарии (окно-список - признаки кода события)
         /// </summary>
         public override unsafe void GetJournalEventDesc(Int32 EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, UInt32 Count)
         {
             JournalEvent ev = list.GetEvent(EventID);
             // время события
             Tools.SetDateToBuffer(pEventDT, ev.GetDT());
-            Tools.StrToWchar((Service.GetCaption(codeCaption)), pValue->VBuffer);
+            if (pValue->VType == 4)
+                Tools.IntToBin(ev.Gethex8(), (byte*)pValue->VBuffer, (int)pValue->VSize);
+            else
+                Tools.StrToWchar((Service.GetCaption(codeCaption)), pValue->VBuffer);
         }
 
         public override unsafe void GetJournalEventCode(Int32 EventID, DATETIME* pEventDT, Int64* pCode)

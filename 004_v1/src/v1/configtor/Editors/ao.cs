@@ -15,8 +15,7 @@ namespace ZALTETRA.Config
 
 		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
 		{
-			pDesc->access = 11;
-			pDesc->count = items.Count;
+			SetEditorDesc(pDesc, 11, "0", "0", "", items.Count); //нижняя граница - значение невыбранного флажка
 		}
 
 		public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)

@@ -11,8 +11,7 @@ namespace ZALTETRA.Config
         }
         public override unsafe void GetEditorDesc(EDITOR_DESC* pDesc)
         {
-            pDesc->EditorType = 10;
-            pDesc->ItemCount = items.Count;
+            SetEditorDesc(pDesc, 10, "0", "0", "", items.Count); //нижняя граница - значение невыбранного элемента
         }
       
         public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC* pDesc)

@@ -1,0 +1,387 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
+
+namespace ZALTETRA.Config
+{
+    /// <summary>
+    /// Значение запроса конфигурации (VALUE) в том виде, который задаёт тип редактора (cMain.WriteConfigValueToBuffer):
+    /// VType 0 - long (да/нет, список, целое), 1 - double, 2 - DATETIME, 3 - строка (wchar), 4 - набор флажков
+    /// (по элементу редактора: byte - EditorType 10, long - EditorType 11). State = 1 - значение прочитано / записано.
+    /// Обмен: IEC 61107 "NAME(args)" и DL/T 645 через ce308.Prot.dll.
+    /// </summary>
+    unsafe static class ConfigValue
+    {
+        public static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public static VALUE* Get(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, int ValueID)
+        {
+            return ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, ValueID);
+        }
+
+        //нет такого значения в запросе или оно уже прочитано
+        public static bool IsDone(VALUE* v)
+        {
+            return v == null || v->State == 1;
+        }
+
+        public static void SetLong(VALUE* v, long x)
+        {
+            if (v == null) return;
+            switch (v->VType)
+            {
+                case 1: *(double*)v->VBuffer = x; break;
+                case 3: SetString(v, x.ToString()); return;
+                case 4: SetFlags(v, x); return;
+                default: *(long*)v->VBuffer = x; break;
+            }
+            v->State = 1;
+        }
+
+        public static void SetDouble(VALUE* v, double x)
+        {
+            if (v == null) return;
+            switch (v->VType)
+            {
+                case 0: *(long*)v->VBuffer = (long)Math.Round(x); break;
+                case 3: SetString(v, x.ToString(Inv)); return;
+                default: *(double*)v->VBuffer = x; break;
+            }
+            v->State = 1;
+        }
+
+        public static void SetString(VALUE* v, String s)
+        {
+            if (v == null) return;
+            int max = (int)(v->VSize / 2) - 1;
+            if (s.Length > max) s = s.Substring(0, Math.Max(max, 0));
+            Tools.StrToWchar(s, v->VBuffer);
+            v->State = 1;
+        }
+
+        public static void SetDate(VALUE* v, DateTime dt)
+        {
+            if (v == null) return;
+            Tools.SetDateToBuffer((DATETIME*)v->VBuffer, dt);
+            ((DATETIME*)v->VBuffer)->MSec = 0;
+            v->State = 1;
+        }
+
+        //флажки: элемент i = 1, если бит i установлен (значение элементов редактора - 1, нижняя граница - 0)
+        public static void SetFlags(VALUE* v, long mask)
+        {
+            if (v == null) return;
+            int size = FlagSize(v);
+            for (int i = 0; i < v->VSize / size; i++)
+            {
+                long bit = (mask >> i) & 1;
+                if (size == 1) ((byte*)v->VBuffer)[i] = (byte)bit; else ((long*)v->VBuffer)[i] = bit;
+            }
+            v->State = 1;
+        }
+
+        //значение строкой счётчика: строка, целое (десятичное, иначе шестнадцатеричное), дробное или дата
+        public static void SetText(VALUE* v, String s)
+        {
+            if (v == null || s == null) return;
+            long x;
+            switch (v->VType)
+            {
+                case 1: SetDouble(v, Dbl(s)); break;
+                case 2: SetDate(v, Date(s)); break;
+                case 3: SetString(v, s); break;
+                default:
+                    if (long.TryParse(s.Trim(), NumberStyles.Integer, Inv, out x) || long.TryParse(s.Trim(), NumberStyles.HexNumber, Inv, out x))
+                        SetLong(v, x);
+                    break;
+            }
+        }
+
+        public static String GetText(VALUE* v)
+        {
+            switch (v->VType)
+            {
+                case 1: return GetDouble(v).ToString(Inv);
+                case 3: return GetString(v);
+                default: return GetLong(v).ToString(Inv);
+            }
+        }
+
+        public static long GetLong(VALUE* v)
+        {
+            switch (v->VType)
+            {
+                case 1: return (long)Math.Round(*(double*)v->VBuffer);
+                case 3: return long.Parse(GetString(v).Trim(), Inv);
+                case 4: return GetFlags(v);
+                default: return *(long*)v->VBuffer;
+            }
+        }
+
+        public static double GetDouble(VALUE* v)
+        {
+            switch (v->VType)
+            {
+                case 0: return *(long*)v->VBuffer;
+                case 3: return Double.Parse(GetString(v).Trim().Replace(',', '.'), Inv);
+                default: return *(double*)v->VBuffer;
+            }
+        }
+
+        public static String GetString(VALUE* v)
+        {
+            return Marshal.PtrToStringUni(v->VBuffer) ?? "";
+        }
+
+        public static DateTime GetDate(VALUE* v)
+        {
+            return Tools.ToDateTime(*(DATETIME*)v->VBuffer);
+        }
+
+        public static long GetFlags(VALUE* v)
+        {
+            int size = FlagSize(v);
+            long mask = 0;
+            for (int i = 0; i < v->VSize / size; i++)
+                if ((size == 1 ? ((byte*)v->VBuffer)[i] : ((long*)v->VBuffer)[i]) != 0)
+                    mask |= 1L << i;
+            return mask;
+        }
+
+        //размер элемента набора: long для EditorType 11 (VSize кратен 8), иначе byte
+        static int FlagSize(VALUE* v)
+        {
+            return v->VSize >= 8 && v->VSize % 8 == 0 ? 8 : 1;
+        }
+
+        #region IEC 61107
+        /// <summary>Значения ответа на "NAME(args)"; ошибка обмена или ответ ERRnn - null</summary>
+        public static String[] Read(String request)
+        {
+            if (!ce308.Prot.dll.IsGroupRead())
+                return null; //параметры "NAME()" - только у протокола IEC 61107 (элемент с группами DL/T 645 читает их без этих)
+            try
+            {
+                if (ce308.Prot.dll.Read(request) != 0)
+                    return null;
+            }
+            catch (ce308.ProtocolException e)
+            {
+                if (e.Code == ERR_DEVICE && e.Message.Contains("(ERR"))
+                    return null; //ответ ERRnn: значения нет, остальные параметры читаются
+                throw;
+            }
+            return Checked(ce308.Prot.dll.valuesArr.ToArray());
+        }
+
+        /// <summary>Значения параметра из ответа группового чтения (ReadGroup)</summary>
+        public static String[] Group(String name)
+        {
+            String[] values;
+            if (!ce308.Prot.dll.groupValues.TryGetValue(name, out values))
+                return null;
+            return Checked(values);
+        }
+
+        static String[] Checked(String[] values)
+        {
+            if (values == null || values.Length == 0 || values[0].StartsWith("ERR"))
+                return null;
+            return values;
+        }
+
+        /// <summary>Запись "NAME(v1)(v2)..."</summary>
+        public static bool Write(String name, params String[] values)
+        {
+            if (!ce308.Prot.dll.IsGroupRead())
+                return false; //только у протокола IEC 61107
+            return ce308.Prot.dll.Write(name + "(" + String.Join(")(", values) + ")") == 0;
+        }
+
+        /// <summary>
+        /// Запись одного значения из нескольких ("NAME(v0)(v1)..."): значения читаются, значение index заменяется
+        /// (change получает прежнее, чтобы сохранить его формат), записываются все
+        /// </summary>
+        public static bool WriteAt(String name, int index, Func<String, String> change)
+        {
+            String[] values = Read(name + "()") ?? new String[0];
+            if (index >= values.Length)
+            {
+                int n = values.Length;
+                Array.Resize(ref values, index + 1);
+                for (int i = n; i <= index; i++) values[i] = "0";
+            }
+            values[index] = change(values[index]);
+            return Write(name, values);
+        }
+
+        //число в формате прежнего значения: столько же знаков после точки
+        public static String LikeDouble(String old, double x)
+        {
+            int dot = old == null ? -1 : old.IndexOf('.');
+            return x.ToString("F" + (dot < 0 ? 0 : old.Length - dot - 1), Inv);
+        }
+
+        //шестнадцатеричное число не короче прежнего значения (не меньше двух цифр)
+        public static String LikeHex(String old, long x)
+        {
+            return x.ToString("X" + Math.Max(old == null ? 2 : old.Trim().Length, 2));
+        }
+
+        /// <summary>
+        /// Значение счётчика в буфер: целые и флажки - шестнадцатеричные, дробные - с точкой, даты - dd.MM.yy, строки - как есть
+        /// </summary>
+        public static void SetMeter(VALUE* v, String s)
+        {
+            if (v == null || s == null) return;
+            if (v->VType == 0 || v->VType == 4) SetLong(v, Hex(s)); else SetText(v, s);
+        }
+
+        /// <summary>Значение из буфера строкой счётчика в формате прежнего значения old</summary>
+        public static String ToMeter(String old, VALUE* v)
+        {
+            switch (v->VType)
+            {
+                case 1: return LikeDouble(old, GetDouble(v));
+                case 2: return GetDate(v).ToString("dd.MM.yy", Inv);
+                case 3: return GetString(v);
+                default: return LikeHex(old, GetLong(v));
+            }
+        }
+
+        //значение index ответа или null
+        public static String At(String[] values, int index)
+        {
+            return values != null && index >= 0 && index < values.Length ? values[index] : null;
+        }
+
+        //имя параметра из запроса "NAME(args)"
+        public static String NameOf(String request)
+        {
+            int i = request.IndexOf('(');
+            return i < 0 ? request : request.Substring(0, i);
+        }
+
+        public static long Hex(String s)
+        {
+            return Convert.ToInt64(s.Trim(), 16);
+        }
+
+        public static double Dbl(String s)
+        {
+            return Double.Parse(s.Trim(), Inv);
+        }
+
+        public static String Dbl(double x, int decimals)
+        {
+            return x.ToString("F" + decimals, Inv);
+        }
+
+        //дата счётчика "dd.MM.yy" (или "dd.MM")
+        public static DateTime Date(String s)
+        {
+            return DateTime.ParseExact(s.Trim(), new[] { "dd.MM.yy", "dd.MM.yyyy", "dd.MM", "HH:mm", "HH:mm:ss", "dd.MM.yy,HH:mm:ss", "dd.MM.yy,HH:mm" }, Inv, DateTimeStyles.None);
+        }
+        #endregion
+
+        #region DL/T 645
+        /// <summary>Данные идентификатора DI (Command) старшим байтом первым; ошибка - null</summary>
+        public static byte[] ReadDI(SESSION Session, byte* command)
+        {
+            byte[] b;
+            try
+            {
+                b = ce308.Prot.dll.Read((char*)Session.Identifier, 0, command, true);
+            }
+            catch (ce308.ProtocolException e)
+            {
+                if (e.Code == ERR_DEVICE && e.Message.Contains(": ERR"))
+                    return null; //ответ с ошибкой (нет такого идентификатора): значения нет
+                throw;
+            }
+            return b == null || b.Length == 0 ? null : b;
+        }
+
+        //идентификатор DL/T 645 "DI3.DI2.DI1.DI0" байтами (как ConfigParametr.Command)
+        public static byte[] DI(int di3, int di2, int di1, int di0)
+        {
+            return new byte[] { (byte)di3, (byte)di2, (byte)di1, (byte)di0 };
+        }
+
+        public static String ReadDIString(SESSION Session, byte[] di)
+        {
+            fixed (byte* p = di) return ReadDIString(Session, p);
+        }
+
+        public static bool WriteDIString(SESSION Session, byte[] di, String hex)
+        {
+            fixed (byte* p = di) return WriteDIString(Session, p, hex);
+        }
+
+        /// <summary>Поле (сдвиг, маска) слова состояния DI (двоичное, старший байт первым); нет данных - null</summary>
+        public static long? ReadBits(SESSION Session, byte* command, int shift, long mask)
+        {
+            String hex = ReadDIString(Session, command);
+            return hex == null || hex.Length == 0 ? (long?)null : (Convert.ToInt64(hex, 16) >> shift) & mask;
+        }
+
+        /// <summary>Запись поля слова состояния DI: слово читается, поле заменяется, слово записывается той же длины</summary>
+        public static bool WriteBits(SESSION Session, byte* command, int shift, long mask, long value)
+        {
+            String hex = ReadDIString(Session, command) ?? "00";
+            long x = (Convert.ToInt64(hex, 16) & ~(mask << shift)) | ((value & mask) << shift);
+            return WriteDIString(Session, command, x.ToString("X" + hex.Length));
+        }
+
+        public static long? ReadBits(SESSION Session, byte[] di, int shift, long mask)
+        {
+            fixed (byte* p = di) return ReadBits(Session, p, shift, mask);
+        }
+
+        public static bool WriteBits(SESSION Session, byte[] di, int shift, long mask, long value)
+        {
+            fixed (byte* p = di) return WriteBits(Session, p, shift, mask, value);
+        }
+
+        //число BCD (цифры строки данных); нет данных - null
+        public static long? BCD(String hex)
+        {
+            long x;
+            return hex != null && long.TryParse(hex, NumberStyles.None, Inv, out x) ? x : (long?)null;
+        }
+
+        //число BCD из digits цифр (старшие лишние отбрасываются)
+        public static String ToBCD(long x, int digits)
+        {
+            String s = Math.Abs(x).ToString("D" + digits, Inv);
+            return s.Substring(s.Length - digits);
+        }
+
+        /// <summary>Данные как число BCD строкой ("0100" - DDhh)</summary>
+        public static String ReadDIString(SESSION Session, byte* command)
+        {
+            byte[] b = ReadDI(Session, command);
+            if (b == null) return null;
+            String s = "";
+            foreach (byte x in b) s += x.ToString("X2");
+            return s;
+        }
+
+        /// <summary>Запись данных идентификатора DI (старшим байтом первым)</summary>
+        public static bool WriteDI(SESSION Session, byte* command, byte[] data)
+        {
+            String hex = "";
+            foreach (byte x in data) hex += x.ToString("X2");
+            return ce308.Prot.dll.Write(String.Format("{0:X2}.{1:X2}.{2:X2}.{3:X2}({4})", command[0], command[1], command[2], command[3], hex)) == 0;
+        }
+
+        public static bool WriteDIString(SESSION Session, byte* command, String bcd)
+        {
+            byte[] b = new byte[bcd.Length / 2];
+            for (int i = 0; i < b.Length; i++) b[i] = Convert.ToByte(bcd.Substring(i * 2, 2), 16);
+            return WriteDI(Session, command, b);
+        }
+        #endregion
+    }
+}
