@@ -21,27 +21,15 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (!ConfigValue.IsDone(v))
-                SetValue(v, ParameterID, ConfigValue.Read(Name(sender) + "()"));
+            ConfigValue.ReadField(Name(sender), false, Field, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (!ConfigValue.IsDone(v))
-                SetValue(v, ParameterID, ConfigValue.Group(Name(sender)));
+            ConfigValue.ReadField(Name(sender), true, Field, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ParameterID < Field.GetLength(0) && ConfigValue.WriteAt(Name(sender), 0, old =>
-                {
-                    long x = old == null ? 0 : ConfigValue.Hex(old);
-                    long value = v->VType == 4 ? ConfigValue.GetFlags(v) : ConfigValue.GetLong(v);
-                    x = (x & ~((long)Field[ParameterID, 1] << Field[ParameterID, 0])) | ((value & Field[ParameterID, 1]) << Field[ParameterID, 0]);
-                    return ConfigValue.LikeHex(old, x);
-                }))
-                v->State = 1;
+            ConfigValue.WriteField(Name(sender), Field, cValueList, ConfigID, GroupID, ParameterID);
         }
 
         //RTPnn: параметр 1 группы - младшая тетрада, параметр 2 - старшая
@@ -51,14 +39,6 @@ namespace v1
         static string Name(ConfigParametr sender)
         {
             return String.Format("RTP{0:D2}", sender.paramIndex0 + 1);
-        }
-
-        unsafe static void SetValue(VALUE* v, int ParameterID, string[] values)
-        {
-            if (values == null || ParameterID >= Field.GetLength(0))
-                return;
-            long x = (ConfigValue.Hex(values[0]) >> Field[ParameterID, 0]) & Field[ParameterID, 1];
-            if (v->VType == 4) ConfigValue.SetFlags(v, x); else ConfigValue.SetLong(v, x);
         }
     }
 }

@@ -96,6 +96,14 @@ internal partial class Module1
         return e is KeyNotFoundException || e is ArgumentOutOfRangeException || e is InvalidCastException || e is NullReferenceException;
     }
 
+    //вызов по номерам хоста: неверный номер - ERROR_ID
+    private static int ById(Action call)
+    {
+        try { call(); }
+        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
+        return ERROR_OK;
+    }
+
     internal static unsafe int GetItemsCount(byte SectionType, int* pItemCount)
     {
         *pItemCount = 0;
@@ -111,9 +119,7 @@ internal partial class Module1
         Section section = GetSection(SectionType);
         if (section == null)
             return ERROR_ID;
-        try { section.GetItemDescription(ItemID, pItemDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => section.GetItemDescription(ItemID, pItemDesc));
     }
     #endregion
 
@@ -126,9 +132,7 @@ internal partial class Module1
 
     internal static unsafe int GetInfoDesc(int InfoID, int* pCaptionID)
     {
-        try { *pCaptionID = v1.Sections.InfoSectionv1.iSection.GetInfoItem(InfoID).GetCaptionID(); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => *pCaptionID = v1.Sections.InfoSectionv1.iSection.GetInfoItem(InfoID).GetCaptionID());
     }
 
     internal static unsafe int GetInformation(SESSION Session, INFO_DESC* pInfo, uint Count, ptrProcessCallBack fProcessCallBack)
@@ -365,38 +369,28 @@ internal partial class Module1
     #region Команды
     internal static unsafe int GetCommandEditorCount(int CommandID, int* pCount)
     {
-        try { Commands.GetCommandEditorCount(CommandID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Commands.GetCommandEditorCount(CommandID, pCount));
     }
 
     //описатели редакторов команд и конфигурации одинаковы
     internal static unsafe int GetCommandEditorDesc(int CommandID, int EditorID, COMMAND_EDITOR_DESC* pDesc)
     {
-        try { Commands.GetCommandEditorDesc(CommandID, EditorID, (EDITOR_DESC*)pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Commands.GetCommandEditorDesc(CommandID, EditorID, (EDITOR_DESC*)pDesc));
     }
 
     internal static unsafe int GetCommandEditorItemDesc(int CommandID, int EditorID, int ItemID, COMMAND_EDITOR_ITEM_DESC* pDesc)
     {
-        try { Commands.GetCommandEditorItemDesc(CommandID, EditorID, ItemID, (EDITOR_ITEM_DESC*)pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Commands.GetCommandEditorItemDesc(CommandID, EditorID, ItemID, (EDITOR_ITEM_DESC*)pDesc));
     }
 
     internal static unsafe int GetCommandValueCount(int CommandID, int* pCount)
     {
-        try { Commands.GetCommandValueCount(CommandID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Commands.GetCommandValueCount(CommandID, pCount));
     }
 
     internal static unsafe int GetCommandValueDesc(int CommandID, int ValueID, COMMAND_VALUE_DESC* pDesc)
     {
-        try { Commands.GetCommandValueDesc(CommandID, ValueID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Commands.GetCommandValueDesc(CommandID, ValueID, pDesc));
     }
 
     internal static unsafe int ExecuteCommand(SESSION Session, int CommandID, COMMAND_VALUE* pValue, uint Count)
@@ -410,65 +404,47 @@ internal partial class Module1
     #region Конфигурация
     internal static unsafe int GetEditorCount(int ConfigID, int* pCount)
     {
-        try { Config.GetEditorCount(ConfigID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetEditorCount(ConfigID, pCount));
     }
 
     internal static unsafe int GetEditorDesc(int ConfigID, int EditorID, EDITOR_DESC* pDesc)
     {
-        try { Config.GetEditorDesc(ConfigID, EditorID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetEditorDesc(ConfigID, EditorID, pDesc));
     }
 
     internal static unsafe int GetEditorItemDesc(int ConfigID, int EditorID, int ItemID, EDITOR_ITEM_DESC* pDesc)
     {
-        try { Config.GetEditorItemDesc(ConfigID, EditorID, ItemID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetEditorItemDesc(ConfigID, EditorID, ItemID, pDesc));
     }
 
     internal static unsafe int GetConfigDesc(int ConfigID, CONFIG_DESC* pDesc)
     {
-        try { Config.GetConfigDesc(ConfigID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetConfigDesc(ConfigID, pDesc));
     }
 
     internal static unsafe int GetGroupDesc(int ConfigID, int GroupID, GROUP_DESC* pDesc)
     {
-        try { Config.GetGroupDesc(ConfigID, GroupID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetGroupDesc(ConfigID, GroupID, pDesc));
     }
 
     internal static unsafe int GetParameterDesc(int ConfigID, int GroupID, int ParameterID, PARAMETER_DESC* pDesc)
     {
-        try { Config.GetParameterDesc(ConfigID, GroupID, ParameterID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetParameterDesc(ConfigID, GroupID, ParameterID, pDesc));
     }
 
     internal static unsafe int GetParameterSubGroupIndex(int ConfigID, int GroupID, int ParameterID, int* SubGroupIndex)
     {
-        try { Config.GetParameterSubGroupIndex(ConfigID, GroupID, ParameterID, SubGroupIndex); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetParameterSubGroupIndex(ConfigID, GroupID, ParameterID, SubGroupIndex));
     }
 
     internal static unsafe int GetValueDesc(int ConfigID, int GroupID, int ValueID, int* pCaptionID)
     {
-        try { Config.GetValueDesc(ConfigID, GroupID, ValueID, pCaptionID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetValueDesc(ConfigID, GroupID, ValueID, pCaptionID));
     }
 
     internal static unsafe int GetValueEditor(int ConfigID, int GroupID, int ParameterID, int ValueID, int* pEditorID)
     {
-        try { Config.GetValueEditor(ConfigID, GroupID, ParameterID, ValueID, pEditorID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Config.GetValueEditor(ConfigID, GroupID, ParameterID, ValueID, pEditorID));
     }
 
     //Action: 0 - чтение, 1 - запись
@@ -482,65 +458,47 @@ internal partial class Module1
     #region Состояние
     internal static unsafe int GetViewerCount(int StateID, int* pCount)
     {
-        try { State.GetViewerCount(StateID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetViewerCount(StateID, pCount));
     }
 
     internal static unsafe int GetViewerDesc(int StateID, int ViewerID, VIEWER_DESC* pDesc)
     {
-        try { State.GetViewerDesc(StateID, ViewerID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetViewerDesc(StateID, ViewerID, pDesc));
     }
 
     internal static unsafe int GetViewerItemDesc(int StateID, int ViewerID, int ItemID, int* pCaptionID)
     {
-        try { State.GetViewerItemDesc(StateID, ViewerID, ItemID, pCaptionID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetViewerItemDesc(StateID, ViewerID, ItemID, pCaptionID));
     }
 
     internal static unsafe int GetStateGroupCount(int StateID, int* pCount)
     {
-        try { State.GetStateGroupCount(StateID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateGroupCount(StateID, pCount));
     }
 
     internal static unsafe int GetStateGroupDesc(int StateID, int GroupID, STATE_GROUP_DESC* pDesc)
     {
-        try { State.GetStateGroupDesc(StateID, GroupID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateGroupDesc(StateID, GroupID, pDesc));
     }
 
     internal static unsafe int GetStateParameterDesc(int StateID, int GroupID, int ParameterID, int* pCaptionID)
     {
-        try { State.GetStateParameterDesc(StateID, GroupID, ParameterID, pCaptionID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateParameterDesc(StateID, GroupID, ParameterID, pCaptionID));
     }
 
     internal static unsafe int GetStateParameterSubGroupIndex(int StateID, int GroupID, int ParameterID, int* SubGroupIndex)
     {
-        try { State.GetStateParameterSubGroupIndex(StateID, GroupID, ParameterID, SubGroupIndex); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateParameterSubGroupIndex(StateID, GroupID, ParameterID, SubGroupIndex));
     }
 
     internal static unsafe int GetStateValueDesc(int StateID, int GroupID, int ValueID, int* pCaptionID)
     {
-        try { State.GetStateValueDesc(StateID, GroupID, ValueID, pCaptionID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateValueDesc(StateID, GroupID, ValueID, pCaptionID));
     }
 
     internal static unsafe int GetStateValueViewer(int StateID, int GroupID, int ParameterID, int ValueID, int* pViewerID)
     {
-        try { State.GetStateValueViewer(StateID, GroupID, ParameterID, ValueID, pViewerID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => State.GetStateValueViewer(StateID, GroupID, ParameterID, ValueID, pViewerID));
     }
 
     internal static unsafe int GetStateValue(SESSION Session, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack)
@@ -553,23 +511,17 @@ internal partial class Module1
     #region Данные
     internal static unsafe int GetDataDesc(int DataID, DATA_DESC* pDesc)
     {
-        try { Data.GetDataDesc(DataID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Data.GetDataDesc(DataID, pDesc));
     }
 
     internal static unsafe int GetMCDesc(int DataID, int Index, MC_DESC* pDesc)
     {
-        try { Data.GetMCDesc(DataID, Index, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Data.GetMCDesc(DataID, Index, pDesc));
     }
 
     internal static unsafe int GetTariffDesc(int DataID, int Index, TARIFF_DESC* pDesc)
     {
-        try { Data.GetTariffDesc(DataID, Index, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Data.GetTariffDesc(DataID, Index, pDesc));
     }
 
     //сессию, открытую обработчиками данных, закрыть
@@ -607,37 +559,27 @@ internal partial class Module1
     #region Журналы
     internal static unsafe int GetJournalSourceCount(int JournalID, int* pCount)
     {
-        try { Journals.GetJournalSourceCount(JournalID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetJournalSourceCount(JournalID, pCount));
     }
 
     internal static unsafe int GetJournalSourceDesc(int JournalID, int Index, JOURNAL_SOURCE_DESC* pDesc)
     {
-        try { Journals.GetJournalSourceDesc(JournalID, Index, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetJournalSourceDesc(JournalID, Index, pDesc));
     }
 
     internal static unsafe int GetEventValueCount(int JournalID, int* pCount)
     {
-        try { Journals.GetEventValueCount(JournalID, pCount); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetEventValueCount(JournalID, pCount));
     }
 
     internal static unsafe int GetEventValueDesc(int JournalID, int ValueID, EVENT_VALUE_DESC* pDesc)
     {
-        try { Journals.GetEventValueDesc(JournalID, ValueID, pDesc); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetEventValueDesc(JournalID, ValueID, pDesc));
     }
 
     internal static unsafe int GetEventValueItemDesc(int JournalID, int ValueID, int ItemID, int* pCaptionID)
     {
-        try { Journals.GetEventValueItemDesc(JournalID, ValueID, ItemID, pCaptionID); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetEventValueItemDesc(JournalID, ValueID, ItemID, pCaptionID));
     }
 
     //чтение событий: сессию, открытую источником журнала, закрыть
@@ -653,9 +595,7 @@ internal partial class Module1
 
     internal static unsafe int GetJournalEventDesc(int JournalID, int SourceID, int EventID, DATETIME* pEventDT, EVENT_VALUE* pValue, uint Count)
     {
-        try { Journals.GetJournalEventDesc(JournalID, SourceID, EventID, pEventDT, pValue, Count); }
-        catch (Exception e) when (IsWrongID(e)) { return ERROR_ID; }
-        return ERROR_OK;
+        return ById(() => Journals.GetJournalEventDesc(JournalID, SourceID, EventID, pEventDT, pValue, Count));
     }
     #endregion
 }

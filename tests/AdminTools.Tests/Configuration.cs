@@ -1,118 +1,38 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using AdminTools;
-using AdminTools.Stubs;
 using Xunit;
+using static AdminTools.Tests.MeterStandIn;
 
 namespace AdminTools.Tests
 {
     /// <summary>
     /// Конфигурация модуля ce308 (v1.Sections.Config_v1): чтение (запрос 11) и запись (запрос 12) через cMain.ExecuteRequest
     /// -> cMain.ExecuteConfiguration -> DeviceExecuteValue (Action 0/1) -> обработчики параметров, против заглушки счётчика
-    /// (stubs/meter, копия meter.txt во временной папке); IEC 61107 для элементов ce308, DL/T 645 для элементов ce208
+    /// (MeterStandIn, копия meter.txt во временной папке); IEC 61107 для элементов ce308, DL/T 645 для элементов ce208
     /// </summary>
     public class ConfigurationTests : IDisposable
     {
-        private readonly string Folder = Path.Combine(Path.GetTempPath(), "meter-" + Guid.NewGuid().ToString("N"));
-        private readonly StringBuilder Log = new StringBuilder();
-        private Process Meter;
-        private int Port;
-
-        private string State { get { return Path.Combine(Folder, "meter.txt"); } }
-
-        /// <summary>Заглушка счётчика с копией meter.txt; Change: "ключ=значение" заменяет строку ключа или добавляется</summary>
-        private void StartMeter(params string[] Change)
-        {
-            string Dir = Path.Combine(Path.GetDirectoryName(typeof(ConfigurationTests).Assembly.Location), "meter");
-            List<string> Lines = File.ReadAllLines(Path.Combine(Dir, "meter.txt")).ToList();
-            foreach (string c in Change)
-            {
-                int i = Lines.FindLastIndex(l => l.StartsWith(c.Split('=')[0] + "="));
-                if (i >= 0) Lines[i] = c; else Lines.Add(c);
-            }
-            Directory.CreateDirectory(Folder);
-            File.WriteAllLines(State, Lines);
-
-            TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-            Free.Start();
-            Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-            Free.Stop();
-            string Exe = Path.Combine(Dir, "Meter.exe");
-            bool Mono = Type.GetType("Mono.Runtime") != null;
-            Meter = new Process();
-            Meter.StartInfo = new ProcessStartInfo(Mono ? "mono" : Exe, (Mono ? "\"" + Exe + "\" " : "") + Port + " \"" + State + "\"")
-            {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, CreateNoWindow = true
-            };
-            ManualResetEvent Ready = new ManualResetEvent(false);
-            DataReceivedEventHandler Output = (s, e) =>
-            {
-                if (e.Data == null) return;
-                lock (Log) Log.AppendLine(e.Data);
-                if (e.Data.StartsWith("listening")) Ready.Set();
-            };
-            Meter.OutputDataReceived += Output;
-            Meter.ErrorDataReceived += Output;
-            Meter.Start();
-            Meter.BeginOutputReadLine();
-            Meter.BeginErrorReadLine();
-            Assert.True(Ready.WaitOne(30000), "the meter did not start: " + Log);
-        }
-
-        private bool Logged(string Text)
-        {
-            lock (Log) return Log.ToString().Contains(Text);
-        }
-
-        /// <summary>Значение ключа в состоянии счётчика (что он сохранил)</summary>
-        private string Stored(string Key)
-        {
-            return File.ReadAllLines(State).Last(l => l.StartsWith(Key + "=")).Substring(Key.Length + 1);
-        }
+        private readonly MeterStandIn Meter = new MeterStandIn();
+        private Form Host;
 
         public void Dispose()
         {
             if (Host != null) Host.Close();
             cMain.ParentControl = null;
-            cSetting.FreeDll(cConst.DLL_COMM, cSetting.MAIN_DLL);
-            cSetting.FreeDll(cConst.DLL_PROTOCOL, cSetting.MAIN_DLL);
-            cGroup.ActiveModule.ProtocolID = -1;
-            cGroup.ActiveModule.CommChanID = -1;
-            cGroup.ActiveModule.SettingSet = false;
-            cMain.ChangeActiveDevice(cConst.NOTHING, cGroup.ActiveModule.ModuleIdx);
-            cMain.DeviceStructInit();
-            cMain.ClearDeviceParameters();
-            if (Meter != null && !Meter.HasExited)
-            {
-                Meter.Kill();
-                Meter.WaitForExit(5000);
-            }
-            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+            Meter.Dispose();
         }
 
-        /// <summary>Программа: прибор ce308 в сети, отмеченный; протокол Protocol и канал TcpChannel на порт счётчика (справочники)</summary>
-        private void Start(string Protocol = "IEC61107", string UserPass = "777777")
+        /// <summary>
+        /// Счётчик с копией meter.txt, изменённой Change; программа: прибор ce308 в сети, отмеченный, протокол Protocol и канал
+        /// TcpChannel на порт счётчика (справочники) - протокол и канал прибора; сеанс открыт запросом программы
+        /// </summary>
+        private void StartSession(string Protocol, string UserPass, string[] Change)
         {
-            Fresh.Start();
-            int Module = Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == "ce308");
-            Assert.True(cMain.ChangeActiveDevice(Module, cGroup.ActiveModule.ModuleIdx));
-            cGroup.ActiveModule.VersionIdx = 0;
-            Assert.True(cGroup.AddNewObject("ТП-1"));
-            Assert.True(cGroup.AddNewDevice(cGroup.Network.Objects.Length - 1, "ce308", cSetting.DeviceDllList[Module].Device[0].Desc, "Счётчик"));
-            Dev.UseSessionParam = true;
-            Dev.UserPass = UserPass;
-            cGroup.SetDeviceChecked(cGroup.Network.Objects.Length - 1, 0, true);
-            Assert.True(cGroup.AddNewDirectoryItem(0, Protocol, "Протокол счётчика", Protocol, new byte[0]));
-            Assert.True(cGroup.AddNewDirectoryItem(1, TcpChannel.NAME, "Счётчик на стенде", "TCP", Encoding.ASCII.GetBytes("127.0.0.1:" + Port)));
-            int P = cGroup.Network.Protocol.Last().ID, C = cGroup.Network.CommChan.Last().ID;
+            Meter.Start(Change);
+            (int P, int C) = Meter.AddDevice(Protocol, UserPass, true);
             Dev.ProtocolID = P;                                        //протокол и канал прибора (справочники сети)
             Dev.CommChanID = C;
             cMain.DeviceDesc.UniqueKey = Dev.UniqueKey;
@@ -123,11 +43,16 @@ namespace AdminTools.Tests
             Assert.Equal((byte)1, (byte)Dev.SessionState);
         }
 
-        private Form Host;
-
-        private static ref cGroup.DEVICE Dev
+        /// <summary>StartSession с IEC 61107 (элементы ce308)</summary>
+        private void Start(params string[] Change)
         {
-            get { return ref cGroup.Network.Objects[cGroup.Network.Objects.Length - 1].Devices[0]; }
+            StartSession("IEC61107", "777777", Change);
+        }
+
+        /// <summary>StartSession с DL/T 645 и meter.txt без изменений (элементы ce208)</summary>
+        private void StartDLT645()
+        {
+            StartSession("DLT645", "02123456", new string[0]);
         }
 
         /// <summary>
@@ -209,14 +134,13 @@ namespace AdminTools.Tests
         [Fact]
         public void NumericParametersAreReadAndWrittenAsTheirEditorsWant()
         {
-            StartMeter();
             Start();
             //CMigLimItem (21): LIMMP - дробное, TIMMP - шестнадцатеричное; групповое чтение одним запросом
             Dictionary<string, string> r = Read(21, P(0, 0), P(0, 1));
             Assert.Equal(("15,000", "30"), (r["0,0,0"], r["0,1,0"]));
-            Assert.True(Logged("IEC R1 LIMMP(),TIMMP()"));
+            Assert.True(Meter.Logged("IEC R1 LIMMP(),TIMMP()"));
             Write(21, V("0,0,0=12,5", "0,1,0=20"));
-            Assert.Equal(("(12.500)(1E)", "14"), (Stored("LIMMP"), Stored("TIMMP")));
+            Assert.Equal(("(12.500)(1E)", "14"), (Meter.Stored("LIMMP"), Meter.Stored("TIMMP")));
             r = Read(21, P(0, 0), P(0, 1));
             Assert.Equal(("12,500", "20"), (r["0,0,0"], r["0,1,0"]));
 
@@ -224,7 +148,7 @@ namespace AdminTools.Tests
             r = Read(35, P(0, 0), P(0, 2), P(1, 1));
             Assert.Equal(("5,430", "2,100", "0,00"), (r["0,0,0"], r["0,2,0"], r["1,1,0"]));
             Write(35, V("0,1,0=4,75"));
-            Assert.Equal("4.750", Stored("CTE02"));
+            Assert.Equal("4.750", Meter.Stored("CTE02"));
             Assert.Equal("4,750", Read(35, P(0, 1))["0,1,0"]);
             r = Read(24, P(1, 0));
             Assert.Equal(new[] { "1,000", "1,000", "1,000" }, new[] { r["1,0,0"], r["1,0,1"], r["1,0,2"] });
@@ -233,36 +157,34 @@ namespace AdminTools.Tests
         [Fact]
         public void DLT645NumbersAreBCDWithTheirDecimalPointAndLength()
         {
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //CGeneralItem (0): время усреднения 06.80.00.04 - список; CLimitItem (3): обрыв фазы U, I (Pointpos, Maxlength), задержка
             Assert.Equal("5", Read(0, P(0, 0))["0,0,0"]);                //30 минут - элемент 5 списка
             Dictionary<string, string> r = Read(3, P(1, 0), P(1, 1), P(1, 2), P(3, 0));
             Assert.Equal(new[] { "176,0", "0,500", "60", "60,000", "60" }, new[] { r["1,0,0"], r["1,1,0"], r["1,2,0"], r["3,0,0"], r["3,0,1"] });
             Write(3, V("1,0,0=220,5", "1,2,0=45", "3,0,0=12,345", "3,0,1=30"));
-            Assert.Equal(("022050", "0045", "012345", "30"), (Stored("DI.04.09.04.01"), Stored("DI.04.09.04.03"), Stored("DI.04.09.08.01"), Stored("DI.04.09.08.02")));
+            Assert.Equal(("022050", "0045", "012345", "30"), (Meter.Stored("DI.04.09.04.01"), Meter.Stored("DI.04.09.04.03"), Meter.Stored("DI.04.09.08.01"), Meter.Stored("DI.04.09.08.02")));
             r = Read(3, P(1, 0), P(1, 2), P(3, 0));
             Assert.Equal(new[] { "220,5", "45", "12,345", "30" }, new[] { r["1,0,0"], r["1,2,0"], r["3,0,0"], r["3,0,1"] });
             Write(0, V("0,0,0=2"));                                      //5 минут
-            Assert.Equal("05", Stored("DI.06.80.00.04"));
+            Assert.Equal("05", Meter.Stored("DI.06.80.00.04"));
             //CRFItem (8): номер сети (целое), частота (список дробных)
             r = Read(8, P(0, 0), P(0, 1));
             Assert.Equal(("1234", "1"), (r["0,0,0"], r["0,1,0"]));
             Write(8, V("0,0,0=4321", "0,1,0=7"));
-            Assert.Equal(("0000004321", "43460000"), (Stored("DI.04.CC.19.00"), Stored("DI.04.CC.19.01")));
+            Assert.Equal(("0000004321", "43460000"), (Meter.Stored("DI.04.CC.19.00"), Meter.Stored("DI.04.CC.19.01")));
         }
 
         [Fact]
         public void DatesAndSeasonSwitchAreReadAndWrittenByTheirDateOperation()
         {
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //CTimeItem (2): переход лето/зима YY MM WD hh mm - каждый год, март, 5-я неделя, воскресенье, 02:00
             Dictionary<string, string> r = Read(2, P(1, 0), P(1, 1));
             Assert.Equal(new[] { "1", "01.01.2000 00:00:00", "2", "4", "6", "01.12.2000 02:00:00" }, Enumerable.Range(0, 6).Select(v => r["1,0," + v]));
             Assert.Equal("01.12.2000 03:00:00", r["1,1,5"]);
             Write(2, V("1,0,0=0", "1,0,1=01.01.2027 00:00:00", "1,0,2=2", "1,0,3=3", "1,0,4=0", "1,0,5=01.12.2000 03:30:00"));
-            Assert.Equal("2703410330", Stored("DI.04.00.05.B0"));
+            Assert.Equal("2703410330", Meter.Stored("DI.04.00.05.B0"));
             r = Read(2, P(1, 0));
             Assert.Equal(new[] { "0", "01.01.2027 00:00:00", "2", "3", "0", "01.12.2000 03:30:00" }, Enumerable.Range(0, 6).Select(v => r["1,0," + v]));
 
@@ -270,28 +192,26 @@ namespace AdminTools.Tests
             r = Read(10, P(0, 0), P(1, 0), P(1, 3));
             Assert.Equal(("01.07.2026 00:00:00", "2", "4"), (r["0,0,0"], r["1,0,0"], r["1,3,0"]));
             Write(10, V("0,0,0=15.08.2027 12:30:00"));
-            Assert.Equal("2708151230", Stored("DI.04.00.01.06"));
+            Assert.Equal("2708151230", Meter.Stored("DI.04.00.01.06"));
             Assert.Equal("15.08.2027 12:30:00", Read(10, P(0, 0))["0,0,0"]);
         }
 
         [Fact]
         public void DateOfActivationIsAnIECDate()
         {
-            StartMeter();
             Start();
             //CActiveItem (34): DATCF() - режим и дата активации
             Dictionary<string, string> r = Read(34, P(0, 0));
             Assert.Equal(("1", "01.01.2026 00:00:00"), (r["0,0,0"], r["0,0,1"]));
             Write(34, V("0,0,0=1", "0,0,1=20.03.2027 00:00:00"));
-            Assert.Equal("(20.03.27)(01.07.26)", Stored("DATCF"));
+            Assert.Equal("(20.03.27)(01.07.26)", Meter.Stored("DATCF"));
             Assert.Equal("20.03.2027 00:00:00", Read(34, P(0, 0))["0,0,1"]);
         }
 
         [Fact]
         public void TariffTablesAreReadAndWrittenEntryByEntry()
         {
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //CTarifItem (11): суточная таблица 1 (время, тариф), неделя 1, сезоны 1 и 2, особый день 1
             Dictionary<string, string> r = Read(11, P(0, 0), P(1, 0), P(2, 0), P(2, 1), P(3, 0));
             Assert.Equal(new[] { "01.01.2000 00:00:00", "1", "01.01.2000 07:00:00", "1", "01.01.2000 17:00:00", "2", "01.01.2000 22:00:00", "1", "01.01.2000 00:00:00", "0" },
@@ -305,11 +225,11 @@ namespace AdminTools.Tests
             for (int v = 0; v < 7; v++) w["1,0," + v] = v < 5 ? "2" : "3";
             for (int v = 0; v < 48; v++) w["0,0," + v] = v % 2 == 0 ? "01.01.2000 " + (v / 2).ToString("00") + ":00:00" : (v / 2 % 4 + 1).ToString();
             Write(12, w);                                               //второй набор: первый (11) только для чтения
-            Assert.StartsWith("230004220003", Stored("DI.04.02.00.01"));
-            Assert.EndsWith("010002000001", Stored("DI.04.02.00.01"));
-            Assert.Equal("03020202020203", Stored("DI.04.02.01.01"));
-            Assert.EndsWith("050103010101", Stored("DI.04.02.00.00"));
-            Assert.Equal("26050904", Stored("DI.04.03.01.02"));
+            Assert.StartsWith("230004220003", Meter.Stored("DI.04.02.00.01"));
+            Assert.EndsWith("010002000001", Meter.Stored("DI.04.02.00.01"));
+            Assert.Equal("03020202020203", Meter.Stored("DI.04.02.01.01"));
+            Assert.EndsWith("050103010101", Meter.Stored("DI.04.02.00.00"));
+            Assert.Equal("26050904", Meter.Stored("DI.04.03.01.02"));
             r = Read(12, P(0, 0), P(1, 0), P(2, 1), P(3, 1));
             Assert.Equal(("01.01.2000 23:00:00", "4"), (r["0,0,46"], r["0,0,47"]));
             Assert.Equal(new[] { "2", "2", "2", "2", "2", "3", "3" }, Enumerable.Range(0, 7).Select(v => r["1,0," + v]));
@@ -320,91 +240,86 @@ namespace AdminTools.Tests
         [Fact]
         public void StringAndHexParametersAreReadAndWritten()
         {
-            StartMeter();
             Start();
             //CJKIItem (9): DEPnn - шестнадцатеричные целые; CProtItem (30): IDPAS - строкой счётчика, ADLMS - hex, пароль PSW0n - запись
             Dictionary<string, string> r = Read(9, P(1, 0), P(2, 0), P(0, 0), P(0, 1));
             Assert.Equal(new[] { "0", "30", "1", "0" }, new[] { r["1,0,0"], r["2,0,0"], r["0,0,0"], r["0,1,0"] });
             Write(9, V("1,0,0=42", "2,0,0=25", "0,0,0=600"));
-            Assert.Equal(("2A", "19", "(258)(0)"), (Stored("DEP01"), Stored("WTI01"), Stored("CDWIN")));
+            Assert.Equal(("2A", "19", "(258)(0)"), (Meter.Stored("DEP01"), Meter.Stored("WTI01"), Meter.Stored("CDWIN")));
             r = Read(9, P(1, 0), P(2, 0), P(0, 0));
             Assert.Equal(new[] { "42", "25", "600" }, new[] { r["1,0,0"], r["2,0,0"], r["0,0,0"] });
 
             r = Read(30, P(0, 0), P(0, 1));
             Assert.Equal(("777777", "1"), (r["0,0,0"], r["0,1,0"]));
             Write(30, V("0,0,0=12", "0,1,0=32", "0,2,0=5"));
-            Assert.Equal(("12", "00000020", "05"), (Stored("IDPAS"), Stored("ADLMS"), Stored("PSW01")));
+            Assert.Equal(("12", "00000020", "05"), (Meter.Stored("IDPAS"), Meter.Stored("ADLMS"), Meter.Stored("PSW01")));
             Assert.Equal("32", Read(30, P(0, 1))["0,1,0"]);
         }
 
         [Fact]
         public void PasswordIsAStringOfItsLength()
         {
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //CGeneralItem (0): пароль - строка из 6 символов (только запись)
             Write(0, V("3,0,0=654321"));
-            Assert.Equal("00654321", Stored("DI.04.00.0C.01"));
+            Assert.Equal("00654321", Meter.Stored("DI.04.00.0C.01"));
         }
 
         [Fact]
         public void FlagsAndListsAreBitsOfTheMetersWords()
         {
-            StartMeter("WEN01=05", "EVM02=03000102");
-            Start();
+            Start("WEN01=05", "EVM02=03000102");
             //CJKIItem (9): WEN - флажки входов; CEventItem (27): EVMnn - флажки и два списка; CControlGenItem (25): MDENR - списки
             Dictionary<string, string> r = Read(9, P(3, 0));
             Assert.Equal("+-+-", r["3,0,0"]);
             Write(9, V("3,0,0=-++-"));
-            Assert.Equal("06", Stored("WEN01"));
+            Assert.Equal("06", Meter.Stored("WEN01"));
             Assert.Equal("-++-", Read(9, P(3, 0))["3,0,0"]);
 
             r = Read(27, P(0, 1));
             Assert.Equal(("-+------+", "0", "3"), (r["0,1,0"], r["0,1,1"], r["0,1,2"]));
             Write(27, V("0,1,0=+-------+", "0,1,1=4", "0,1,2=7"));
-            Assert.Equal("07040101", Stored("EVM02"));
+            Assert.Equal("07040101", Meter.Stored("EVM02"));
             r = Read(27, P(0, 1));
             Assert.Equal(("+-------+", "4", "7"), (r["0,1,0"], r["0,1,1"], r["0,1,2"]));
 
             r = Read(37, P(2, 0), P(2, 1), P(2, 6));
             Assert.Equal(("1", "0", "0"), (r["2,0,0"], r["2,1,0"], r["2,6,0"]));
             Write(37, V("2,0,0=0", "2,1,0=1", "2,6,0=10"));
-            Assert.Equal("(A02)(0)(0)(0)", Stored("MDENR"));
+            Assert.Equal("(A02)(0)(0)(0)", Meter.Stored("MDENR"));
             r = Read(37, P(2, 0), P(2, 1), P(2, 6));
             Assert.Equal(("0", "1", "10"), (r["2,0,0"], r["2,1,0"], r["2,6,0"]));
 
             //CReleItemByIndex (29): RCO01 - режим, событие, флажки подтверждения (EditorType 10); CHCLItem (33): HCL - да/нет
             Write(29, V("0,0,0=2", "0,1,0=5", "0,2,0=+-"));
-            Assert.Equal("36", Stored("RCO01"));
+            Assert.Equal("36", Meter.Stored("RCO01"));
             r = Read(29, P(0, 0), P(0, 1), P(0, 2));
             Assert.Equal(("2", "5", "+-"), (r["0,0,0"], r["0,1,0"], r["0,2,0"]));
             Write(33, V("0,3,0=+"));
-            Assert.Equal("08", Stored("HCL02"));
+            Assert.Equal("08", Meter.Stored("HCL02"));
             Assert.Equal("+", Read(33, P(0, 3))["0,3,0"]);
         }
 
         [Fact]
         public void DLT645FlagsAndListsAreFieldsOfTheStatusWords()
         {
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //CGeneralItem (0): часы реактивной энергии, импульсный выход - поля слова 04.00.06.FF; CReleItem (7): слово реле, автовозврат
             Dictionary<string, string> r = Read(0, P(1, 0), P(2, 0));
             Assert.Equal(("1", "0"), (r["1,0,0"], r["2,0,0"]));          //часы 1; выход 1 - элемент 0 списка (1, 0)
             Write(0, V("1,0,0=3", "2,0,0=1"));
-            Assert.Equal("144103", Stored("DI.04.00.06.FF"));
+            Assert.Equal("144103", Meter.Stored("DI.04.00.06.FF"));
             r = Read(7, P(0, 0), P(1, 0), P(1, 1), P(2, 0));
             Assert.Equal(new[] { "1", "1", "0", "1", "30", "3" }, new[] { r["0,0,0"], r["1,0,0"], r["1,1,0"], r["2,0,0"], r["2,0,1"], r["2,0,2"] });
             Write(7, V("1,1,0=1", "2,0,0=0", "2,0,1=120", "2,0,2=5"));
-            Assert.Equal(("8003", "0001200005"), (Stored("DI.04.CC.1B.00"), Stored("DI.04.CC.1B.01")));
+            Assert.Equal(("8003", "0001200005"), (Meter.Stored("DI.04.CC.1B.00"), Meter.Stored("DI.04.CC.1B.01")));
         }
 
         [Fact]
         public void ValuesTheEditorsRefuseAreRefusedWithTheProgramsMessageBeforeAnythingIsSent()
         {
-            StartMeter();
             Start();
-            int Sent = Log.Length;                                    //вывод счётчика после открытия сеанса
+            int Sent = Meter.LogLength;                               //вывод счётчика после открытия сеанса
             string Message;
             //целое выше границы (TIMMP: 0..255), дробное выше границы (LIMMP: 0..65535), строка не той длины (пароль: 6..6), неверная дата
             Refused(21, V("0,1,0=300"), out Message);
@@ -417,8 +332,8 @@ namespace AdminTools.Tests
             Assert.EndsWith(cConst.VALUE_MIN_ERR_CAP + " 01.12.2000 01:00:00", Message);
             Refused(10, V("0,0,0=завтра"), out Message);
             Assert.EndsWith(cConst.EDITOR_FILL_ERR_CAP, Message);
-            lock (Log) Assert.DoesNotContain("IEC ", Log.ToString().Substring(Sent));   //к счётчику ничего не отправлено
-            Assert.Equal("1E", Stored("TIMMP"));
+            Assert.DoesNotContain("IEC ", Meter.LogSince(Sent));      //к счётчику ничего не отправлено
+            Assert.Equal("1E", Meter.Stored("TIMMP"));
         }
 
         /// <summary>Параметры, которые читаются (не только для записи), всех групп элементов; Skip - (элемент, группа, параметр) без чтения</summary>
@@ -440,13 +355,11 @@ namespace AdminTools.Tests
         [Fact]
         public void EveryGroupOfEveryItemIsReadFromTheMetersState()
         {
-            StartMeter();
             Start();
             //элементы ce308 (IEC 61107); CProtItem (30): пароли PSW0n - только запись
             ReadsEveryGroup(new[] { 9, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36, 37 }, new[] { 30, 0, 2 }, new[] { 30, 0, 3 });
             Dispose();
-            StartMeter();
-            Start("DLT645", "02123456");
+            StartDLT645();
             //элементы ce208 (DL/T 645); CLimitItem (3): группа доступа IDPAS/PSW - параметры IEC 61107
             ReadsEveryGroup(new[] { 0, 2, 10, 11, 12, 3, 7, 8 }, new[] { 3, 4, 0 });
         }

@@ -35,14 +35,24 @@ namespace AdminTools.Tests
                 Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
                 if (f == null) return;
                 t.Stop();
-                Text = f.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)).FirstOrDefault(x => x != f.Text && !string.IsNullOrEmpty(x));
+                Text = Dialog.Text(f);
                 f.Close();
             };
             t.Start();
             Act();
             t.Dispose();
             return Text;
+        }
+
+        /// <summary>Интервал с началом позже конца: страница (ReadControls) его не принимает, её сообщение - Expected</summary>
+        static void IntervalIsRefused(RadioButton rbInterval, DateTimePicker dtpStart, DateTimePicker dtpEnd, Func<bool> ReadControls, string Expected)
+        {
+            rbInterval.Checked = true;
+            dtpStart.Value = new DateTime(2026, 5, 2);
+            dtpEnd.Value = new DateTime(2026, 5, 1);
+            bool Accepted = true;
+            Assert.Equal(Expected, Message(() => Accepted = ReadControls()));
+            Assert.False(Accepted);
         }
 
         /// <summary>Модель данных, как её заполняет LoadDataStruct: 2 показателя (10, 11), 2 тарифа (0, 1)</summary>
@@ -82,12 +92,7 @@ namespace AdminTools.Tests
             Assert.Equal((false, true, true, false), (cMain.Data.MC[0].Checked, cMain.Data.MC[1].Checked, cMain.Data.Tariff[0].Checked, cMain.Data.Tariff[1].Checked));
             Assert.Equal((cConst.EXE_DEEP, cConst.DAY, (ushort)3, (byte)1), (cMain.Data.ExecuteType, cMain.Data.DeepPeriodType, cMain.Data.DeepPeriodCount, cMain.Data.ValType));
 
-            Page.rbInterval.Checked = true;
-            Page.dtpStart.Value = new DateTime(2026, 5, 2);
-            Page.dtpEnd.Value = new DateTime(2026, 5, 1);
-            bool Accepted = true;
-            Assert.Equal(cConst.INTERVAL_ERR_CAP, Message(() => Accepted = Page.ReadControls()));
-            Assert.False(Accepted);
+            IntervalIsRefused(Page.rbInterval, Page.dtpStart, Page.dtpEnd, Page.ReadControls, cConst.INTERVAL_ERR_CAP);
             cMain.DeviceDesc = new cMain.DEVICE_DESC();
         }
 
@@ -161,12 +166,7 @@ namespace AdminTools.Tests
             Assert.Equal((false, true, (byte)1, cConst.MON, (ushort)2),
                 (cMain.Journal.Source[0].Checked, cMain.Journal.Source[1].Checked, cMain.Journal.ExecuteType, cMain.Journal.DeepPeriodType, cMain.Journal.DeepPeriodCount));
 
-            Page.rbInterval.Checked = true;
-            Page.dtpStart.Value = new DateTime(2026, 5, 2);
-            Page.dtpEnd.Value = new DateTime(2026, 5, 1);
-            bool Accepted = true;
-            Assert.Equal(cConst.STARTDT_GREATER_ENDDT_CAP, Message(() => Accepted = Page.ReadControls()));
-            Assert.False(Accepted);
+            IntervalIsRefused(Page.rbInterval, Page.dtpStart, Page.dtpEnd, Page.ReadControls, cConst.STARTDT_GREATER_ENDDT_CAP);
             cMain.DeviceDesc = new cMain.DEVICE_DESC();
         }
 

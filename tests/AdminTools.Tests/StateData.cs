@@ -1,32 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.Text;
-using System.Threading;
 using AdminTools;
-using AdminTools.Stubs;
 using Xunit;
+using static AdminTools.Tests.MeterStandIn;
 
 namespace AdminTools.Tests
 {
     /// <summary>
     /// Состояние и данные прибора ce308 через cMain.ExecuteDeviceRequest (16 - состояние, 20 - настройки данных, 19 - архив),
-    /// как их выполняет ExecuteRequest, против заглушки счётчика (stubs/meter) с копией meter.txt, в которую дописаны
+    /// как их выполняет ExecuteRequest, против заглушки счётчика (MeterStandIn) с копией meter.txt, в которую дописаны
     /// архивы, профиль и максимумы с датами от сегодняшнего дня (часы счётчика - часы ПК)
     /// </summary>
     public class StateDataTests : IDisposable
     {
-        private readonly string Folder = Path.Combine(Path.GetTempPath(), "meter-sd-" + Guid.NewGuid().ToString("N"));
-        private readonly StringBuilder Log = new StringBuilder();
-        private Process Meter;
-        private int Port;
+        private readonly MeterStandIn Meter = new MeterStandIn("meter-sd-");
 
         private static readonly DateTime T = DateTime.Today;
         private static readonly DateTime M = new DateTime(T.Year, T.Month, 1);
@@ -78,135 +69,28 @@ namespace AdminTools.Tests
         }
 
         #region Счётчик и программа
-        private void StartMeter(params string[] Add)
-        {
-            string Dir = Path.Combine(Path.GetDirectoryName(typeof(StateDataTests).Assembly.Location), "meter");
-            Directory.CreateDirectory(Folder);
-            string State = Path.Combine(Folder, "meter.txt");
-            File.WriteAllLines(State, File.ReadAllLines(Path.Combine(Dir, "meter.txt")).Concat(TestState()).Concat(Add));
-
-            TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-            Free.Start();
-            Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-            Free.Stop();
-            string Exe = Path.Combine(Dir, "Meter.exe");
-            bool Mono = Type.GetType("Mono.Runtime") != null;
-            Meter = new Process();
-            Meter.StartInfo = new ProcessStartInfo(Mono ? "mono" : Exe, (Mono ? "\"" + Exe + "\" " : "") + Port + " \"" + State + "\"")
-            {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, CreateNoWindow = true
-            };
-            ManualResetEvent Ready = new ManualResetEvent(false);
-            DataReceivedEventHandler Output = (s, e) =>
-            {
-                if (e.Data == null) return;
-                lock (Log) Log.AppendLine(e.Data);
-                if (e.Data.StartsWith("listening")) Ready.Set();
-            };
-            Meter.OutputDataReceived += Output;
-            Meter.ErrorDataReceived += Output;
-            Meter.Start();
-            Meter.BeginOutputReadLine();
-            Meter.BeginErrorReadLine();
-            Assert.True(Ready.WaitOne(30000), "the meter did not start: " + Log);
-        }
-
-        private bool Logged(string Text)
-        {
-            for (int i = 0; i < 40; i++)
-            {
-                lock (Log) if (Log.ToString().Contains(Text)) return true;
-                Thread.Sleep(50);
-            }
-            return false;
-        }
-
         public void Dispose()
         {
-            cMain.CheckCount = 0;
-            cSetting.FreeDll(cConst.DLL_COMM, cSetting.MAIN_DLL);
-            cSetting.FreeDll(cConst.DLL_PROTOCOL, cSetting.MAIN_DLL);
-            cGroup.ActiveModule.ProtocolID = -1;
-            cGroup.ActiveModule.CommChanID = -1;
-            cGroup.ActiveModule.SettingSet = false;
-            cMain.ChangeActiveDevice(cConst.NOTHING, cGroup.ActiveModule.ModuleIdx);
-            cMain.DeviceStructInit();
-            cMain.ClearDeviceParameters();
-            if (Meter != null && !Meter.HasExited)
-            {
-                Meter.Kill();
-                Meter.WaitForExit(5000);
-            }
-            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+            Meter.Dispose();
         }
 
-        /// <summary>Прибор ce308 в сети (выбранный), протокол IEC61107 и канал TcpChannel на порт счётчика; сеанс открыт (запрос 2)</summary>
-        private void Start(params string[] Add)
+        /// <summary>Счётчик с состоянием этих тестов; прибор ce308 в сети (выбранный), протокол IEC61107 и канал TcpChannel на порт счётчика; сеанс открыт (запрос 2)</summary>
+        private void Start()
         {
-            StartMeter(Add);
-            Fresh.Start();
-            int Module = Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == "ce308");
-            Assert.True(cMain.ChangeActiveDevice(Module, cGroup.ActiveModule.ModuleIdx));
-            cGroup.ActiveModule.VersionIdx = 0;
-            Assert.True(cGroup.AddNewObject("ТП-1"));
-            Assert.True(cGroup.AddNewDevice(cGroup.Network.Objects.Length - 1, "ce308", cSetting.DeviceDllList[Module].Device[0].Desc, "Счётчик"));
-            Dev.UseSessionParam = true;
-            Dev.UserPass = "777777";
-            Dev.Checked = true;
-            Assert.True(cGroup.AddNewDirectoryItem(0, "IEC61107", "Протокол счётчика", "IEC61107", new byte[0]));
-            Assert.True(cGroup.AddNewDirectoryItem(1, TcpChannel.NAME, "Счётчик на стенде", "TCP", Encoding.ASCII.GetBytes("127.0.0.1:" + Port)));
-            int P = cGroup.Network.Protocol.Last().ID, C = cGroup.Network.CommChan.Last().ID;
-            Assert.Equal(0, cMain.ChangeActiveProtocol(P, -1).Code);
-            Assert.Equal(0, cMain.ChangeActiveCommChan(C, -1).Code);
-            Assert.Equal(0, cSetting.SetProtocolAndCommChan(P, C, false));
-            Assert.Equal(0, cSetting.SetConnection(cConst.CONNECTION_ACTIVATE, cConst.DLL_COMM, false, false, IntPtr.Zero));
+            Meter.Start(Change: new string[0], Added: TestState());
+            Meter.Connect(Checked: true);
             cMain.DeviceDesc.UniqueKey = Dev.UniqueKey;
             cMain.CheckCount = cGroup.GetSelectedDeviceCount("ce308", Dev.VersionDesc);
             Assert.Equal(1, cMain.CheckCount);
             Assert.Equal(0, Run(2));
         }
 
-        private static ref cGroup.DEVICE Dev
-        {
-            get { return ref cGroup.Network.Objects[cGroup.Network.Objects.Length - 1].Devices[0]; }
-        }
-
-        /// <summary>Запрос ReqType к прибору, как его выполняет ExecuteRequest</summary>
+        /// <summary>Запрос ReqType к прибору, как его выполняет ExecuteRequest; он выполнен</summary>
         private static int Run(int ReqType)
         {
-            int Res = Exec(ReqType);
+            int Res = MeterStandIn.Run(ReqType);
             Assert.True(Res == 0, ReqType + ": " + Res + " " + Dev.ErrorDescription);
             return Res;
-        }
-
-        private static int Exec(int ReqType)
-        {
-            int Obj = cGroup.Network.Objects.Length - 1;
-            cMain.DeviceDesc.UniqueKey = Dev.UniqueKey;
-            cMain.DeviceDesc.Identifier = Dev.Identifier;
-            cMain.DeviceDesc.SerialNumber = Dev.SerialNumber;
-            cMain.DeviceDesc.VersionDesc = Dev.VersionDesc;
-            cMain.DeviceDesc.SessionState = Dev.SessionState;
-            cSetting.SESSION Session = new cSetting.SESSION();
-            Session.dNetAddress = cGroup.Network.Objects[Obj].Address;
-            Session.dAddress = Dev.Address;
-            Session.Identifier = Marshal.StringToBSTR(Dev.Identifier);
-            Session.UserName = Marshal.StringToBSTR(Dev.UserName);
-            Session.UserPass = Marshal.StringToBSTR(Dev.UserPass);
-            Session.TimeOut = Dev.SessionTimeOut;
-            try
-            {
-                Assert.Equal(0, cSetting.CommConnectToDevice(1, Session, IntPtr.Zero));
-                int Result = cMain.ExecuteDeviceRequest(ReqType, Session, Obj, 0, true, false);
-                cSetting.CommConnectToDevice(0, Session, IntPtr.Zero);
-                return Result;
-            }
-            finally
-            {
-                Marshal.FreeBSTR(Session.Identifier);
-                Marshal.FreeBSTR(Session.UserName);
-                Marshal.FreeBSTR(Session.UserPass);
-            }
         }
         #endregion
 
@@ -219,7 +103,7 @@ namespace AdminTools.Tests
                 for (int p = 0; p < cMain.tmpState.Group[g].Parameter.Length; p++)
                     cMain.State.Group[g].Parameter[p].Checked = cMain.tmpState.Group[g].Parameter[p].Checked = true;
             cMain.SaveStateToFile(1, Dev.UniqueKey);
-            Assert.True(Exec(16) == 0, "state " + StateID + ": " + Dev.ErrorDescription);
+            Assert.True(MeterStandIn.Run(16) == 0, "state " + StateID + ": " + Dev.ErrorDescription);
             return cMain.tmpState.Group.Select(g => g.Parameter.Select(p => p.Value.Select(v => v.Value).ToArray()).ToArray()).ToArray();
         }
 
@@ -289,7 +173,7 @@ namespace AdminTools.Tests
             Assert.Equal(Flags(5, 1), ReadState(12)[0][0][0]);         //режим передатчика ПКЭ QUALM = 1
             Assert.Equal(new[] { Flags(32, 0, 1), Flags(32) }, ReadState(13)[0][0]);  //маски событий реле EVM01, EVM02
             Assert.Equal(new[] { "0", "1", "0", "0" }, ReadState(14)[0].Select(p => p[0]));   //PERED
-            Assert.True(Logged("R1 STAT_()"));
+            Meter.WaitLog("R1 STAT_()");
         }
         #endregion
 
@@ -365,7 +249,7 @@ namespace AdminTools.Tests
             Assert.Equal((5, 1, 30), ((int)cMain.tmpData.ValType, (int)cMain.tmpData.PeriodType, (int)cMain.tmpData.PeriodCount));
             Assert.Equal(new[] { 1, 2, 3, 4, 0, 0 }, cMain.tmpData.MCInfo.Select(m => m.PQType));
             Assert.All(cMain.tmpData.MCInfo, m => Assert.Equal((3, 10), (m.PQGroup, m.PQMSU)));
-            Assert.True(Logged("R1 PROFI(1)"));
+            Meter.WaitLog("R1 PROFI(1)");
 
             //средняя мощность: период усреднения TAVER
             SelectData(21);
@@ -391,7 +275,7 @@ namespace AdminTools.Tests
             cSetting.FILE_DATA[] Got = ReadData(5, T, T);
             Assert.Equal(new[] { (0, 0, 12345.67), (0, 1, 8000.10), (0, 2, 4345.57) }, Got.Select(g => (g.MCID, g.TariffID, g.Value)).OrderBy(g => g.TariffID));
             Assert.All(Got, g => Assert.Equal(0, g.State));
-            Assert.True(Logged("R1 ET0PE()"));
+            Meter.WaitLog("R1 ET0PE()");
         }
 
         [Fact]
@@ -416,8 +300,8 @@ namespace AdminTools.Tests
                 AssertArchive(ReadData(ID, Y.AddYears(-3), Y), Years, Year, Y);
                 AssertArchive(ReadData(ID, T, T, cConst.YEAR, 2), Years, Year, Y);
             }
-            Assert.True(Logged("R1 EMD(" + D(T.AddDays(-1)) + ")"));
-            Assert.True(Logged("R1 LST02()"));
+            Meter.WaitLog("R1 EMD(" + D(T.AddDays(-1)) + ")");
+            Meter.WaitLog("R1 LST02()");
         }
 
         [Fact]
@@ -436,7 +320,7 @@ namespace AdminTools.Tests
             Start();
             cSetting.FILE_DATA g = Assert.Single(ReadData(21, T, T));
             Assert.Equal((0, 0, 1.582, 0), (g.MCID, g.TariffID, g.Value, g.State));
-            Assert.True(Logged("R1 TAVER(1)"));
+            Meter.WaitLog("R1 TAVER(1)");
         }
 
         [Fact]
@@ -459,7 +343,7 @@ namespace AdminTools.Tests
                 Assert.InRange(Got.Count(g => g.MCID == 0), 4, 5);
                 Assert.All(Got, g => Assert.InRange(C(g), Now.AddHours(-2), Now.AddMinutes(31)));
             }
-            Assert.True(Logged("R1 GRAPE(" + D(T.AddDays(-1)) + ")"));
+            Meter.WaitLog("R1 GRAPE(" + D(T.AddDays(-1)) + ")");
         }
 
         [Fact]

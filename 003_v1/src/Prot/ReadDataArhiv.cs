@@ -238,18 +238,9 @@ internal partial class ReadDataArhiv
             data.State |= 2 | 16;
     }
 
+    //записи DATA40 начинаются полями DATA: как у DATA
     private static unsafe void SetValueToDayData40(double value, CData40 data, DateTime DTcurr, int cntInLST, bool isByDate, void* pProcessCallBack)
     {
-        data.State = 0;
-        if (isByDate)
-        {
-            data.Value += value;
-            if (cntInLST > 1)
-                data.State |= 8;
-        }
-        else if (value > data.Value)
-            data.Value = value;
-        if (data.DT > DTcurr)
-            data.State |= 2 | 16;
+        SetValueToDayData(value, new CData((DATA*)data.pdata), DTcurr, cntInLST, isByDate, pProcessCallBack);
     }
 }

@@ -44,14 +44,7 @@ namespace v0
         //чтение значений группы состояния: состояние реле RELAY, параметр n - реле n (флажки - биты состояния)
         internal static unsafe void GetRele_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            StateValue.Open(Session, IsOpenSes);
-            string[] val = StateValue.Read(Session, "RELAY()");
-            foreach (System.IntPtr ptr in values)
-            {
-                STATE_VALUE* sv = StateValue.Get(ptr);
-                if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
-                    StateValue.Set(ptr, val[sv->ParameterID]);
-            }
+            StateValue.ReadByParameter(Session, "RELAY()", values, IsOpenSes);
         }
     }
 }

@@ -36,6 +36,19 @@ namespace v0
             return val;
         }
 
+        // значения группы состояния: параметр n - значение n ответа NAME(args)
+        public static void ReadByParameter(SESSION Session, string param, System.Collections.Generic.List<IntPtr> values, bool* IsOpenSes)
+        {
+            Open(Session, IsOpenSes);
+            string[] val = Read(Session, param);
+            foreach (IntPtr ptr in values)
+            {
+                STATE_VALUE* sv = Get(ptr);
+                if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
+                    Set(ptr, val[sv->ParameterID]);
+            }
+        }
+
         // текст ответа счётчика: число (для флажков - hex-маска, бит i - флажок i), дата "dd.mm.yy[,hh:mm[:ss]]", строка
         public static void Set(IntPtr ptr, string text)
         {

@@ -49,13 +49,26 @@ namespace v1
         }
         public unsafe static void SetReadValueInOneItem(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (!ConfigValue.IsDone(v))
-                SetValue(v, ParameterID, Pick(ConfigValue.Group("MDENR"), sender), sender);
+            SetReadValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            //слово пишется один раз на группу (BeforWriteValue сбрасывает isWrite, writtenGroup - записанная группа): поля всех параметров группы в запросе
+            Write(sender, ref isWrite, ref writtenGroup, ref writeOk, ConfigID, GroupID, ParameterID, cValueList);
+        }
+        public unsafe static void WriteValueWithApply(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+        {
+            WriteValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+
+        //MDENR(n): параметры группы - поля шестнадцатеричного слова: 0-4 - биты 0-4, 5 - бит 5, 6 - биты 8-11 (сдвиг, маска)
+        static readonly int[,] Field = { { 0, 1 }, { 1, 1 }, { 2, 1 }, { 3, 1 }, { 4, 1 }, { 5, 1 }, { 8, 0xF } };
+        static bool writeOk;
+        static int writtenGroup = -1;
+
+        //слово пишется один раз на группу (BeforWriteValue сбрасывает isWrite, writtenGroup - записанная группа): поля всех параметров группы в запросе
+        //(состояние записи - своё у каждого класса MDENR)
+        internal unsafe static void Write(ConfigParametr sender, ref bool isWrite, ref int writtenGroup, ref bool writeOk, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
             VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
             if (v == null)
                 return;
@@ -70,7 +83,7 @@ namespace v1
                     {
                         VALUE* p = ConfigValue.Get(cValueList, ConfigID, GroupID, i, 0);
                         if (p != null)
-                            x = (x & ~((long)Field[i, 1] << Field[i, 0])) | ((ConfigValue.GetLong(p) & Field[i, 1]) << Field[i, 0]);
+                            x = ConfigValue.PutField(x, Field, i, ConfigValue.GetLong(p));
                     }
                     return ConfigValue.LikeHex(old, x);
                 });
@@ -78,15 +91,6 @@ namespace v1
             if (writeOk)
                 v->State = 1;
         }
-        public unsafe static void WriteValueWithApply(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
-        {
-            WriteValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
-        }
-
-        //MDENR(n): параметры группы - поля шестнадцатеричного слова: 0-4 - биты 0-4, 5 - бит 5, 6 - биты 8-11 (сдвиг, маска)
-        static readonly int[,] Field = { { 0, 1 }, { 1, 1 }, { 2, 1 }, { 3, 1 }, { 4, 1 }, { 5, 1 }, { 8, 0xF } };
-        static bool writeOk;
-        static int writtenGroup = -1;
 
         //значение paramIndex0 ответа (ответ из одного значения - оно)
         static string Pick(string[] values, ConfigParametr sender)
@@ -97,7 +101,7 @@ namespace v1
         unsafe static void SetValue(VALUE* v, int ParameterID, string s, ConfigParametr sender)
         {
             if (s != null && ParameterID < Field.GetLength(0))
-                ConfigValue.SetLong(v, (ConfigValue.Hex(s) >> Field[ParameterID, 0]) & Field[ParameterID, 1]);
+                ConfigValue.SetLong(v, ConfigValue.GetField(s, Field, ParameterID));
         }
     }
 }

@@ -37,57 +37,19 @@ namespace v1
 
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (!ConfigValue.IsDone(v))
-                SetValue(v, ParameterID, Pick(ConfigValue.Read(String.Format("MDENR({0})", sender.paramIndex0)), sender), sender);
+            CMDENR_Parametr.ReadValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
         public unsafe static void SetReadValueInOneItem(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (!ConfigValue.IsDone(v))
-                SetValue(v, ParameterID, Pick(ConfigValue.Group("MDENR"), sender), sender);
+            CMDENR_Parametr.SetReadValueInOneItem(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            //слово пишется один раз на группу (BeforWriteValue сбрасывает isWrite, writtenGroup - записанная группа): поля всех параметров группы в запросе
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v == null)
-                return;
-            if (!isWrite || writtenGroup != ConfigID * 1000 + GroupID)
-            {
-                isWrite = true;
-                writtenGroup = ConfigID * 1000 + GroupID;
-                writeOk = ConfigValue.WriteAt("MDENR", Math.Max(sender.paramIndex0, 0), old =>
-                {
-                    long x = old == null ? 0 : ConfigValue.Hex(old);
-                    for (int i = 0; i < Field.GetLength(0); i++)
-                    {
-                        VALUE* p = ConfigValue.Get(cValueList, ConfigID, GroupID, i, 0);
-                        if (p != null)
-                            x = (x & ~((long)Field[i, 1] << Field[i, 0])) | ((ConfigValue.GetLong(p) & Field[i, 1]) << Field[i, 0]);
-                    }
-                    return ConfigValue.LikeHex(old, x);
-                });
-            }
-            if (writeOk)
-                v->State = 1;
+            //запись - как у CMDENR_Parametr, с состоянием записи этого класса
+            CMDENR_Parametr.Write(sender, ref isWrite, ref writtenGroup, ref writeOk, ConfigID, GroupID, ParameterID, cValueList);
         }
 
-        //MDENR(n): параметры группы - поля шестнадцатеричного слова: 0-4 - биты 0-4, 5 - бит 5, 6 - биты 8-11 (сдвиг, маска)
-        static readonly int[,] Field = { { 0, 1 }, { 1, 1 }, { 2, 1 }, { 3, 1 }, { 4, 1 }, { 5, 1 }, { 8, 0xF } };
         static bool writeOk;
         static int writtenGroup = -1;
-
-        //значение paramIndex0 ответа (ответ из одного значения - оно)
-        static string Pick(string[] values, ConfigParametr sender)
-        {
-            return ConfigValue.At(values, Math.Max(sender.paramIndex0, 0)) ?? ConfigValue.At(values, 0);
-        }
-
-        unsafe static void SetValue(VALUE* v, int ParameterID, string s, ConfigParametr sender)
-        {
-            if (s != null && ParameterID < Field.GetLength(0))
-                ConfigValue.SetLong(v, (ConfigValue.Hex(s) >> Field[ParameterID, 0]) & Field[ParameterID, 1]);
-        }
     }
 }

@@ -1,15 +1,13 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
 namespace AdminTools
 {
     /// <summary>Страница конфигурации: чтение, запись, из хранилища, в хранилище, печать</summary>
-    public class ucConfigPage : ucPage
+    public class ucConfigPage : ucGroupPage
     {
         public ToolStrip tsPage = new ToolStrip(); // файл пользователя и выбор группы
-        public ToolStripComboBox cbGroup = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList, AutoSize = false, Width = 250 };
-        public DataGridView dgValues = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false };
-        private bool Showing; // идёт вывод модели - изменения ячеек в модель не переносятся
 
         public ucConfigPage() : base(4, 11, 12, 13, 14, 15)
         {
@@ -23,10 +21,7 @@ namespace AdminTools
                 OpenFileDialog Dlg = new OpenFileDialog { Filter = cConst.CONFIG_FILE_FILTER_CAP };
                 if (Dlg.ShowDialog() == DialogResult.OK) LoadFromFile(Dlg.FileName);
             }));
-            tsPage.Items.Add(new ToolStripSeparator());
-            tsPage.Items.Add(new ToolStripLabel(cConst.GROUP_CAP));
-            tsPage.Items.Add(cbGroup);
-            cbGroup.SelectedIndexChanged += (s, e) => { if (!Showing) { ReadControls(); cMain.ConfigPage.ActiveGroup = cbGroup.SelectedIndex; ShowModel(); } };
+            AddGroupSelector(tsPage);
             dgValues.CellClick += (s, e) => { if (e.ColumnIndex == 0 && e.RowIndex >= 0) CheckParameter(e.RowIndex); };
             dgValues.CellDoubleClick += (s, e) => { if (e.ColumnIndex >= 2 && e.RowIndex >= 0) EditValue(e.RowIndex, e.ColumnIndex - 2); };
             dgValues.CurrentCellDirtyStateChanged += (s, e) => { if (!(dgValues.CurrentCell is DataGridViewTextBoxCell)) dgValues.CommitEdit(DataGridViewDataErrorContexts.Commit); };
@@ -38,21 +33,10 @@ namespace AdminTools
 
         public override int LoadPage(int DeviceID, int ItemID)
         {
-            int Result = cMain.LoadConfigStruct(DeviceID, ItemID);
-            if (Result != 0)
-            {
-                cMain.ConfigStructInit(); // модель загружена не полностью - не показывается
-                MessageBox.Show(cConst.CONFIG_PARAM_LOAD_ERROR + "\n" + cSetting.GetError(Result), cConst.ERROR_CAPTION, MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
+            int Result = Loaded(cMain.LoadConfigStruct(DeviceID, ItemID), cMain.ConfigStructInit, cConst.CONFIG_PARAM_LOAD_ERROR);
             cMain.LoadConfigPageFromFile(ItemID);
             cMain.LoadConfigFromFile(0, cMain.DeviceDesc.UniqueKey);
             return Result;
-        }
-
-        public override bool ReadControls()
-        {
-            dgValues.EndEdit();
-            return true;
         }
 
         public override void SavePage()
@@ -62,35 +46,24 @@ namespace AdminTools
             cMain.SaveConfigToFile(0, cMain.DeviceDesc.UniqueKey);
         }
 
-        /// <summary>Показ активной группы: отметка (State 0 - нет, 1 - запросить, 2 - выполнено), параметр, значения</summary>
-        public override void ShowModel()
+        protected override ref int ActiveGroup { get { return ref cMain.ConfigPage.ActiveGroup; } }
+
+        protected override IEnumerable<int> GroupCaptionIDs { get { return cMain.Config.Group.Select(g => g.CaptionID); } }
+
+        /// <summary>Группа: отметка (State 0 - нет, 1 - запросить, 2 - выполнено), параметр, значения</summary>
+        protected override void ShowGroup(int GroupIndex)
         {
-            Showing = true;
-            cbGroup.Items.Clear();
-            foreach (cMain.CONFIG_GROUP g in cMain.Config.Group) cbGroup.Items.Add(cSetting.GetCaption(2, 0, g.CaptionID));
-            if (cMain.ConfigPage.ActiveGroup < 0 || cMain.ConfigPage.ActiveGroup >= cbGroup.Items.Count) cMain.ConfigPage.ActiveGroup = 0;
-            cbGroup.SelectedIndex = cbGroup.Items.Count > 0 ? cMain.ConfigPage.ActiveGroup : -1;
-            dgValues.Rows.Clear();
-            dgValues.Columns.Clear();
-            if (cbGroup.SelectedIndex >= 0)
+            cMain.CONFIG_GROUP Group = cMain.Config.Group[GroupIndex];
+            AddColumns(new DataGridViewCheckBoxColumn { ThreeState = true, ReadOnly = true }, Group.ValueCaptionID, false);
+            for (int k = 0; k < Group.Parameter.Length; k++)
             {
-                cMain.CONFIG_GROUP Group = cMain.Config.Group[cbGroup.SelectedIndex];
-                dgValues.Columns.Add(new DataGridViewCheckBoxColumn { ThreeState = true, ReadOnly = true, Width = 30 });
-                dgValues.Columns.Add("", cConst.PARAM_CAP);
-                dgValues.Columns[1].ReadOnly = true;
-                foreach (int CaptionID in Group.ValueCaptionID) dgValues.Columns.Add("", cSetting.GetCaption(2, 0, CaptionID));
-                for (int k = 0; k < Group.Parameter.Length; k++)
+                DataGridViewRow Row = dgValues.Rows[dgValues.Rows.Add((CheckState)Group.Parameter[k].State, cSetting.GetCaption(2, 0, Group.Parameter[k].CaptionID))];
+                for (int l = 0; l < Group.Parameter[k].Value.Length; l++)
                 {
-                    DataGridViewRow Row = dgValues.Rows[dgValues.Rows.Add((CheckState)Group.Parameter[k].State, cSetting.GetCaption(2, 0, Group.Parameter[k].CaptionID))];
-                    for (int l = 0; l < Group.Parameter[k].Value.Length; l++)
-                    {
-                        Row.Cells[l + 2] = ValueCell(cMain.Editor[Group.Parameter[k].Value[l].EditorID], Group.Parameter[k].Value[l].Value);
-                        Row.Cells[l + 2].ReadOnly |= Group.Parameter[k].ParamType == 0; // только чтение
-                    }
+                    Row.Cells[l + 2] = ValueCell(cMain.Editor[Group.Parameter[k].Value[l].EditorID], Group.Parameter[k].Value[l].Value);
+                    Row.Cells[l + 2].ReadOnly |= Group.Parameter[k].ParamType == 0; // только чтение
                 }
-                dgValues.AutoResizeColumns();
             }
-            Showing = false;
         }
 
         /// <summary>Ячейка значения с редактором его типа</summary>

@@ -18,12 +18,7 @@ namespace zaltetra.config
 		}
 		public unsafe static void SetDateToBuffer(DATETIME* buffer, System.DateTime dt)
 		{
-			buffer->Year = (UInt16)dt.Year;
-			buffer->Month = (UInt16)dt.Month;
-			buffer->Day = (UInt16)dt.Day;
-			buffer->Hour = (UInt16)dt.Hour;
-			buffer->Min = (UInt16)dt.Minute;
-			buffer->Sec = (UInt16)dt.Second;
+			ZALTETRA.Tools.SetDateToBuffer(buffer, dt);
 		}
 
 		public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)

@@ -21,27 +21,18 @@ namespace v1
             return list;
         }
 
+        //дробное число с точкой: значение paramIndex0 ответа
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
-                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
-                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.GroupMeter(sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ConfigValue.WriteAt(sender.paramName, Math.Max(sender.paramIndex0, 0), old => ConfigValue.ToMeter(old, v)))
-                v->State = 1;
-        }
-
-        //дробное число с точкой: значение paramIndex0 ответа
-        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
-        {
-            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, Math.Max(sender.paramIndex0, 0)));
+            ConfigValue.WriteMeter(sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }

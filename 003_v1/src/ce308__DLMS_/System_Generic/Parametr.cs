@@ -24,27 +24,18 @@ namespace v1
             val_cdwin = -1;
         }
 
+        //WINnn - шестнадцатеричное число
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
-                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
-                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.GroupMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ConfigValue.WriteAt(sender.paramName, 0, old => ConfigValue.ToMeter(old, v)))
-                v->State = 1;
-        }
-
-        //WINnn - шестнадцатеричное число
-        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
-        {
-            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, 0));
+            ConfigValue.WriteMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 
@@ -62,27 +53,18 @@ namespace v1
             return list;
         }
 
+        //CMDDI(адрес)(интерфейс): параметр n группы - значение n, шестнадцатеричное
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
-                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
-                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.GroupMeter(sender.paramName, ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ConfigValue.WriteAt(sender.paramName, ParameterID, old => ConfigValue.ToMeter(old, v)))
-                v->State = 1;
-        }
-
-        //CMDDI(адрес)(интерфейс): параметр n группы - значение n, шестнадцатеричное
-        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
-        {
-            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, ParameterID));
+            ConfigValue.WriteMeter(sender.paramName, ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 

@@ -216,6 +216,75 @@ namespace ZALTETRA.Config
             return Write(name, values);
         }
 
+        #region Обработчики параметров "NAME(args)" (GetToReadParam, ReadValue, SetReadValue, WriteValue)
+        /// <summary>Запрос "NAME()" или "NAME(paramIndex0)"; параметр уже прочитан - запросов нет</summary>
+        public static List<String> ToRead(ConfigParametr sender, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            List<String> str_to_read = new List<String>();
+            if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 1)
+                return str_to_read; //параметр уже читали
+            if (sender.paramIndex0 < 0)
+                str_to_read.Add(String.Format("{0}()", sender.paramName));
+            else
+                str_to_read.Add(String.Format("{0}({1})", sender.paramName, sender.paramIndex0));
+            return str_to_read;
+        }
+
+        /// <summary>ReadValue: значение index ответа на каждый запрос - в буфер параметра (формат счётчика)</summary>
+        public static void ReadMeter(IEnumerable<String> requests, int index, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            foreach (String request in requests)
+                SetMeter(Get(cValueList, ConfigID, GroupID, ParameterID, 0), At(Read(request), index));
+        }
+
+        /// <summary>SetReadValue: значение index параметра name из ответа группового чтения</summary>
+        public static void GroupMeter(String name, int index, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            VALUE* v = Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (!IsDone(v))
+                SetMeter(v, At(Group(name), index));
+        }
+
+        /// <summary>WriteValue: запись значения index "NAME(v0)(v1)..." в формате прежнего</summary>
+        public static void WriteMeter(String name, int index, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            VALUE* v = Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && WriteAt(name, index, old => ToMeter(old, v)))
+                v->State = 1;
+        }
+
+        //поле i (сдвиг field[i, 0], маска field[i, 1]) шестнадцатеричного слова
+        public static long GetField(String hex, int[,] field, int i)
+        {
+            return (Hex(hex) >> field[i, 0]) & field[i, 1];
+        }
+
+        //слово x с полем i, заменённым на value
+        public static long PutField(long x, int[,] field, int i, long value)
+        {
+            return (x & ~((long)field[i, 1] << field[i, 0])) | ((value & field[i, 1]) << field[i, 0]);
+        }
+
+        /// <summary>ReadValue / SetReadValue: поле параметра ParameterID слова "NAME()" (group - из ответа группового чтения)</summary>
+        public static void ReadField(String name, bool group, int[,] field, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            VALUE* v = Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (IsDone(v))
+                return;
+            String[] values = group ? Group(name) : Read(name + "()");
+            if (values != null && ParameterID < field.GetLength(0))
+                SetLong(v, GetField(values[0], field, ParameterID));
+        }
+
+        /// <summary>WriteValue: слово "NAME()" читается, поле параметра ParameterID заменяется, слово записывается</summary>
+        public static void WriteField(String name, int[,] field, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            VALUE* v = Get(cValueList, ConfigID, GroupID, ParameterID, 0);
+            if (v != null && ParameterID < field.GetLength(0) && WriteAt(name, 0, old => LikeHex(old, PutField(old == null ? 0 : Hex(old), field, ParameterID, GetLong(v)))))
+                v->State = 1;
+        }
+        #endregion
+
         //число в формате прежнего значения: столько же знаков после точки
         public static String LikeDouble(String old, double x)
         {

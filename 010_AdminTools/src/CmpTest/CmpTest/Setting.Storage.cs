@@ -38,102 +38,74 @@ namespace AdminTools
             return Result == 0 ? Storage : null;
         }
 
+        //Вызов модуля хранилища; нет модуля (или подключения, если оно нужно) - код ошибки
+        private static int WithStorage(bool NeedConnection, Func<IStorageModule, int> Call)
+        {
+            int Result;
+            IStorageModule Storage = GetStorage(NeedConnection, out Result);
+            return Storage == null ? Result : Call(Storage);
+        }
+
         /// <summary>Устройство хранилища: строка "путь модуля устройств|номер версии"</summary>
         public static int StorageLoadDevice(IntPtr pFileName)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(false, out Result);
-            if (Storage == null) return Result;
-            return Storage.LoadDevice(pFileName == IntPtr.Zero ? "" : Marshal.PtrToStringUni(pFileName));
+            return WithStorage(false, Storage => Storage.LoadDevice(pFileName == IntPtr.Zero ? "" : Marshal.PtrToStringUni(pFileName)));
         }
 
         public static int StorageFreeDevice()
         {
-            int Result;
-            IStorageModule Storage = GetStorage(false, out Result);
-            if (Storage == null) return Result;
-            return Storage.FreeDevice();
+            return WithStorage(false, Storage => Storage.FreeDevice());
         }
 
         public static unsafe int StorageExecuteDeviceInfo(byte Action, STORAGE_DEVICE StorageDevice, DEVICE_INFORMATION* pInfo)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteDeviceInfo(Action, StorageDevice, pInfo);
+            return WithStorage(true, Storage => Storage.ExecuteDeviceInfo(Action, StorageDevice, pInfo));
         }
 
         public static unsafe int StorageExecuteInformation(byte Action, STORAGE_DEVICE StorageDevice, INFO_DESC* pInfoDesc, uint Count, ptrProcessCallBack fProcessCallBack)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteInformation(Action, StorageDevice, pInfoDesc, Count, fProcessCallBack);
+            return WithStorage(true, Storage => Storage.ExecuteInformation(Action, StorageDevice, pInfoDesc, Count, fProcessCallBack));
         }
 
         public static unsafe int StorageExecuteValue(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteValue(Action, StorageDevice, Value, Count, fProcessCallBack);
+            return WithStorage(true, Storage => Storage.ExecuteValue(Action, StorageDevice, Value, Count, fProcessCallBack));
         }
 
         public static unsafe int StorageExecuteState(byte Action, STORAGE_DEVICE StorageDevice, REQ_VALUE* Value, uint Count, ptrProcessCallBack fProcessCallBack)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteState(Action, StorageDevice, Value, Count, fProcessCallBack);
+            return WithStorage(true, Storage => Storage.ExecuteState(Action, StorageDevice, Value, Count, fProcessCallBack));
         }
 
         public static unsafe int StorageExecuteDataInfo(byte Action, STORAGE_DEVICE StorageDevice, DATA_INFO* pDataInfo, uint Count)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteDataInfo(Action, StorageDevice, pDataInfo, Count);
+            return WithStorage(true, Storage => Storage.ExecuteDataInfo(Action, StorageDevice, pDataInfo, Count));
         }
 
         public static unsafe int StorageExecuteMCInfo(byte Action, STORAGE_DEVICE StorageDevice, MC_INFO* pMCInfo, uint Count)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteMCInfo(Action, StorageDevice, pMCInfo, Count);
+            return WithStorage(true, Storage => Storage.ExecuteMCInfo(Action, StorageDevice, pMCInfo, Count));
         }
 
         public static unsafe int StorageExecuteMCDevice(byte Action, STORAGE_DEVICE StorageDevice, MC_DEVICE* pMCDevice, uint Count)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteMCDevice(Action, StorageDevice, pMCDevice, Count);
+            return WithStorage(true, Storage => Storage.ExecuteMCDevice(Action, StorageDevice, pMCDevice, Count));
         }
 
         public static unsafe int StorageSaveTariffInfo(STORAGE_DEVICE StorageDevice, STORAGE_TARIFF_DESC* pDesc, uint Count)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.SaveTariffInfo(StorageDevice, pDesc, Count);
+            return WithStorage(true, Storage => Storage.SaveTariffInfo(StorageDevice, pDesc, Count));
         }
 
         public static unsafe int StorageExecuteData(byte Action, STORAGE_DEVICE StorageDevice, REQ_DATA* pReqData, uint Count, ptrProcessCallBack fProcessCallBack)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteData(Action, StorageDevice, pReqData, Count, fProcessCallBack);
+            return WithStorage(true, Storage => Storage.ExecuteData(Action, StorageDevice, pReqData, Count, fProcessCallBack));
         }
 
         /// <summary>Запись одного значения события журнала; IsLast - последнее значение, записи сохраняются</summary>
         public static unsafe int StorageExecuteJournalEvents(STORAGE_DEVICE StorageDevice, int JournalID, int SourceIndex, DATETIME EventDT, EVENT_VALUE* RValue, bool IsLast)
         {
-            int Result;
-            IStorageModule Storage = GetStorage(true, out Result);
-            if (Storage == null) return Result;
-            return Storage.ExecuteJournalEvents(StorageDevice, JournalID, SourceIndex, EventDT, RValue, IsLast);
+            return WithStorage(true, Storage => Storage.ExecuteJournalEvents(StorageDevice, JournalID, SourceIndex, EventDT, RValue, IsLast));
         }
     }
 }

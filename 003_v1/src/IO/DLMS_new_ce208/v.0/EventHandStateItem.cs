@@ -123,14 +123,7 @@ namespace v0
         //чтение значений группы состояния: состояние перепада эл. энергии PERED, значение n - параметр n
         private static unsafe void GetPeredEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
-            StateValue.Open(Session, IsOpenSes);
-            string[] val = StateValue.Read(Session, "PERED()");
-            foreach (IntPtr ptr in values)
-            {
-                STATE_VALUE* sv = StateValue.Get(ptr);
-                if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
-                    StateValue.Set(ptr, val[sv->ParameterID]);
-            }
+            StateValue.ReadByParameter(Session, "PERED()", values, IsOpenSes);
         }
 
         //даты месячных архивов (LST02), как у DateStateItem

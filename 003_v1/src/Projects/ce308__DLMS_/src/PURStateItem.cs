@@ -34,14 +34,7 @@ namespace v0
 		//чтение значений группы состояния: PURTM - текущее время и установленное время конца лимита (параметры 0 и 1)
 		private static unsafe void GetFixedEventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
 		{
-			StateValue.Open(Session, IsOpenSes);
-			string[] val = StateValue.Read(Session, "PURTM()");
-			foreach (System.IntPtr ptr in values)
-			{
-				STATE_VALUE* sv = StateValue.Get(ptr);
-				if (sv->ParameterID >= 0 && sv->ParameterID < val.Length)
-					StateValue.Set(ptr, val[sv->ParameterID]);
-			}
+			StateValue.ReadByParameter(Session, "PURTM()", values, IsOpenSes);
 		}
 	}
 }

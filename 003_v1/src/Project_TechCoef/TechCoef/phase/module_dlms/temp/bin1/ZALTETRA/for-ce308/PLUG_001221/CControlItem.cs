@@ -212,39 +212,23 @@ namespace v1
     {
         public unsafe static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            List<string> str_to_read = new List<string>();
-            if (ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0)->State == 1)
-                return str_to_read; //параметр уже читали
-            if (sender.paramIndex0 < 0)
-                str_to_read.Add(String.Format("{0}()", sender.paramName));
-            else
-                str_to_read.Add(String.Format("{0}({1})", sender.paramName, sender.paramIndex0));
-            return str_to_read;
+            return ConfigValue.ToRead(sender, cValueList, ConfigID, GroupID, ParameterID);
         }
 
+        //расчётный день BILNG - шестнадцатеричное число
         public unsafe static void ReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
-                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
         }
 
         public unsafe static void WriteValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ConfigValue.WriteAt(sender.paramName, 0, old => ConfigValue.ToMeter(old, v)))
-                v->State = 1;
+            ConfigValue.WriteMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
         }
 
         public unsafe static void SetReadValue(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
-            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
-                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
-        }
-
-        //расчётный день BILNG - шестнадцатеричное число
-        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
-        {
-            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, 0));
+            ConfigValue.GroupMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }

@@ -32,27 +32,18 @@ namespace v1
 
         
 
+        //QUALU(Uном)(+откл)(-откл)(контроль): параметр 0 группы - контроль, значение 3; параметр 1 - Uном, значение 0
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
-                SetValues(sender, ConfigValue.Read(request), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), (ParameterID == 0 ? 3 : 0), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            if (!ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
-                SetValues(sender, ConfigValue.Group(sender.paramName), ConfigID, GroupID, ParameterID, cValueList);
+            ConfigValue.GroupMeter(sender.paramName, (ParameterID == 0 ? 3 : 0), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            VALUE* v = ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0);
-            if (v != null && ConfigValue.WriteAt(sender.paramName, (ParameterID == 0 ? 3 : 0), old => ConfigValue.ToMeter(old, v)))
-                v->State = 1;
-        }
-
-        //QUALU(Uном)(+откл)(-откл)(контроль): параметр 0 группы - контроль, значение 3; параметр 1 - Uном, значение 0
-        unsafe static void SetValues(ConfigParametr sender, string[] values, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
-        {
-            ConfigValue.SetMeter(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0), ConfigValue.At(values, (ParameterID == 0 ? 3 : 0)));
+            ConfigValue.WriteMeter(sender.paramName, (ParameterID == 0 ? 3 : 0), cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }
