@@ -206,12 +206,20 @@ namespace AdminTools.Stubs
             });
         }
 
-        //Данные: ключ "DataID;MCID;тариф;дата", значение "состояние;значение"
+        //Данные: ключ "DataID;MCID;тариф;дата", значение "состояние;значение". Текущие значения (тип периода 6 или средние - тип
+        //значений 7, см. ExecuteDataInfo) программа спрашивает с текущим временем: им отвечает последняя запись показателя и тарифа с её датой
         public int ExecuteData(byte Action, cSetting.STORAGE_DEVICE StorageDevice, cSetting.REQ_DATA* pReqData, uint Count, cSetting.ptrProcessCallBack fProcessCallBack)
         {
+            SortedDictionary<string, string> Info = null;
             return Execute(Action, StorageDevice, "data", Count, fProcessCallBack, (i, Records) =>
             {
-                string Key = pReqData[i].DataID + ";" + pReqData[i].MCID + ";" + pReqData[i].TariffID + ";" + DTString(pReqData[i].DT), Stored;
+                string Item = pReqData[i].DataID + ";" + pReqData[i].MCID + ";" + pReqData[i].TariffID + ";", Key = Item + DTString(pReqData[i].DT), Stored, Type;
+                if (Action == 0 && !Records.ContainsKey(Key) && (Info = Info ?? Load(Path.Combine(DeviceFolder(StorageDevice), "datainfo.txt"))).TryGetValue(pReqData[i].DataID.ToString(), out Type) && (Type.StartsWith("7;") || Type.Split(';')[1] == "6"))
+                {
+                    Key = Records.Keys.LastOrDefault(k => k.StartsWith(Item, StringComparison.Ordinal)) ?? Key;
+                    ushort[] DT = Key.Substring(Item.Length).Split('-', ' ', ':').Select(ushort.Parse).ToArray();
+                    pReqData[i].DT = new cSetting.DATETIME { Year = DT[0], Month = DT[1], Day = DT[2], Hour = DT[3], Min = DT[4], Sec = DT[5] };
+                }
                 if (Action == 1)
                 {
                     Records[Key] = pReqData[i].State + ";" + pReqData[i].Value.ToString("R", CultureInfo.InvariantCulture);

@@ -55,9 +55,10 @@ namespace v1
         {
             Write(sender, ref isWrite, ref writtenGroup, ref writeOk, ConfigID, GroupID, ParameterID, cValueList);
         }
+        //параметр группы режимов со своим именем (TAVER у CLimZoneItem_): пишется он сам - шестнадцатеричное число, не слово MDENR
         public unsafe static void WriteValueWithApply(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            WriteValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+            CHexParametr.WriteValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
 
         //MDENR(n): параметры группы - поля шестнадцатеричного слова: 0-4 - биты 0-4, 5 - бит 5, 6 - биты 8-11 (сдвиг, маска)

@@ -17,15 +17,9 @@ namespace v1
         {
             List<string> resList = new List<string>();
 
-            VALUE* val = (VALUE*)ConfigSection.GetValueFomDict(cValueList, ConfigID, 0, 0, 0);
-            if (val != null)
-                return resList;
             sbyte Disable = ((VALUE*)ConfigSection.GetValueFomDict
                  (cValueList, ConfigID, GroupID, ParameterID, 0))->m_Disable;
-            if (Disable == 1)
-                return resList;
-
-            if (ParameterID > 0)
+            if (Disable == 1 || ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
                 return resList;
 
             resList.Add(string.Format("{0}({1})", "PROFI", sender.paramIndex0));
@@ -63,18 +57,18 @@ namespace v1
         {
             //до записи обмена нет
         }
-        //PROFI(n) - шестнадцатеричное число
+        //PROFI(n): (период)(имя, фаза, условие канала 1)...(канала 6) - значения канала ParameterID (список каналов - его имя), каждое как хочет редактор
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.ReadMeterValues(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 1 + 3 * ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.GroupMeter("PROFI", Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.GroupMeterValues("PROFI", 1 + 3 * ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.WriteMeter("PROFI", Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.WriteMeterValues("PROFI", 1 + 3 * ParameterID, cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }

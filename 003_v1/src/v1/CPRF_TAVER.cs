@@ -38,11 +38,11 @@ namespace v1
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            CPRF_Parametr.SetReadValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+            ConfigValue.GroupMeter("PROFI", Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            CPRF_Parametr.WriteValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+            ConfigValue.WriteMeter("PROFI", Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }

@@ -39,6 +39,8 @@ namespace v1
             Config_section.AddItem(new CCENItem(35, 0));//Стоимость энергии
             Config_section.AddItem(new CPKEItem(36, 0));//Показатели качества
             Config_section.AddItem(new CControlItem(37, 0));//Учёт: расчётный день, усреднение, тарифы, лимиты
+            Config_section.AddItem(new CPrfItem(38, 0));//Профиль нагрузки: период, каналы
+            Config_section.AddItem(new CLimZoneItem_(39, 0));//Зоны лимитов: режимы учёта, активизация, пределы, TAVER, зоны
         }
     }
 }

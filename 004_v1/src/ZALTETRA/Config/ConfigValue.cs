@@ -175,6 +175,19 @@ namespace ZALTETRA.Config
             return Checked(ce308.Prot.dll.valuesArr.ToArray());
         }
 
+        /// <summary>Все значения "NAME()": ответ, оборванный ERR22 (читать продолжение), дочитывается "NAME(start,len)"</summary>
+        public static String[] ReadAll(String name)
+        {
+            List<String> values = new List<String>(Read(name + "()") ?? new String[0]);
+            String[] more;
+            while (values.Count > 0 && values[values.Count - 1] == "ERR22" && (more = Read(String.Format("{0}({1},255)", name, values.Count))) != null)
+            {
+                values.RemoveAt(values.Count - 1);
+                values.AddRange(more);
+            }
+            return values.ToArray();
+        }
+
         /// <summary>Значения параметра из ответа группового чтения (ReadGroup)</summary>
         public static String[] Group(String name)
         {
@@ -205,14 +218,18 @@ namespace ZALTETRA.Config
         /// </summary>
         public static bool WriteAt(String name, int index, Func<String, String> change)
         {
-            String[] values = Read(name + "()") ?? new String[0];
-            if (index >= values.Length)
-            {
-                int n = values.Length;
-                Array.Resize(ref values, index + 1);
-                for (int i = n; i <= index; i++) values[i] = "0";
-            }
-            values[index] = change(values[index]);
+            return WriteAt(name, new[] { index }, (k, old) => change(old));
+        }
+
+        /// <summary>То же для нескольких значений: значение index[k] заменяется на change(k, прежнее)</summary>
+        public static bool WriteAt(String name, int[] index, Func<int, String, String> change)
+        {
+            String[] values = ReadAll(name);
+            int n = values.Length;
+            foreach (int i in index)
+                if (i >= values.Length) Array.Resize(ref values, i + 1);
+            for (int i = n; i < values.Length; i++) values[i] = "0";
+            for (int k = 0; k < index.Length; k++) values[index[k]] = change(k, values[index[k]]);
             return Write(name, values);
         }
 
@@ -251,6 +268,50 @@ namespace ZALTETRA.Config
             VALUE* v = Get(cValueList, ConfigID, GroupID, ParameterID, 0);
             if (v != null && WriteAt(name, index, old => ToMeter(old, v)))
                 v->State = 1;
+        }
+
+        /// <summary>ValueID значений параметра по порядку: все (dbl null), только с дробным редактором (true) или кроме них (false)</summary>
+        public static int[] ValueIDs(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, bool? dbl = null)
+        {
+            List<int> ids = new List<int>();
+            VALUE* v;
+            for (int i = 0; (v = Get(cValueList, ConfigID, GroupID, ParameterID, i)) != null; i++)
+                if (dbl == null || (v->VType == 1) == dbl) ids.Add(i);
+            return ids.ToArray();
+        }
+
+        /// <summary>Значение first + k ответа - в значение ids[k] параметра, как его хочет редактор (SetMeter)</summary>
+        public static void SetMeter(String[] values, int first, int[] ids, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            for (int k = 0; k < ids.Length; k++)
+                SetMeter(Get(cValueList, ConfigID, GroupID, ParameterID, ids[k]), At(values, first + k));
+        }
+
+        /// <summary>WriteValue: значения ids параметра - в значения first, first + 1... "NAME(v0)(v1)..." в формате прежних</summary>
+        public static void WriteMeter(String name, int first, int[] ids, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            int[] index = new int[ids.Length];
+            for (int k = 0; k < ids.Length; k++) index[k] = first + k;
+            if (ids.Length > 0 && WriteAt(name, index, (k, old) => ToMeter(old, Get(cValueList, ConfigID, GroupID, ParameterID, ids[k]))))
+                foreach (int i in ids) Get(cValueList, ConfigID, GroupID, ParameterID, i)->State = 1;
+        }
+
+        /// <summary>ReadMeter, GroupMeter, WriteMeter для всех значений параметра: значения first, first + 1... ответа</summary>
+        public static void ReadMeterValues(IEnumerable<String> requests, int first, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            foreach (String request in requests)
+                SetMeter(Read(request), first, ValueIDs(cValueList, ConfigID, GroupID, ParameterID), cValueList, ConfigID, GroupID, ParameterID);
+        }
+
+        public static void GroupMeterValues(String name, int first, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            if (!IsDone(Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                SetMeter(Group(name), first, ValueIDs(cValueList, ConfigID, GroupID, ParameterID), cValueList, ConfigID, GroupID, ParameterID);
+        }
+
+        public static void WriteMeterValues(String name, int first, Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID)
+        {
+            WriteMeter(name, first, ValueIDs(cValueList, ConfigID, GroupID, ParameterID), cValueList, ConfigID, GroupID, ParameterID);
         }
 
         //поле i (сдвиг field[i, 0], маска field[i, 1]) шестнадцатеричного слова
@@ -313,10 +374,20 @@ namespace ZALTETRA.Config
             switch (v->VType)
             {
                 case 1: return LikeDouble(old, GetDouble(v));
-                case 2: return GetDate(v).ToString("dd.MM.yy", Inv);
+                case 2: return LikeDate(old, GetDate(v));
                 case 3: return GetString(v);
                 default: return LikeHex(old, GetLong(v));
             }
+        }
+
+        //дата в формате прежнего значения (dd.MM.yy, dd.MM, HH:mm...; нет прежнего - dd.MM.yy)
+        public static String LikeDate(String old, DateTime x)
+        {
+            DateTime t;
+            foreach (String f in DateFormats)
+                if (old != null && DateTime.TryParseExact(old.Trim(), f, Inv, DateTimeStyles.None, out t))
+                    return x.ToString(f, Inv);
+            return x.ToString("dd.MM.yy", Inv);
         }
 
         //значение index ответа или null
@@ -350,8 +421,10 @@ namespace ZALTETRA.Config
         //дата счётчика "dd.MM.yy" (или "dd.MM")
         public static DateTime Date(String s)
         {
-            return DateTime.ParseExact(s.Trim(), new[] { "dd.MM.yy", "dd.MM.yyyy", "dd.MM", "HH:mm", "HH:mm:ss", "dd.MM.yy,HH:mm:ss", "dd.MM.yy,HH:mm" }, Inv, DateTimeStyles.None);
+            return DateTime.ParseExact(s.Trim(), DateFormats, Inv, DateTimeStyles.None);
         }
+
+        static readonly String[] DateFormats = { "dd.MM.yy", "dd.MM.yyyy", "dd.MM", "HH:mm", "HH:mm:ss", "dd.MM.yy,HH:mm:ss", "dd.MM.yy,HH:mm" };
         #endregion
 
         #region DL/T 645

@@ -26,18 +26,18 @@ namespace v1
             return fnList;
         }
 
-        //дата "dd.MM.yy" (или число) - значение paramIndex0 ответа
+        //дата "dd.MM.yy" - значение paramIndex0 ответа: режим и дата активизации, как у DATCF (CDataActivParameter)
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            CDataActivParameter.ReadValueConf(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.GroupMeter(sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            CDataActivParameter.SetReadValue(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.WriteMeter(sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            CDataActivParameter.WriteValueCnfg(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
         }
     }
 }

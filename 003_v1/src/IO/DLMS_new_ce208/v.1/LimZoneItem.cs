@@ -414,5 +414,30 @@ namespace v1
             return configGroup23;
         }
 
+        //редакторы групп: вкл/выкл (режимы учёта - как у CControlItem; зоны DZN), режим и дата активизации (как у CActiveItem),
+        //дата и время перехода зоны, предел LZN, TAVER; редакторы режима и накопления энергии группа MDENR не использует
+        private void InitBuff()
+        {
+            MIntItems eCheck = new MIntItems();
+            eCheck.AddItem(4262, 0);
+            eCheck.AddItem(4261, 1);
+            Int32 eCheck_ID = AddEditor(eCheck);
+            p eActiv = new p();
+            eActiv.AddItem(4635, 0);
+            eActiv.AddItem(4636, 1);
+            eActiv.AddItem(4637, 2);
+            Int32 eActiv_ID = AddEditor(eActiv);
+            Int32 eTime_ID = AddEditor(new DateTimeEditor("dd.MM.yy"));
+            Int32 eZonaPerecl_ID = AddEditor(new DateTimeEditor("dd.MM"));
+            Int32 eTimePerecl_ID = AddEditor(new DateTimeEditor("HH:mm"));
+            Int32 eLnz_ID = AddEditor(new MDouble(0, 9999.999, "F3"));
+            Int32 eTAVER_ID = AddEditor(new q(1, 60));
+
+            AddGroup(CreategroupMDENR(4308, groupID, eCheck_ID, eCheck_ID, eCheck_ID));
+            AddGroup(groupID == 1 ? CreateGroupActivRead(eTime_ID) : CreateGroupActiv(eTime_ID, eActiv_ID));
+            AddGroup(CreateGroupLZN(eCheck_ID, eLnz_ID));
+            AddGroup(CreateGroupTAVER(4316, eTAVER_ID, groupID));
+            AddGroup(CreateGroupDZN(eCheck_ID, eCheck_ID, eZonaPerecl_ID, eTimePerecl_ID, eLnz_ID));
+        }
     }
 }

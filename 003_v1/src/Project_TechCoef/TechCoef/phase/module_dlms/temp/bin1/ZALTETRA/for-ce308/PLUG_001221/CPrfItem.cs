@@ -83,10 +83,27 @@ namespace v1
                 Int32 state = (int)(this.group != 0 ? 1 : 0);
                 Int32 imemtype = (int)((this.group == 0) ? 2 : 0);
                 ConfigParametr cp = new ConfigParametr(i + 4510, (byte)imemtype, 0, "", state);
+                cp.OnRead += new ConfigParametr.ExecuteValueHandler(CPRF_Parametr.ReadValue);
+                cp.OnWrite += new ConfigParametr.ExecuteValueHandler(CPRF_Parametr.WriteValue);
+                cp.OnGetToRead += new ConfigParametr.GetToReadValueHandler(CPRF_Parametr.GetToReadParam);
+                cp.OnSetReadData += new ConfigParametr.ExecuteValueHandler(CPRF_Parametr.SetReadValue);
                 cp.AddEditor(eProfi_ID);
                 group.AddParametr(cp);
             }
             return group;
+        }
+
+        //редакторы групп: период профиля PROFI (минуты, как TAVER у CControlItem), фаза канала (0 - сумма, 1..3 - A..C),
+        //имя, условие и код канала профиля - байт
+        void InitBuff()
+        {
+            Int32 eTAVER_ID = AddEditor(new q(1, 60));
+            Int32 eIdFaz_ID = AddEditor(new q(0, 3));
+            Int32 eCode_ID = AddEditor(new q(0, 0xFF));
+
+            AddGroup(CreateGroupTAVER(eTAVER_ID));
+            AddGroup(CreateGroupPRF(eCode_ID, eIdFaz_ID, eCode_ID));
+            AddGroup(CreateGroupPRF_List(eCode_ID));
         }
     }
 }

@@ -37,18 +37,24 @@ namespace v1
         {
             //до записи обмена нет
         }
-        //DZNnn(дата)(время), LZNnn(предел): значение параметра - первое
+        //DZNnn(зоны вкл)(дата перехода)(зона 1 вкл)(начало)(конец)...(зона 3 ...) - значения параметра, кроме пределов зон;
+        //LZNnn(предел зоны 1)(2)(3) - значения с дробным редактором; каждое - как хочет его редактор
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            foreach (string request in GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack))
+                ConfigValue.SetMeter(ConfigValue.Read(request), 0, ConfigValue.ValueIDs(cValueList, ConfigID, GroupID, ParameterID, request.StartsWith("LZN")), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.GroupMeter("DZN" + sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            if (ConfigValue.IsDone(ConfigValue.Get(cValueList, ConfigID, GroupID, ParameterID, 0)))
+                return;
+            ConfigValue.SetMeter(ConfigValue.Group("DZN" + sender.paramName), 0, ConfigValue.ValueIDs(cValueList, ConfigID, GroupID, ParameterID, false), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.SetMeter(ConfigValue.Group("LZN" + sender.paramName), 0, ConfigValue.ValueIDs(cValueList, ConfigID, GroupID, ParameterID, true), cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.WriteMeter("DZN" + sender.paramName, Math.Max(sender.paramIndex0, 0), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.WriteMeter("DZN" + sender.paramName, 0, ConfigValue.ValueIDs(cValueList, ConfigID, GroupID, ParameterID, false), cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.WriteMeter("LZN" + sender.paramName, 0, ConfigValue.ValueIDs(cValueList, ConfigID, GroupID, ParameterID, true), cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 }
