@@ -71,23 +71,7 @@ namespace AdminTools.Tests
                     int[] k = v.Key.Split(',').Select(int.Parse).ToArray();
                     cMain.Config.Group[k[0]].Parameter[k[1]].Value[k[2]].Value = v.Value;
                 }
-            //окно сообщения программы закрывается, его текст - в Message; таймер живёт только на время запроса
-            string Shown = null;
-            int Result;
-            using (System.Windows.Forms.Timer Answer = new System.Windows.Forms.Timer { Interval = 100 })
-            {
-                Answer.Tick += (s, e) =>
-                {
-                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
-                    if (f == null) return;
-                    Shown = Dialog.Text(f) ?? f.Text;
-                    f.Close();
-                };
-                Answer.Start();
-                Result = cMain.ExecuteRequest(ReqType, true);
-                for (int i = 0; i < 20; i++) Application.DoEvents();
-                Answer.Stop();
-            }
+            int Result = Dialog.Execute(ReqType, out string Shown);
             Message = Shown;
             cMain.LoadConfigFromFile(0, Dev.UniqueKey);
             return Result;

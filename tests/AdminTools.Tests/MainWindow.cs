@@ -24,6 +24,29 @@ namespace AdminTools.Tests
             t.Start();
         }
 
+        /// <summary>Запрос главного окна cMain.ExecuteRequest; окно сообщения программы закрывается, его текст - в Shown</summary>
+        public static int Execute(int ReqType, out string Shown)
+        {
+            string Text = null;
+            int Result;
+            using (Timer Answer = new Timer { Interval = 100 })
+            {
+                Answer.Tick += (s, e) =>
+                {
+                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
+                    if (f == null) return;
+                    Text = Dialog.Text(f) ?? f.Text;
+                    f.Close();
+                };
+                Answer.Start();
+                Result = cMain.ExecuteRequest(ReqType, true);
+                for (int i = 0; i < 20; i++) Application.DoEvents();
+                Answer.Stop();
+            }
+            Shown = Text;
+            return Result;
+        }
+
         /// <summary>Текст окна сообщения (в Mono - поле формы окна сообщения)</summary>
         public static string Text(Form MessageForm)
         {

@@ -72,23 +72,8 @@ namespace AdminTools.Tests
         /// <summary>Запрос ReqType главного окна (cMain.ExecuteRequest); он выполнен, окна сообщения не было</summary>
         private static void Request(int ReqType)
         {
-            string Shown = null;
-            int Result;
             Dev.ErrorDescription = "";
-            using (System.Windows.Forms.Timer Answer = new System.Windows.Forms.Timer { Interval = 100 })
-            {
-                Answer.Tick += (s, e) =>
-                {
-                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
-                    if (f == null) return;
-                    Shown = Dialog.Text(f) ?? f.Text;
-                    f.Close();
-                };
-                Answer.Start();
-                Result = cMain.ExecuteRequest(ReqType, true);
-                for (int i = 0; i < 20; i++) Application.DoEvents();
-                Answer.Stop();
-            }
+            int Result = Dialog.Execute(ReqType, out string Shown);
             Assert.True(Result == 0 && Shown == null, ReqType + ": " + Result + " " + Shown + " " + Dev.ErrorDescription);
             Assert.Equal(cConst.REQ_OK_CAP, Dev.ErrorDescription);
         }
