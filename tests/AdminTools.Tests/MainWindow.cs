@@ -129,6 +129,26 @@ namespace AdminTools.Tests
         }
 
         [Fact]
+        public void DeviceTreeChoosesTheVersionAndShowsTheChosenItemsPage()
+        {
+            Fresh.Start();
+            frmMain Form = new frmMain();
+            Form.Show();
+            Application.DoEvents();
+            TreeNode Version = Form.tvDevice.Nodes[0].Nodes[0].Nodes[0];
+            Form.tvDevice.SelectedNode = Version;
+            Assert.Equal(("ce308", 0), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.VersionIdx));
+            Assert.IsType<ucSessionPage>(Form.Page);
+
+            TreeNode Config = Version.Nodes.Cast<TreeNode>().Single(n => n.ImageIndex == 17);
+            Form.tvDevice.SelectedNode = Config.Nodes.Cast<TreeNode>().First(n => n.ImageIndex == 27);
+            Assert.IsType<ucConfigPage>(Form.Page);
+            Assert.Equal(cConst.ITEM_CONFIG, cMain.SectionID);
+            Assert.NotEmpty(cMain.Config.Group);
+            Form.Close();
+        }
+
+        [Fact]
         public void ChosenLanguageReloadsTheCaptions()
         {
             frmMain Form = Open();
