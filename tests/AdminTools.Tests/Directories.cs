@@ -24,7 +24,6 @@ namespace AdminTools.Tests
                 Comm.lvItems.Items[0].Selected = true;
                 Dialog.Answer(f => { ((frmProperty)f).Boxes[1].Text = "127.0.0.1:5999"; f.DialogResult = DialogResult.OK; });
                 Comm.EditSetting();
-                Comm.lvItems.Items[0].Selected = true;
                 Comm.Activate();
             }
             using (frmDirectory Protocol = new frmDirectory(cConst.DLL_PROTOCOL))

@@ -61,13 +61,14 @@ namespace AdminTools
 
         public void FillItems()
         {
+            int Selected = SelectedID();  // выбор сохраняется после изменения списка
             lvItems.Items.Clear();
             foreach (cGroup.MODULE_SETTING Item in Items)
             {
                 ListViewItem lvi = new ListViewItem(new[] { Item.ID.ToString(), Item.Caption, Item.TypeDescription + ": " + Encoding.UTF8.GetString(Item.Setting ?? new byte[0]) });
                 lvi.Tag = Item.ID;
                 if (Item.ID == ActiveID) lvi.Font = new Font(lvItems.Font, FontStyle.Bold);
-                lvItems.Items.Add(lvi);
+                lvItems.Items.Add(lvi).Selected = Item.ID == Selected;
             }
         }
 
