@@ -31,4 +31,17 @@ internal partial class Module1
     {
         return 1;
     }
+
+    //освобождение библиотеки канала связи (RenteNex.Comm): канал - управляемый объект хоста
+    internal static int FreeLibrary(IntPtr hModule)
+    {
+        return 1;
+    }
+
+    //QueryPerformanceCounter в миллисекундах (RenteNex.Timer)
+    private static readonly System.Diagnostics.Stopwatch FqTimer = System.Diagnostics.Stopwatch.StartNew();
+    internal static double GetFqTime()
+    {
+        return FqTimer.Elapsed.TotalMilliseconds;
+    }
 }

@@ -192,7 +192,7 @@ namespace ce102
             {
                 do
                 {
-                    buffer += " ";
+                    buffer = buffer.Insert(I + 2, " ");
                     I += 3;
                 }
                 while(I< buffer.Length);
@@ -209,7 +209,7 @@ namespace ce102
             {
                 do
                 {
-                    buffer += " ";
+                    buffer = buffer.Insert(I + 2, " ");
                     I += 3;
                 }
                 while(I< buffer.Length);
