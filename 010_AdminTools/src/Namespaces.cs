@@ -2,3 +2,4 @@
 namespace audit { }
 namespace eLib { }
 namespace Library { }
+namespace main { }

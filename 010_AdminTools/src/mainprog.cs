@@ -121,6 +121,11 @@ namespace AdminTools
             public byte SessionState;
             public byte State;
             public string ErrorDescription;
+            //имена полей, которые использует counterChanger.UcCounterChanger
+            public uint SObjAddress { get { return sObjAddress; } set { sObjAddress = value; } }
+            public uint SAddress { get { return sAddress; } set { sAddress = value; } }
+            public uint DObjAddress { get { return dObjAddress; } set { dObjAddress = value; } }
+            public uint DAddress { get { return dAddress; } set { dAddress = value; } }
         }
 
         public static DEVICE_DESC DeviceDesc;
@@ -385,7 +390,26 @@ namespace AdminTools
         {
             public int Code;
             public string Description;
+            public const int ERROR_INTERNAL = cConst.ERROR_OTHER;
         }
+
+        //Соединение канала связи или хранилища установлено (cSetting.CheckConnection)
+        public const byte CONNECTED = cConst.CONNECTED;
+
+        /// <summary>Запросы (RequestType), ход которых ProcessCallBack показывает по-своему</summary>
+        public static class CommandType
+        {
+            public const int NoCMD = cConst.REQ_UNDEFINED;
+            public const int GetEnergy = cConst.REQ_READ_PARAM;                 //данные: по секундам интервала
+            public const int GetLimit = cConst.REQ_GET_RECORD;
+            public const int ClrCL = cConst.REQ_WRITE_RECORD_SETTING;
+            public const int ClearEnergy = cConst.REQ_READ_JOURNAL_SETTING;     //журналы: по событиям
+            public const int ClearSource = cConst.REQ_READ_JOURNAL_SETTING_EX;
+            public const int ClearResource = cConst.REQ_WRITE_JOURNAL_SETTING;
+        }
+
+        /// <summary>Тип выполнения запроса данных и журналов (ExecuteType)</summary>
+        public enum EACTION_TYPE : byte { ACTION_CURRENT = 0, ACTION_DEEP = cConst.EXE_DEEP }
 
         /// <summary>
         /// параметры сетевых модулей

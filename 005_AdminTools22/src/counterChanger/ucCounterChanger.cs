@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using main;
 using DevExpress.XtraGrid.Columns;
+using static AdminTools.cMain;
+using Result = AdminTools.cMain.RESULT;
 
 namespace counterChanger
 {

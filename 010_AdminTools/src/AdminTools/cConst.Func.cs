@@ -143,6 +143,137 @@ namespace AdminTools
             return Access;
         }
 
+        //Доступ к действиям страниц [страница, действие]
+        public static bool[,] ActionUserAccess = ActionAccess();
+        public static bool[,] ActionOperatorAccess = ActionAccess();
+        public static bool[,] ActionAdminAccess = ActionAccess();
+        public static bool[,] ActionSAdminAccess = ActionAccess();
+
+        private static bool[,] ActionAccess()
+        {
+            bool[,] Access = new bool[9, 8];
+            for (int i = 0; i < 9; i++)
+                for (int j = 0; j < 8; j++) Access[i, j] = true;
+            return Access;
+        }
+
+        //Общие значения
+        public const string EMPTYSTR = "";
+        public const char EMPTYCHAR = '\0';
+        public const byte PLATFORM_CODE_WINDOWS = WINDOWS;
+        public const byte PLATFORM_CODE_LINUX = WINCE;
+        public const byte MODULE_DLL_TYPE = 2;
+        public const byte DLL_TYPE_MODULE = 0;
+        public const byte IO_PARAM = 2;                 //заголовки модуля устройств
+        public const byte IO_PARAM_COMMAND_GROUP = 0;
+        public const int USE_ONE = 1;
+        public const byte EXM_CHANNEL_MODE = 0;         //cGroup.ExchangeMode: модули по пути
+
+        //Результаты и состояния обмена
+        public const int RES_OK = 0;
+        public const int RES_EXCEPT = 1;
+        public const byte ES_UNDEFINED = (byte)cGroup.EXCH_STATE.esNone;
+        public const byte ES_ERROR = (byte)cGroup.EXCH_STATE.esError;
+        public const byte ES_OK = (byte)cGroup.EXCH_STATE.esOk;
+        public const byte ES_EXCHANGE = (byte)cGroup.EXCH_STATE.esInProgress;
+
+        //Запросы к устройствам (номера запросов cMain.ExecuteDeviceRequest)
+        public const int REQ_UNDEFINED = 0;
+        public const int REQ_SEARCH = 1;
+        public const int REQ_CONNECT = 2;
+        public const int REQ_DISCONNECT = 3;
+        public const int REQ_GET_DATETIME = 4;
+        public const int REQ_SET_DATETIME = 5;
+        public const int REQ_CORRECTING_TIME = 6;
+        public const int REQ_GET_INFO = 7;
+        public const int REQ_GET_INFO_EX = 8;
+        public const int REQ_GET_INTERFACE_INFO = 9;
+        public const int REQ_GET_COMMAND_INFO = 10;
+        public const int REQ_READ_CONFIGURATION = 11;
+        public const int REQ_WRITE_CONFIGURATION = 12;
+        public const int REQ_READ_CONFIGURATION_EX = 13;
+        public const int REQ_WRITE_CONFIGURATION_EX = 14;
+        public const int REQ_SET_EXCHANGE_PARAM = 15;
+        public const int REQ_READ_STATE = 16;
+        public const int REQ_READ_STATE_EX = 17;
+        public const int REQ_RESET_STATE = 18;
+        public const int REQ_READ_PARAM = 19;
+        public const int REQ_READ_RECORD_SETTING = 20;
+        public const int REQ_GET_RECORD = 21;
+        public const int REQ_WRITE_RECORD_SETTING = 22;
+        public const int REQ_READ_JOURNAL_SETTING = 23;
+        public const int REQ_READ_JOURNAL_SETTING_EX = 24;
+        public const int REQ_WRITE_JOURNAL_SETTING = 25;
+        public const int REQ_GET_NUMBER_VERSION = 27;
+
+        //Хранилище запроса: 0 - устройство, 1 - хранилище (настройки), 2 - состояние
+        public const byte STT_N_SETTING = 0;
+        public const byte STT_E_SETTING = 1;
+        public const byte STT_E_CONFIGURATION = 1;
+        public const byte STT_E_STATE = 2;
+
+        //Действия разделов: чтение, запись (сброс состояния)
+        public const byte INF_E_TYPE = 0;
+        public const byte INF_E_INTERFACE = 1;
+        public const byte INF_E_DEVICE = 2;
+        public const byte CON_REQ_R = 0;
+        public const byte CON_REQ_W = 1;
+        public const byte STA_REQ_E = 0;
+        public const byte STA_REQ_R = 1;
+        public const byte DAT_REQ_R = 0;
+        public const byte DAT_REQ_W = 1;
+        public const byte JRN_REQ_R = 0;
+        public const byte JRN_REQ_W = 1;
+        public const byte REQUEST_TYPE_GET = 0;
+        public const byte REQUEST_TYPE_SET = 1;
+
+        //Редакторы значений конфигурации (cSetting.EDITORTYPE) и команд
+        public const byte EDITOR_TYPE_LIST_EB = 0;
+        public const byte EDITOR_TYPE_LIST_EL = 1;
+        public const byte EDITOR_TYPE_LIST_ED = 2;
+        public const byte EDITOR_TYPE_LIST_ES = 3;
+        public const byte EDITOR_TYPE_LIST_EDT = 4;
+        public const byte EDITOR_TYPE_EDIT_EL = 5;
+        public const byte EDITOR_TYPE_EDIT_ED = 6;
+        public const byte EDITOR_TYPE_EDIT_ES = 7;
+        public const byte EDITOR_TYPE_EDIT_EST = 8;
+        public const byte EDITOR_TYPE_EDIT_EDT = 9;
+        public const byte EDITOR_TYPE_EDIT_EBB = 10;
+        public const byte EDITOR_TYPE_EDIT_ELB = 11;
+        public const byte EDITOR_TYPE_EDIT_EDB = 12;
+        public const byte EDITOR_TYPE_EDIT_EDTB = 13;
+        public const byte CE_CHECK_BOX = 0;
+        public const byte CE_CHECK_LIST = 1;
+        public const byte CE_COMBO_BOX = 2;
+        public const byte CE_LIST_BOX = 3;
+        public const byte CE_TIME_PICKER = 4;
+        public const byte CE_EDIT_INTEGER = 5;
+        public const byte CE_EDIT_FLOAT = 6;
+        public const byte CE_EDIT_STRING = 7;
+        public const byte CE_EDIT_PASS = 8;
+        public const byte CE_EDIT_TIME = 9;
+        public const byte CE_EDIT_MASSBYTE = 10;
+        public const byte CE_EDIT_MASSINTEGER = 11;
+        public const byte CE_EDIT_MASSFLOAT = 12;
+        public const byte CE_EDIT_MASSTIME = 13;
+        public const string EB_PULS_ON = "+";
+        public const string SET_CV_ON = "+";
+        public const char CHECK_SIGN = '+';
+        public const char MASS_MSK_SIGN = '+';
+        public const string EDIT_SIGN = "-";            //начатое, но не набранное число
+        public const string EDIT_SIGNAL = ",";
+
+        //Типы значений в буфере (cMain.WriteConfigValueToBuffer)
+        public const byte VALUE_TYPE_LONG = 0;
+        public const byte VALUE_TYPE_DOUBLE = 1;
+        public const byte VALUE_TYPE_DATETIME = 2;
+        public const byte VALUE_TYPE_STRING = 3;
+        public const byte CMD_VT_INTEGER = 0;
+        public const byte CMD_VT_FLOAT = 1;
+        public const byte CMD_VT_DATE = 2;
+        public const byte CMD_VT_STRING = 3;
+        public const byte CMD_VT_MASS = 4;
+
         //Позиции байт хэша в файле регистрации
         public static int[] RegByte = new int[] { 7, 23, 41, 58, 66, 85, 97, 112, 129, 141, 158, 173, 190, 207, 226, 243 };
 

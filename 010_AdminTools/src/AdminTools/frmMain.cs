@@ -95,6 +95,7 @@ namespace AdminTools
                 Item(cConst.TASK_LIST_CAPTION, (s, e) => { using (frmTask Dialog = new frmTask(this)) Dialog.ShowDialog(this); }),
                 Item(cConst.ITM_REPORT_CAP, (s, e) => { using (frmReport Dialog = new frmReport()) Dialog.ShowDialog(this); FillNetwork(); }),
                 Item(cConst.EXCHANGE_MONITOR_CAP, (s, e) => new frmMonitor().Show(this)),
+                Item(cConst.COUNTER_CHANGER_CAP, (s, e) => ShowCounterChanger()),
                 new ToolStripSeparator(), Item(cConst.ITM_EXIT_CAP, (s, e) => Close())));
 
             msMain.Items.Add(new ToolStripMenuItem(cConst.ITM_DIRECTORY_CAP, null,
@@ -353,6 +354,23 @@ namespace AdminTools
                     if (!cGroup.LoadNetwork(Dialog.FileName)) MessageBox.Show(cConst.NETWORK_LOAD_SETTING_ERROR, cConst.ERROR_CAPTION);
                     FillNetwork();
                 }
+        }
+        #endregion
+
+        #region Замена счётчиков УСПД
+        /// <summary>Замена счётчиков УСПД (counterChanger.UcCounterChanger): УСПД сети, каналы связи приборов восстанавливаются при закрытии</summary>
+        public void ShowCounterChanger()
+        {
+            using (Form Dialog = new Form { Text = cConst.COUNTER_CHANGER_CAP, Size = new Size(780, 460), StartPosition = FormStartPosition.CenterParent })
+            {
+                counterChanger.UcCounterChanger Changer = new counterChanger.UcCounterChanger { Dock = DockStyle.Fill, CommsDir = cMain.PROG_FOLDER, SettingsDir = cMain.SETTING_FOLDER };
+                Dialog.Controls.Add(Changer);
+                Changer.LoadNetwork(cGroup.Network);
+                Dialog.ShowDialog(this);
+                Changer.RestoreComChannels();
+            }
+            cMain.ParentControl = this;
+            FillNetwork();
         }
         #endregion
 

@@ -9,6 +9,9 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using ChannelType = AdminTools.cSetting.ChannelType;
 using DllType = AdminTools.cSetting.DllType;
+using static AdminTools.cMain;
+using Result = AdminTools.cMain.RESULT;
+using DevicePosition = AdminTools.cGroup.DEVICE_POSITION;
 
 namespace counterChanger
 {

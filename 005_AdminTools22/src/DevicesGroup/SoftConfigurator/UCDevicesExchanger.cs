@@ -6,6 +6,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using AdminTools;
+using static AdminTools.cMain;
 
 namespace counterChanger
 {

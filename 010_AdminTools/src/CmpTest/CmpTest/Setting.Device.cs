@@ -137,6 +137,38 @@ namespace AdminTools
             return WithDevice(D => D.GetValueEditor(DeviceID, ConfigID, GroupID, ParameterID, ValueID, pEditorID));
         }
 
+        #region Описание конфигурации в out-параметры (так их вызывает counterChanger.UcCounterChanger)
+        public static unsafe int DeviceGetConfigDesc(int DeviceID, int ConfigID, out CONFIG_DESC Desc)
+        {
+            CONFIG_DESC d; int r = DeviceGetConfigDesc(DeviceID, ConfigID, &d); Desc = d; return r;
+        }
+
+        public static unsafe int DeviceGetGroupDesc(int DeviceID, int ConfigID, int GroupID, out GROUP_DESC Desc)
+        {
+            GROUP_DESC d; int r = DeviceGetGroupDesc(DeviceID, ConfigID, GroupID, &d); Desc = d; return r;
+        }
+
+        public static unsafe int DeviceGetParameterDesc(int DeviceID, int ConfigID, int GroupID, int ParameterID, out PARAMETER_DESC Desc)
+        {
+            PARAMETER_DESC d; int r = DeviceGetParameterDesc(DeviceID, ConfigID, GroupID, ParameterID, &d); Desc = d; return r;
+        }
+
+        public static unsafe int DeviceGetParameterSubGroupIndex(int DeviceID, int ConfigID, int GroupID, int ParameterID, out int SubGroupIndex)
+        {
+            int d; int r = DeviceGetParameterSubGroupIndex(DeviceID, ConfigID, GroupID, ParameterID, &d); SubGroupIndex = d; return r;
+        }
+
+        public static unsafe int DeviceGetValueDesc(int DeviceID, int ConfigID, int GroupID, int ValueID, out int CaptionID)
+        {
+            int d; int r = DeviceGetValueDesc(DeviceID, ConfigID, GroupID, ValueID, &d); CaptionID = d; return r;
+        }
+
+        public static unsafe int DeviceGetValueEditor(int DeviceID, int ConfigID, int GroupID, int ParameterID, int ValueID, out int EditorID)
+        {
+            int d; int r = DeviceGetValueEditor(DeviceID, ConfigID, GroupID, ParameterID, ValueID, &d); EditorID = d; return r;
+        }
+        #endregion
+
         public static unsafe int DeviceGetViewerCount(int DeviceID, int StateID, int* pCount)
         {
             return WithDevice(D => D.GetViewerCount(DeviceID, StateID, pCount));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace AdminTools
@@ -128,7 +129,7 @@ namespace AdminTools
             new DLL_MODULE { DllType = cConst.DLL_PROTOCOL, Name = ce308.Protocol.DLT645, CaptionID = 1, Create = () => new ce308.Protocol(ce308.Protocol.DLT645) },
             new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() },
             new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() }
-        };
+        }.Concat(Stubs.Uspd.Names.Select(n => new DLL_MODULE { DllType = 2, Name = n, CaptionID = 1, Create = () => new Stubs.Uspd(n) })).ToList();
 
         /// <summary>Загруженные модули [тип, MAIN_DLL/ADD_DLL]</summary>
         public static LOADED_DLL[,] LoadedDll = new LOADED_DLL[6, 2];

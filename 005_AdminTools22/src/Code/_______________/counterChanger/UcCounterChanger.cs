@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using AdminTools;
+using static AdminTools.cMain;
 
 namespace counterChanger
 {

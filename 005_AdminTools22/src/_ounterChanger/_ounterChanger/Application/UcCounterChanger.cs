@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using AdminTools;
+using static AdminTools.cMain;
+using UcProgress = AdminTools.ucProgress;
 
 namespace counterChanger
 {

@@ -10,6 +10,7 @@ using AdminTools;
 using cMain = AdminTools.cMain;
 using cSetting = AdminTools.cSetting;
 using cGroup = AdminTools.cGroup;
+using static AdminTools.cMain;
 
 namespace counterChanger 
 {

@@ -1,0 +1,119 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using AdminTools;
+using AdminTools.Stubs;
+using counterChanger;
+using Xunit;
+
+namespace AdminTools.Tests
+{
+    /// <summary>
+    /// Замена счётчиков УСПД (005 UcCounterChanger) против заглушки модуля УСПД ce805: чтение списка счётчиков в сетку,
+    /// правка и запись кнопками самого элемента; канал связи - TcpChannel на слушающий порт этого компьютера
+    /// </summary>
+    public class CounterChangerTests : IDisposable
+    {
+        private readonly TcpListener Uspd = new TcpListener(IPAddress.Loopback, 0);
+        private readonly Form Host = new Form();
+        private UcCounterChanger Changer;
+
+        public void Dispose()
+        {
+            Host.Dispose();
+            MeterStandIn.Reset();
+            cMain.ParentControl = null;
+            Uspd.Stop();
+        }
+
+        /// <summary>Сеть: объект с прибором ce308 и УСПД ce805 (протокол и канал связи УСПД); элемент на форме с этой сетью</summary>
+        private void Open(bool WithUspd = true)
+        {
+            Fresh.Start();
+            cMain.RequestType = 0;                      //запрос другого теста мог остаться незавершённым
+            if (Directory.Exists(Stubs.Uspd.FOLDER)) Directory.Delete(Stubs.Uspd.FOLDER, true);
+            Uspd.Start();
+            if (WithUspd)
+            {
+                Assert.True(cGroup.AddNewObject("ТП-1"));
+                Assert.True(cGroup.AddNewDevice(0, "ce308", cSetting.DeviceDllList.First(m => m.ModuleName == "ce308").Device[0].Desc, "Счётчик"));
+                Assert.True(cGroup.AddNewDevice(0, "ce805", "7_4.1", "УСПД"));
+                Assert.True(cGroup.AddNewDirectoryItem(0, "IEC61107", "Протокол", "IEC61107", new byte[0]));
+                Assert.True(cGroup.AddNewDirectoryItem(1, TcpChannel.NAME, "УСПД", "TCP", Encoding.ASCII.GetBytes("127.0.0.1:" + ((IPEndPoint)Uspd.LocalEndpoint).Port)));
+                cGroup.Network.Objects[0].Devices[1].ProtocolID = cGroup.Network.Protocol.Last().ID;
+                cGroup.Network.Objects[0].Devices[1].CommChanID = cGroup.Network.CommChan.Last().ID;
+            }
+            Changer = new UcCounterChanger { Dock = DockStyle.Fill };
+            Host.Controls.Add(Changer);
+            Host.Show();
+            Changer.LoadNetwork(cGroup.Network);
+        }
+
+        private TreeView Tree { get { return (TreeView)Changer.Controls.Find("trvDevices", true)[0]; } }
+        private BindingList<Counters> Grid { get { return (BindingList<Counters>)((DataGridView)Changer.Controls.Find("dgvCounters", true)[0]).DataSource; } }
+
+        /// <summary>Кнопка элемента; окно сообщения программы закрывается, его текст - результат (null - сообщения не было)</summary>
+        private string Click(string Button)
+        {
+            string Text = null;
+            using (Timer Answer = new Timer { Interval = 100 })
+            {
+                Answer.Tick += (s, e) =>
+                {
+                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
+                    if (f == null) return;
+                    Text = Dialog.Text(f) ?? f.Text;
+                    f.Close();
+                };
+                Answer.Start();
+                ((Button)Changer.Controls.Find(Button, true)[0]).PerformClick();
+                for (int i = 0; i < 20; i++) Application.DoEvents();
+            }
+            return Text;
+        }
+
+        [Fact]
+        public void CountersOfTheUspdAreReadChangedWrittenAndReadBack()
+        {
+            Open();
+            TreeNode Uspd = Tree.Nodes[0].Nodes.Cast<TreeNode>().Single();   //только версии УСПД
+            Assert.Equal(("УСПД", "0,1"), (Uspd.Text, Uspd.Tag));
+            Tree.SelectedNode = Uspd;
+            Assert.Null(Click("btnReadFromUSPD"));
+            Assert.Equal(8, Grid.Count);
+            Assert.All(Grid, c => Assert.Equal("", c.Counter));
+
+            Grid[1].Counter = "009876543210";
+            Assert.Null(Click("btnWriteToUSPD"));
+            Assert.Contains("/19/1.3=009876543210", File.ReadAllText(Path.Combine(Stubs.Uspd.FOLDER, "ce805.txt")));
+
+            Grid[1].Counter = "";
+            Assert.Null(Click("btnReadFromUSPD"));
+            Assert.Equal(new[] { "", "009876543210", "" }, Grid.Take(3).Select(c => c.Counter));
+            Assert.Equal(((byte)cGroup.EXCH_STATE.esOk, cConst.REQ_OK_CAP), (cGroup.Network.Objects[0].Devices[1].ExchangeState, cGroup.Network.Objects[0].Devices[1].ErrorDescription));
+        }
+
+        [Fact]
+        public void NumberLongerThanTheFieldAllowsIsRefusedBeforeWriting()
+        {
+            Open();
+            Tree.SelectedNode = Tree.Nodes[0].Nodes[0];
+            Click("btnReadFromUSPD");
+            Grid[0].Counter = new string('1', 17);
+            Assert.StartsWith(cConst.VALUE_LENGTH_ERR_CAP, Click("btnWriteToUSPD").Split(new[] { " - " }, StringSplitOptions.None).Last());
+            Assert.False(File.Exists(Path.Combine(Stubs.Uspd.FOLDER, "ce805.txt")));
+        }
+
+        [Fact]
+        public void WritingWithNoUspdChosenGivesTheMessageOfTheControl()
+        {
+            Open(false);
+            Assert.Equal(cConst.NO_CHECK_DEVICE, Click("btnWriteToUSPD"));
+        }
+    }
+}
