@@ -32,3 +32,22 @@ internal partial class Module1
         return 1;
     }
 }
+
+// Сканер сети WM-RNet (011): освобождение модуля канала связи и текст хода сканирования
+internal partial class Module1
+{
+    //модуль, загруженный ZALTETRABridge.ZALTETRA.Load: освобождается описатель и сам модуль
+    internal static unsafe int FreeLibrary(HINSTANCE__* hModule)
+    {
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(hModule));
+        (handle.Target as IDisposable)?.Dispose();
+        handle.Free();
+        return 1;
+    }
+
+    //ход опроса: i из count, строка таблицы n
+    internal static string cm(int i, int count, int n)
+    {
+        return string.Format("Выполнено {0}%, строка {1}", count > 0 ? i * 100 / count : 100, n);
+    }
+}

@@ -3,6 +3,7 @@
 // /?адрес!CRLF -> идентификация; ACK 0 Z Y CRLF -> P0 (Y=1) или выдача данных (Y=0);
 // SOH P1 STX (пароль) ETX BCC -> ACK/NAK; SOH R1 STX NAME(args)[,NAME(args)...] ETX BCC -> STX NAME(v)(v)CRLF... ETX BCC;
 // SOH W1 STX NAME(v)[(v)...] ETX BCC -> ACK; SOH B0 ETX BCC -> конец сеанса; NAK -> повтор последнего ответа.
+// /?! SOH R1 STX NAME() ETX BCC одним сообщением (BCC - сумма) -> STX NAME(v) CRLF ETX BCC; model CE208 - IEC без ответа.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,7 +29,16 @@ namespace AdminTools.Stubs.Meter
         {
             switch (first & 0x7F)
             {
-                case '/': Identify(ReadLine()); break;
+                case '/':
+                    string line = ReadLine('!');
+                    int next = line == null ? -1 : link.Read(true) & 0x7F;
+                    if (next == SOH) Short(line);
+                    else if (next >= 0)
+                    {
+                        if (next == '\r') ReadLine();
+                        Identify(line + "!");
+                    }
+                    break;
                 case ACK: OptionSelect(ReadLine()); break;
                 case SOH: Command(); break;
                 case NAK: Console.WriteLine("IEC NAK -> repeat"); link.Send(last); break;
@@ -36,8 +46,8 @@ namespace AdminTools.Stubs.Meter
             }
         }
 
-        // строка до LF (без бита чётности), null - оборвалась
-        private string ReadLine()
+        // строка до LF (или до end, без него; без бита чётности), null - оборвалась
+        private string ReadLine(char end = '\n')
         {
             StringBuilder sb = new StringBuilder();
             while (sb.Length < 256)
@@ -45,22 +55,34 @@ namespace AdminTools.Stubs.Meter
                 int b = link.Read(true);
                 if (b < 0) return null;
                 b &= 0x7F;
-                if (b == '\n') return sb.ToString().TrimEnd('\r');
+                if (b == end) return sb.ToString().TrimEnd('\r');
                 sb.Append((char)b);
             }
             return null;
+        }
+
+        // свой адрес /?адрес!; счётчик CE208 (model) отвечает только по DL/T 645
+        private bool Mine(string addr)
+        {
+            string own = state.Get("address", "");
+            if (state.Get("model", "").StartsWith("CE208"))
+            {
+                Console.WriteLine("IEC - model CE208 answers DL/T 645 only, no answer");
+                return false;
+            }
+            if (addr.Length > 0 && addr != own && addr != state.Get("serial", "") && addr.TrimStart('0') != own.TrimStart('0'))
+            {
+                Console.WriteLine("IEC /?" + addr + "! - other address, no answer");
+                return false;
+            }
+            return true;
         }
 
         private void Identify(string line)
         {
             if (line == null || !line.StartsWith("?") || !line.EndsWith("!")) return;
             string addr = line.Substring(1, line.Length - 2).Trim();
-            string own = state.Get("address", "");
-            if (addr.Length > 0 && addr != own && addr != state.Get("serial", "") && addr.TrimStart('0') != own.TrimStart('0'))
-            {
-                Console.WriteLine("IEC /?" + addr + "! - other address, no answer");
-                return;
-            }
+            if (!Mine(addr)) return;
             identified = true;
             session = authorized = false;
             string ident = "/" + state.Get("manufacturer", "EKT") + state.Get("baud", "5") + state.Get("model", "CE308")
@@ -143,6 +165,38 @@ namespace AdminTools.Stubs.Meter
             }
         }
 
+        // чтение одним сообщением (сканер сети WM-RNet): /?адрес! SOH R1 STX NAME() ETX BCC -> STX NAME(v) CRLF ETX BCC;
+        // BCC здесь - сумма байтов после SOH (STX в ответе) по ETX включительно, 7 бит
+        private void Short(string line)
+        {
+            StringBuilder msg = new StringBuilder();
+            int b;
+            do
+            {
+                if ((b = link.Read(true)) < 0) return;
+                msg.Append((char)(b &= 0x7F));
+            } while (b != ETX && msg.Length < 4096);
+            int got = link.Read(true);
+            string m = msg.ToString();
+            Console.WriteLine("IEC /" + line + "! " + Program.Show(Encoding.ASCII.GetBytes(m)));
+            if (got < 0 || !line.StartsWith("?") || !Mine(line.Substring(1).Trim())) return;
+            int stx = m.IndexOf((char)STX);
+            if ((got & 0x7F) != Sum(m) || !m.StartsWith("R") || stx < 0)
+            {
+                Console.WriteLine("  bad BCC or not a read -> NAK");
+                link.Send(new[] { NAK });
+                return;
+            }
+            Read(m.Substring(stx + 1, m.Length - stx - 2), true);
+        }
+
+        private static byte Sum(string text)
+        {
+            int sum = 0;
+            foreach (char c in text) sum += c;
+            return (byte)(sum & 0x7F);
+        }
+
         private void Password(string cmd, string data)
         {
             string pass = data.Trim().TrimStart('(').TrimEnd(')');
@@ -151,7 +205,7 @@ namespace AdminTools.Stubs.Meter
             Send(new[] { authorized ? ACK : NAK });
         }
 
-        private void Read(string data)
+        private void Read(string data, bool sum = false)
         {
             List<KeyValuePair<string, List<string>>> items = Parse(data);
             StringBuilder sb = new StringBuilder();
@@ -160,7 +214,7 @@ namespace AdminTools.Stubs.Meter
                 foreach (KeyValuePair<string, List<string>> it in items)
                     sb.Append(it.Key).Append('(').Append(string.Join(")(", Lookup(it.Key, it.Value[0]))).Append(")\r\n");
             Console.WriteLine("  -> " + sb.ToString().Replace("\r\n", " "));
-            Send(Block(STX, null, sb.ToString()));
+            Send(Block(STX, null, sb.ToString(), sum));
         }
 
         private void Write(string data)
@@ -264,7 +318,7 @@ namespace AdminTools.Stubs.Meter
         }
 
         // блок: start (SOH/STX) [C D STX] текст ETX BCC; BCC - XOR байтов после start по ETX включительно
-        private static byte[] Block(byte start, string cmd, string text)
+        private static byte[] Block(byte start, string cmd, string text, bool sum = false)
         {
             string body = (cmd != null ? cmd + (char)STX : "") + text + (char)ETX;
             byte[] b = new byte[body.Length + 2];
@@ -275,7 +329,7 @@ namespace AdminTools.Stubs.Meter
                 b[i + 1] = (byte)(body[i] & 0x7F);
                 bcc ^= b[i + 1];
             }
-            b[b.Length - 1] = bcc;
+            b[b.Length - 1] = sum ? Sum(body) : bcc;
             return b;
         }
 

@@ -95,6 +95,7 @@ namespace AdminTools
                 Item(cConst.TASK_LIST_CAPTION, (s, e) => { using (frmTask Dialog = new frmTask(this)) Dialog.ShowDialog(this); }),
                 Item(cConst.ITM_REPORT_CAP, (s, e) => { using (frmReport Dialog = new frmReport()) Dialog.ShowDialog(this); FillNetwork(); }),
                 Item(cConst.EXCHANGE_MONITOR_CAP, (s, e) => new frmMonitor().Show(this)),
+                Item(cConst.NETWORK_SCANNER_CAP, (s, e) => ShowNetworkScanner()),
                 new ToolStripSeparator(), Item(cConst.ITM_EXIT_CAP, (s, e) => Close())));
 
             msMain.Items.Add(new ToolStripMenuItem(cConst.ITM_DIRECTORY_CAP, null,
@@ -363,5 +364,22 @@ namespace AdminTools
             using (frmDirectory Dialog = new frmDirectory(DllType)) Dialog.ShowDialog(this);
         }
         #endregion
+
+        /// <summary>Сканер сети WM-RNet (ScanWRMUserControl): модуль модема - из папки каналов связи, настройки - в SETTING</summary>
+        public void ShowNetworkScanner()
+        {
+            using (Form Dialog = new Form { Text = cConst.NETWORK_SCANNER_CAP, Size = new Size(640, 440), StartPosition = FormStartPosition.CenterParent })
+            {
+                ScanWRMNet.ScanWRMUserControl Scanner = new ScanWRMNet.ScanWRMUserControl { Dock = DockStyle.Fill };
+                Scanner.CommsDir = cMain.PROG_FOLDER + "\\COMM";
+                Scanner.SettingsDir = cMain.SETTING_FOLDER.TrimEnd('\\');
+                Scanner.LoadDLL();
+                // пока элемент занят обменом, окно не закрывается
+                Scanner.OnDlgUpdateButtomState += Value => Dialog.ControlBox = Value;
+                Dialog.FormClosed += (s, e) => Scanner.ReleaseResources();
+                Dialog.Controls.Add(Scanner);
+                Dialog.ShowDialog(this);
+            }
+        }
     }
 }

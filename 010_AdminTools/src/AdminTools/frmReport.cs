@@ -21,7 +21,7 @@ namespace AdminTools
             Text = cConst.REPORT_VIEWER_CAP;
             Size = new Size(1000, 600);
             StartPosition = FormStartPosition.CenterParent;
-            rbSearch.Text = cConst.NETWORK_SCANNER_CAP;
+            rbSearch.Text = cConst.REPORT_SEARCH_CAP;
             rbState.Text = cConst.REPORT_CE_CAP;
             rbStruct.Text = cConst.REPORT_NETWORK_STRUCT_CAP;
 
@@ -83,7 +83,7 @@ namespace AdminTools
                     return cConst.ERROR_OTHER;
                 }
                 // поиск - по временному объекту с приборами заданных адресов
-                ObjectIndex = cGroup.CreateTempObjectForReport(cConst.NETWORK_SCANNER_CAP, 0, "", 0, "", "", 100, (uint)nudFirst.Value, (uint)nudLast.Value);
+                ObjectIndex = cGroup.CreateTempObjectForReport(cConst.REPORT_SEARCH_CAP, 0, "", 0, "", "", 100, (uint)nudFirst.Value, (uint)nudLast.Value);
             }
             bool[] DeviceType = new bool[clbDeviceType.Items.Count];
             for (int i = 0; i < DeviceType.Length; i++) DeviceType[i] = clbDeviceType.GetItemChecked(i);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -198,6 +199,38 @@ namespace ScanWRMNet
                 while (index < count);
             }
             return list.ToArray();
+        }
+
+        //кадр 68 A0..A5 68 C L DATA CS 16 принят целиком
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected override bool IsAllResive()
+        {
+            int start = receiveBytes.IndexOf(startCharacter);
+            return start >= 0 && receiveBytes.Count > start + 9 && receiveBytes.Count >= start + 12 + receiveBytes[start + 9];
+        }
+
+        //ответ 91 на чтение номера счётчика (DI 04000402) от модуля address: номер BCD, младший байт первым - счётчик CE208
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected override bool ParseAnswer()
+        {
+            byte[] received = receiveBytes.ToArray();
+            int start = receiveBytes.IndexOf(startCharacter);
+            byte[] frame = GetRange(received, start, received.Length - start);
+            byte length = frame[9];
+            if (frame[7] != startCharacter || frame[8] != CCWithoutNext || length <= 4 || frame[10 + length + 1] != terminator
+                || CalcBCC(frame, (byte) (10 + length)) != frame[10 + length]
+                || !GetRange(frame, 1, 6).SequenceEqual(ToAddress(this.address)))
+            {
+                return false;
+            }
+            byte[] data = GetRange(frame, 14, length - 4);
+            for (int i = 0; i < data.Length; i++)
+            {
+                data[i] = (byte) (data[i] - sendAdd);
+            }
+            this.SN = Encoding.ASCII.GetString(FromBCD(data, (byte) data.Length, true));
+            this.MeterType = "CE208";
+            return true;
         }
     }
 }

@@ -77,5 +77,33 @@ namespace ScanWRMNet
             }
             return false;
         }
+
+        //ответ: NAK или STX ... ETX BCC
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected override bool IsAllResive()
+        {
+            int etx = receiveBytes.IndexOf(ETX);
+            return (receiveBytes.Count == 1 && receiveBytes[0] == NAK) || (etx >= 0 && etx + 1 < receiveBytes.Count);
+        }
+
+        //STX SNUMB(номер) CRLF ETX BCC: номер - заводской номер счётчика CE303
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected override bool ParseAnswer()
+        {
+            if (!ValidationBCC(receiveBytes))
+            {
+                return false;
+            }
+            readValue = Encoding.ASCII.GetString(receiveBytes.ToArray());
+            int open = readValue.IndexOf('(');
+            int close = readValue.IndexOf(')');
+            if (open < 0 || close < open || readValue.Substring(open + 1).StartsWith("ERR"))
+            {
+                return false;
+            }
+            this.SN = readValue.Substring(open + 1, close - open - 1);
+            this.MeterType = "CE303";
+            return this.SN != "";
+        }
     }
 }

@@ -7,6 +7,10 @@ using ClosedXML.Excel;
 
 namespace ScanWRMNet
 {
+    internal delegate void GetNetConfigAsyncMethodCaller(ZALTETRABridge.Communication comm);
+    internal delegate void GetSNAsyncMethodCaller(ZALTETRABridge.Communication comm, string id);
+    internal delegate void SaveAsyncMethodCaller(string fileName, List<IDInfo> IDs);
+
     internal class SNReader : IDisposable
     {
         public static bool stop = false;
@@ -38,6 +42,34 @@ namespace ScanWRMNet
             this.comm.FreeDll();
         }
 
+        /// <summary>Загрузка модуля модема ProtocolsDir\CE831wmrnet.dll, его настроек и настроек протокола</summary>
+        public void Init()
+        {
+            this.isLoad = false;
+            try
+            {
+                this.comm.Load(this.protocolDir + @"\" + commFileName);
+                this.isLoad = true;
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            this.LoadSettings();
+            this.LoadProtSett();
+        }
+
+        /// <summary>Диалог настроек модема; настройки сохраняются</summary>
+        public void ShowSettings()
+        {
+            if (this.isLoad)
+            {
+                this.comm.ShowSetting();
+                this.SaveSetting();
+            }
+        }
+
         public string GetNetConfig()
         {
             if (!this.isLoad)
@@ -56,6 +88,7 @@ namespace ScanWRMNet
                 while (!asyncResult.IsCompleted);
             }
             caller.EndInvoke(asyncResult);
+            result = error;
             this.IDs.Clear();
             int i = 0;
             if (i < list.Length)

@@ -70,7 +70,7 @@ namespace ScanWRMNet
 			int index;
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			string text = "";
-			text = "Файл Excel (*.xls)|*.xls" + "|Файл Excel (*.xlsx)|*.xlsx";
+			text = "Файл Excel (*.xlsx)|*.xlsx";
 			saveFileDialog.FileName = "";
 			saveFileDialog.Filter = text;
 			if (saveFileDialog.ShowDialog() == DialogResult.OK)

@@ -127,6 +127,8 @@ namespace AdminTools
             new DLL_MODULE { DllType = cConst.DLL_PROTOCOL, Name = ce308.Protocol.IEC61107, CaptionID = 1, Create = () => new ce308.Protocol(ce308.Protocol.IEC61107) },
             new DLL_MODULE { DllType = cConst.DLL_PROTOCOL, Name = ce308.Protocol.DLT645, CaptionID = 1, Create = () => new ce308.Protocol(ce308.Protocol.DLT645) },
             new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.TcpChannel.NAME, CaptionID = 1, Create = () => new Stubs.TcpChannel() },
+            // модем сканера сети WM-RNet (ScanWRMNet.SNReader); языкового файла нет - в справочнике каналов связи не показывается
+            new DLL_MODULE { DllType = cConst.DLL_COMM, Name = Stubs.CE831wmrnet.NAME, CaptionID = 1, Create = () => new Stubs.CE831wmrnet() },
             new DLL_MODULE { DllType = cConst.DLL_STORAGE, Name = Stubs.FileStorage.NAME, CaptionID = 1, Create = () => new Stubs.FileStorage() }
         };
 
