@@ -55,7 +55,7 @@ namespace AdminTools.Stubs
                     Values[l.Substring(0, l.IndexOf('='))] = l.Substring(l.IndexOf('=') + 1);
         }
 
-        private string FileName { get { return Path.Combine(FOLDER, Module.Name + ".txt"); } }
+        private string FileName { get { return Path.Combine(cMain.PROG_FOLDER, FOLDER, Module.Name + ".txt"); } }
 
         private static void Write(IntPtr pBuffer, string Text)
         {
@@ -196,7 +196,7 @@ namespace AdminTools.Stubs
             }
             if (Action != 0)
             {
-                Directory.CreateDirectory(FOLDER);
+                Directory.CreateDirectory(Path.GetDirectoryName(FileName));
                 File.WriteAllLines(FileName, Values.Select(p => p.Key + "=" + p.Value));
             }
             return 0;

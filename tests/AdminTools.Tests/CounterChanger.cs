@@ -36,7 +36,8 @@ namespace AdminTools.Tests
         {
             Fresh.Start();
             cMain.RequestType = 0;                      //запрос другого теста мог остаться незавершённым
-            if (Directory.Exists(Stubs.Uspd.FOLDER)) Directory.Delete(Stubs.Uspd.FOLDER, true);
+            string Folder = Path.Combine(cMain.PROG_FOLDER, Stubs.Uspd.FOLDER);
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
             Uspd.Start();
             if (WithUspd)
             {
@@ -90,7 +91,7 @@ namespace AdminTools.Tests
 
             Grid[1].Counter = "009876543210";
             Assert.Null(Click("btnWriteToUSPD"));
-            Assert.Contains("/19/1.3=009876543210", File.ReadAllText(Path.Combine(Stubs.Uspd.FOLDER, "ce805.txt")));
+            Assert.Contains("/19/1.3=009876543210", File.ReadAllText(Path.Combine(cMain.PROG_FOLDER, Stubs.Uspd.FOLDER, "ce805.txt")));
 
             Grid[1].Counter = "";
             Assert.Null(Click("btnReadFromUSPD"));
@@ -106,7 +107,7 @@ namespace AdminTools.Tests
             Click("btnReadFromUSPD");
             Grid[0].Counter = new string('1', 17);
             Assert.StartsWith(cConst.VALUE_LENGTH_ERR_CAP, Click("btnWriteToUSPD").Split(new[] { " - " }, StringSplitOptions.None).Last());
-            Assert.False(File.Exists(Path.Combine(Stubs.Uspd.FOLDER, "ce805.txt")));
+            Assert.False(File.Exists(Path.Combine(cMain.PROG_FOLDER, Stubs.Uspd.FOLDER, "ce805.txt")));
         }
 
         [Fact]
