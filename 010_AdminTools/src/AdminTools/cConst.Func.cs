@@ -130,32 +130,25 @@ namespace AdminTools
         public const byte TASK_ACTION_EXECUTE_CHECKOUT = 9;
 
         //Доступ к действиям заданий [тип действия, тип выполнения]
-        public static bool[,] TaskActionUserAccess = TaskActionAccess();
-        public static bool[,] TaskActionOperatorAccess = TaskActionAccess();
-        public static bool[,] TaskActionAdminAccess = TaskActionAccess();
-        public static bool[,] TaskActionSAdminAccess = TaskActionAccess();
+        public static bool[,] TaskActionUserAccess = AllowAll(9, 10, 1);
+        public static bool[,] TaskActionOperatorAccess = AllowAll(9, 10, 1);
+        public static bool[,] TaskActionAdminAccess = AllowAll(9, 10, 1);
+        public static bool[,] TaskActionSAdminAccess = AllowAll(9, 10, 1);
 
-        private static bool[,] TaskActionAccess()
+        //Таблица доступа [Rows, Columns]: разрешено всё, начиная со строки и столбца First
+        private static bool[,] AllowAll(int Rows, int Columns, int First)
         {
-            bool[,] Access = new bool[9, 10];
-            for (int i = 1; i < 9; i++)
-                for (int j = 1; j < 10; j++) Access[i, j] = true;
+            bool[,] Access = new bool[Rows, Columns];
+            for (int i = First; i < Rows; i++)
+                for (int j = First; j < Columns; j++) Access[i, j] = true;
             return Access;
         }
 
         //Доступ к действиям страниц [страница, действие]
-        public static bool[,] ActionUserAccess = ActionAccess();
-        public static bool[,] ActionOperatorAccess = ActionAccess();
-        public static bool[,] ActionAdminAccess = ActionAccess();
-        public static bool[,] ActionSAdminAccess = ActionAccess();
-
-        private static bool[,] ActionAccess()
-        {
-            bool[,] Access = new bool[9, 8];
-            for (int i = 0; i < 9; i++)
-                for (int j = 0; j < 8; j++) Access[i, j] = true;
-            return Access;
-        }
+        public static bool[,] ActionUserAccess = AllowAll(9, 8, 0);
+        public static bool[,] ActionOperatorAccess = AllowAll(9, 8, 0);
+        public static bool[,] ActionAdminAccess = AllowAll(9, 8, 0);
+        public static bool[,] ActionSAdminAccess = AllowAll(9, 8, 0);
 
         //Общие значения
         public const string EMPTYSTR = "";
