@@ -1,10 +1,9 @@
 // Заглушка драйвера модема CE831 сети WM-RNet (COMM\CE831wmrnet.dll, его загружает ZALTETRABridge.Communication сканера 011).
 // Радиосеть модема - его настройки: текст UTF-8 "идентификатор=хост:порт;..." (модули сети и заглушки счётчиков, которые
-// отвечают за них, например "000000000101=127.0.0.1:5000"); адресов в коде нет. Связь с модулем (Connect) - TCP-соединение
-// со счётчиком модуля; запрос передаётся ему, ответ - обратно. Модуль, за которым счётчик не отвечает, молчит.
+// отвечают за них, например "000000000101=127.0.0.1:5000"); адресов в коде нет. Связь с модулем (Connect) - канал TcpChannel
+// к счётчику модуля; запрос передаётся ему, ответ - обратно. Модуль, за которым счётчик не отвечает, молчит.
 using System;
 using System.Collections.Generic;
-using System.Net.Sockets;
 using System.Text;
 
 namespace AdminTools.Stubs
@@ -13,11 +12,10 @@ namespace AdminTools.Stubs
     {
         public const string NAME = "CE831wmrnet";
         public const int ERR_NO_NETWORK = 1, ERR_NOT_ACTIVE = 2;
-        private const int CONNECT_TIMEOUT = 3000;   //мс
 
         private byte[] Setting = new byte[0];
         private bool Active = false;
-        private TcpClient Module = null;
+        private TcpChannel Module = null;
 
         //модули радиосети из настроек: идентификатор -> хост:порт счётчика
         private Dictionary<string, string> Network()
@@ -79,31 +77,21 @@ namespace AdminTools.Stubs
         /// <summary>Связь с модулем ID (Open) или её завершение</summary>
         public int Connect(bool Open, string ID)
         {
-            if (Module != null) Module.Close();
+            if (Module != null) Module.DeActivate();
             Module = null;
             if (!Open) return 0;
             if (!Active) return ERR_NOT_ACTIVE;
             string Address;
-            int Colon, Port;
-            if (!Network().TryGetValue(ID, out Address) || (Colon = Address.LastIndexOf(':')) <= 0 || !int.TryParse(Address.Substring(Colon + 1), out Port)) return 0;
-            TcpClient Client = new TcpClient();
-            try
-            {
-                if (!Client.ConnectAsync(Address.Substring(0, Colon), Port).Wait(CONNECT_TIMEOUT)) throw new TimeoutException();
-                Client.NoDelay = true;
-                Module = Client;
-            }
-            catch (Exception)
-            {
-                Client.Close();   //счётчик модуля не отвечает: запросы уходят в эфир без ответа
-            }
+            if (!Network().TryGetValue(ID, out Address)) return 0;
+            Module = new TcpChannel { Name = NAME };
+            if (Module.Activate(Encoding.UTF8.GetBytes(Address)) != 0) Module = null;   //счётчик модуля не отвечает: запросы уходят в эфир без ответа
             return 0;
         }
 
         public int Send(byte[] Buffer, int Count)
         {
             if (!Active) return ERR_NOT_ACTIVE;
-            if (Module != null) Module.GetStream().Write(Buffer, 0, Count);
+            if (Module != null) return Module.Send(Buffer, Count);
             cSetting.ExchangeMonitor(cConst.DLL_COMM, NAME, cSetting.MONITOR_SEND, Buffer, Count);
             return 0;
         }
@@ -118,9 +106,9 @@ namespace AdminTools.Stubs
                 System.Threading.Thread.Sleep(Math.Max(TimeOut, 0));
                 return 0;
             }
-            if (Module.Client.Poll(Math.Max(TimeOut, 0) * 1000, SelectMode.SelectRead)) ReceiveCount = Module.Client.Receive(Buffer, 0, Count, SocketFlags.None);
-            cSetting.ExchangeMonitor(cConst.DLL_COMM, NAME, cSetting.MONITOR_RECEIVE, Buffer, ReceiveCount);
-            return 0;
+            //тишина в эфире и закрытое счётчиком соединение - ничего не принято
+            int Result = Module.Receive(Buffer, Count, TimeOut, out ReceiveCount);
+            return Result == cSetting.ERR_TIMEOUT || Result == cSetting.ERR_EXCHANGE ? 0 : Result;
         }
 
         public void Dispose()

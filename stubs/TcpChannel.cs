@@ -12,6 +12,7 @@ namespace AdminTools.Stubs
     {
         public const string NAME = "TcpChannel";
         private const int CONNECT_TIMEOUT = 5000;   //мс
+        public string Name = NAME;                  //имя модуля в мониторе обмена
 
         private TcpClient Client = null;
         private byte[] ActiveSetting = new byte[0];
@@ -95,7 +96,7 @@ namespace AdminTools.Stubs
             {
                 return cSetting.ERR_EXCHANGE;
             }
-            cSetting.ExchangeMonitor(cConst.DLL_COMM, NAME, cSetting.MONITOR_SEND, Buffer, Count);
+            cSetting.ExchangeMonitor(cConst.DLL_COMM, Name, cSetting.MONITOR_SEND, Buffer, Count);
             return 0;
         }
 
@@ -114,7 +115,7 @@ namespace AdminTools.Stubs
             }
             //ноль байт после ожидания - устройство закрыло соединение
             if (ReceiveCount == 0) return cSetting.ERR_EXCHANGE;
-            cSetting.ExchangeMonitor(cConst.DLL_COMM, NAME, cSetting.MONITOR_RECEIVE, Buffer, ReceiveCount);
+            cSetting.ExchangeMonitor(cConst.DLL_COMM, Name, cSetting.MONITOR_RECEIVE, Buffer, ReceiveCount);
             return 0;
         }
     }
