@@ -61,21 +61,7 @@ namespace AdminTools.Tests
         /// <summary>Кнопка элемента; окно сообщения программы закрывается, его текст - результат (null - сообщения не было)</summary>
         private string Click(string Button)
         {
-            string Text = null;
-            using (Timer Answer = new Timer { Interval = 100 })
-            {
-                Answer.Tick += (s, e) =>
-                {
-                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
-                    if (f == null) return;
-                    Text = Dialog.Text(f) ?? f.Text;
-                    f.Close();
-                };
-                Answer.Start();
-                ((Button)Changer.Controls.Find(Button, true)[0]).PerformClick();
-                for (int i = 0; i < 20; i++) Application.DoEvents();
-            }
-            return Text;
+            return Dialog.Message(() => ((Button)Changer.Controls.Find(Button, true)[0]).PerformClick());
         }
 
         [Fact]

@@ -24,26 +24,31 @@ namespace AdminTools.Tests
             t.Start();
         }
 
-        /// <summary>Запрос главного окна cMain.ExecuteRequest; окно сообщения программы закрывается, его текст - в Shown</summary>
-        public static int Execute(int ReqType, out string Shown)
+        /// <summary>Выполнить действие, закрывая окна сообщений, которые оно покажет; текст последнего (null - сообщения не было)</summary>
+        public static string Message(Action Act)
         {
-            string Text = null;
-            int Result;
+            string Shown = null;
             using (Timer Answer = new Timer { Interval = 100 })
             {
                 Answer.Tick += (s, e) =>
                 {
                     Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
                     if (f == null) return;
-                    Text = Dialog.Text(f) ?? f.Text;
+                    Shown = Text(f) ?? f.Text;
                     f.Close();
                 };
                 Answer.Start();
-                Result = cMain.ExecuteRequest(ReqType, true);
+                Act();
                 for (int i = 0; i < 20; i++) Application.DoEvents();
-                Answer.Stop();
             }
-            Shown = Text;
+            return Shown;
+        }
+
+        /// <summary>Запрос главного окна cMain.ExecuteRequest; окно сообщения программы закрывается, его текст - в Shown</summary>
+        public static int Execute(int ReqType, out string Shown)
+        {
+            int Result = 0;
+            Shown = Message(() => Result = cMain.ExecuteRequest(ReqType, true));
             return Result;
         }
 

@@ -25,25 +25,6 @@ namespace AdminTools.Tests
 
         static string Cap(int CaptionID) { return cSetting.GetCaption(2, 0, CaptionID); }
 
-        /// <summary>Выполнить действие, закрыв окно сообщения, которое оно покажет; текст сообщения</summary>
-        static string Message(Action Act)
-        {
-            string Text = null;
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
-                if (f == null) return;
-                t.Stop();
-                Text = Dialog.Text(f);
-                f.Close();
-            };
-            t.Start();
-            Act();
-            t.Dispose();
-            return Text;
-        }
-
         /// <summary>Интервал с началом позже конца: страница (ReadControls) его не принимает, её сообщение - Expected</summary>
         static void IntervalIsRefused(RadioButton rbInterval, DateTimePicker dtpStart, DateTimePicker dtpEnd, Func<bool> ReadControls, string Expected)
         {
@@ -51,7 +32,7 @@ namespace AdminTools.Tests
             dtpStart.Value = new DateTime(2026, 5, 2);
             dtpEnd.Value = new DateTime(2026, 5, 1);
             bool Accepted = true;
-            Assert.Equal(Expected, Message(() => Accepted = ReadControls()));
+            Assert.Equal(Expected, Dialog.Message(() => Accepted = ReadControls()));
             Assert.False(Accepted);
         }
 
@@ -250,7 +231,7 @@ namespace AdminTools.Tests
             Assert.Equal((1, 1), (Form.clbProtocol.CheckedItems.Count, Form.clbCommChan.CheckedItems.Count));
             Form.nudFirst.Value = 9;
             Form.nudLast.Value = 7;
-            Assert.Equal(cConst.REPORT_ADDRESS_ERROR_CAP, Message(() => Form.Execute(cReport.NETWORK_SEARCH)));
+            Assert.Equal(cConst.REPORT_ADDRESS_ERROR_CAP, Dialog.Message(() => Form.Execute(cReport.NETWORK_SEARCH)));
 
             Form.nudFirst.Value = 5;
             Assert.NotEqual(0, Form.Execute(cReport.NETWORK_SEARCH));
