@@ -291,9 +291,8 @@ namespace ce308
         //подключённый канал связи хоста
         private cSetting.ICommChannel Channel()
         {
-            cSetting.LOADED_DLL dll = cSetting.GetLoadedDll(cConst.DLL_COMM, cSetting.MAIN_DLL);
-            cSetting.ICommChannel channel = dll == null ? null : dll.Instance as cSetting.ICommChannel;
-            if (channel == null || !channel.Connected)
+            cSetting.ICommChannel channel = cSetting.ConnectedChannel();
+            if (channel == null)
                 throw new ProtocolException(cSetting.ERR_NOT_CONNECTED);
             return channel;
         }

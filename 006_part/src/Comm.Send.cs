@@ -8,9 +8,8 @@ namespace RenteNex
     {
         public unsafe int Send(byte* buf, uint len)
         {
-            cSetting.LOADED_DLL dll = cSetting.GetLoadedDll(cConst.DLL_COMM, cSetting.MAIN_DLL);
-            cSetting.ICommChannel channel = dll == null ? null : dll.Instance as cSetting.ICommChannel;
-            if (channel == null || !channel.Connected)
+            cSetting.ICommChannel channel = cSetting.ConnectedChannel();
+            if (channel == null)
                 return cSetting.ERR_NOT_CONNECTED;
             byte[] data = new byte[len];
             for (int i = 0; i < len; i++)

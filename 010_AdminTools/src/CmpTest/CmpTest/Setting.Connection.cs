@@ -32,10 +32,7 @@ namespace AdminTools
             int DeActivate();
         }
 
-        /// <summary>
-        /// Канал связи (модуль типа 4). Протокол получает подключённый канал так:
-        /// (cSetting.ICommChannel)cSetting.GetLoadedDll(cConst.DLL_COMM, cSetting.MAIN_DLL).Instance
-        /// </summary>
+        /// <summary>Канал связи (модуль типа 4). Протокол получает подключённый канал из ConnectedChannel</summary>
         public interface ICommChannel : IConnection
         {
             //Action: 1 - связь с устройством, 0 - завершение связи
@@ -43,6 +40,14 @@ namespace AdminTools
             int Send(byte[] Buffer, int Count);
             //ждёт первые байты не дольше TimeOut мс и возвращает принятые (не более Count)
             int Receive(byte[] Buffer, int Count, int TimeOut, out int ReceiveCount);
+        }
+
+        /// <summary>Загруженный и подключённый канал связи (null - канала нет или он не подключён)</summary>
+        public static ICommChannel ConnectedChannel()
+        {
+            LOADED_DLL Dll;
+            ICommChannel Channel = GetConnection(cConst.DLL_COMM, out Dll) as ICommChannel;
+            return Channel != null && Channel.Connected ? Channel : null;
         }
 
         //Соединение загруженного модуля канала связи или хранилища
