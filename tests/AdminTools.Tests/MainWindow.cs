@@ -52,6 +52,15 @@ namespace AdminTools.Tests
             return Result;
         }
 
+        /// <summary>Выбрать файл Path в окне выбора файла Mono (поле имени файла и кнопка "Открыть"/"Сохранить")</summary>
+        public static void File(Form FileForm, string Path)
+        {
+            Func<Control, System.Collections.Generic.IEnumerable<Control>> All = null;
+            All = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+            All(FileForm).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path;
+            FileForm.AcceptButton.PerformClick();
+        }
+
         /// <summary>Текст окна сообщения (в Mono - поле формы окна сообщения)</summary>
         public static string Text(Form MessageForm)
         {
@@ -75,7 +84,26 @@ namespace AdminTools.Tests
             return Form;
         }
 
+        /// <summary>Главное окно после старта программы с версией ce308, выбранной в дереве устройств</summary>
+        static frmMain OpenChosen(out TreeNode Version)
+        {
+            Fresh.Start();
+            frmMain Form = new frmMain();
+            Form.Show();
+            Application.DoEvents();
+            Version = Form.tvDevice.Nodes[0].Nodes[0].Nodes[0];
+            Form.tvDevice.SelectedNode = Version;
+            return Form;
+        }
+
         static TreeNode Obj(frmMain Form, int i) { return Form.tvNetwork.Nodes[0].Nodes[i]; }
+
+        static string TempFile(string Name)
+        {
+            string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Name);
+            System.IO.File.Delete(Path);
+            return Path;
+        }
 
         [Fact]
         public void NetworkObjectsAndDevicesAreAddedEditedMovedTickedAndDeleted()
@@ -136,12 +164,7 @@ namespace AdminTools.Tests
         [Fact]
         public void DeviceTreeChoosesTheVersionAndShowsTheChosenItemsPage()
         {
-            Fresh.Start();
-            frmMain Form = new frmMain();
-            Form.Show();
-            Application.DoEvents();
-            TreeNode Version = Form.tvDevice.Nodes[0].Nodes[0].Nodes[0];
-            Form.tvDevice.SelectedNode = Version;
+            frmMain Form = OpenChosen(out TreeNode Version);
             Assert.Equal(("ce308", 0), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.VersionIdx));
             Assert.IsType<ucSessionPage>(Form.Page);
 
@@ -154,13 +177,59 @@ namespace AdminTools.Tests
         }
 
         [Fact]
+        public void SavingTheNetworkToAFileKeepsTheChosenVersionAndItsProtocol()
+        {
+            frmMain Form = OpenChosen(out TreeNode Version);
+            Form.AddObject();
+            Dialog.Answer(f => { frmDirectory d = (frmDirectory)f; d.cbModule.SelectedItem = "IEC61107"; d.AddItem(); d.lvItems.Items[0].Selected = true; d.Activate(); d.Close(); });
+            Form.ShowDirectory(cConst.DLL_PROTOCOL);
+            int ProtocolID = cGroup.Network.Protocol[0].ID;
+            string Path = TempFile("MainWindowSaved.dnw");
+            Dialog.Answer(f => Dialog.File(f, Path));
+            Form.SaveNetworkToFile();
+            Assert.Equal(("ce308", 0, ProtocolID), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.VersionIdx, cGroup.ActiveModule.ProtocolID));
+
+            Form.tvNetwork.SelectedNode = Obj(Form, 0);
+            Form.AddDevice();
+            Form.tvNetwork.SelectedNode = Obj(Form, 0).Nodes[0];
+            Assert.Equal(cGroup.Network.Objects[0].Devices.Single().UniqueKey, cMain.DeviceDesc.UniqueKey);
+            Form.Close();
+
+            // в файле - сеть и протокол, выбранный для типа прибора
+            Assert.True(cGroup.LoadNetwork(Path));
+            Assert.Equal(ProtocolID, cGroup.Network.DeviceSetting.Single(d => d.ModuleDesc == "ce308").ProtocolID);
+        }
+
+        [Fact]
+        public void FileThatIsNotANetworkIsRefusedAndTheNetworkStays()
+        {
+            frmMain Form = OpenChosen(out TreeNode Version);
+            Form.AddObject();
+            string Path = TempFile("MainWindowReport.dnw");
+            System.IO.File.WriteAllLines(Path, new[] { "3.3", "Отчёт", "x" });
+            string Message = null;
+            Dialog.Answer(f => { Dialog.File(f, Path); Dialog.Answer(m => { Message = Dialog.Text(m); m.Close(); }); });
+            Form.LoadNetworkFromFile();
+            Assert.Equal(cConst.NETWORK_LOAD_SETTING_ERROR, Message);
+            Assert.Equal(cConst.NETWORK_OBJECT_CAP, cGroup.Network.Objects.Single().Caption);
+            Assert.Equal(cConst.NETWORK_OBJECT_CAP, Obj(Form, 0).Text);
+            Form.Close();
+        }
+
+        [Fact]
         public void ChosenLanguageReloadsTheCaptions()
         {
-            frmMain Form = Open();
+            frmMain Form = OpenChosen(out TreeNode Version);
             Form.ChangeLanguage(0x409);
             Assert.Equal(("Network", "Tools"), (Form.tvNetwork.Nodes[0].Text, Form.msMain.Items[0].Text));
+            // заголовки модулей: типы приборов, версии и их запросы; выбранная версия остаётся активной
+            TreeNode Module = Form.tvDevice.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "CE308");
+            Assert.Contains(Form.tvDevice.Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text == "USPD 164-01M");
+            Assert.Contains(Module.Nodes[0].Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()), n => n.Text == "Tariff switching");
+            Assert.Equal(("ce308", 0), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.VersionIdx));
             Form.ChangeLanguage(0x419);
             Assert.Equal("Сеть", Form.tvNetwork.Nodes[0].Text);
+            Assert.Equal("СЕ308", Form.tvDevice.Nodes[0].Nodes[0].Text);
             Form.Close();
         }
     }

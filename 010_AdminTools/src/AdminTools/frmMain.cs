@@ -123,10 +123,17 @@ namespace AdminTools
         {
             if (!cLanguage.SetLanguage(LangID)) return;
             cConst.LoadMainModuleLanguage();
+            ShowPage(null);
+            // заголовки модулей берутся при заполнении их списков (модули загружаются по очереди):
+            // активный тип прибора выгружается, списки заполняются заново, выбранная версия снова становится активной
+            string ModuleName = cGroup.ActiveModule.ModuleName;
+            int VersionIdx = cGroup.ActiveModule.VersionIdx;
+            cMain.ChangeActiveDevice(cConst.NOTHING, cGroup.ActiveModule.ModuleIdx);
+            for (byte DllType = 2; DllType <= cConst.DLL_STORAGE; DllType++) cSetting.FillDllList(DllType);
             FillMenus();
             cSetting.FillDeviceTree(tvDevice, true);
-            FillNetwork();
-            ShowPage(null);
+            int ModuleIdx = Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == ModuleName);
+            if (ModuleIdx >= 0 && VersionIdx >= 0) SelectVersion(ModuleIdx, VersionIdx); else FillNetwork();
         }
         #endregion
 
@@ -340,10 +347,21 @@ namespace AdminTools
             FillNetwork();
         }
 
+        /// <summary>Записать сеть в файл, как при закрытии - с настройками активного типа прибора. Запись сбрасывает
+        /// активный тип (cGroup.DeleteTempObjectsForTypes), его модули остаются загруженными: выбор возвращается</summary>
+        private static bool SaveNetwork(string FilePath)
+        {
+            cGroup.ACTIVE_DEVICE_SETTING Active = cGroup.ActiveModule;
+            cMain.SaveDeviceParameters();
+            bool Result = cGroup.SaveNetwork(FilePath);
+            cGroup.ActiveModule = Active;
+            return Result;
+        }
+
         public void SaveNetworkToFile()
         {
             using (SaveFileDialog Dialog = new SaveFileDialog { Filter = cConst.NETWORK_FILE_FILTER_CAP })
-                if (Dialog.ShowDialog(this) == DialogResult.OK && !cGroup.SaveNetwork(Dialog.FileName))
+                if (Dialog.ShowDialog(this) == DialogResult.OK && !SaveNetwork(Dialog.FileName))
                     MessageBox.Show(cConst.NETWORK_SAVE_SETTING_ERROR, cConst.ERROR_CAPTION);
         }
 
@@ -352,6 +370,9 @@ namespace AdminTools
             using (OpenFileDialog Dialog = new OpenFileDialog { Filter = cConst.NETWORK_FILE_FILTER_CAP })
                 if (Dialog.ShowDialog(this) == DialogResult.OK)
                 {
+                    // файл с ошибкой cGroup.LoadNetwork заменяет сетью из TEMP\tmpNetwork.dnw - текущей сетью
+                    System.IO.Directory.CreateDirectory(cMain.TMP_FOLDER);
+                    SaveNetwork(cMain.TMP_FOLDER + "tmpNetwork.dnw");
                     if (!cGroup.LoadNetwork(Dialog.FileName)) MessageBox.Show(cConst.NETWORK_LOAD_SETTING_ERROR, cConst.ERROR_CAPTION);
                     FillNetwork();
                 }
