@@ -31,7 +31,7 @@ namespace AdminTools.Tests
             Uspd.Stop();
         }
 
-        /// <summary>Сеть: объект с прибором ce308 и УСПД ce805 (протокол и канал связи УСПД); элемент на форме с этой сетью</summary>
+        /// <summary>Сеть: объект с прибором ce308 и УСПД ce805, протокол и канал связи активированы для типа ce805; элемент на форме с этой сетью</summary>
         private void Open(bool WithUspd = true)
         {
             Fresh.Start();
@@ -46,13 +46,26 @@ namespace AdminTools.Tests
                 Assert.True(cGroup.AddNewDevice(0, "ce805", "7_4.1", "УСПД"));
                 Assert.True(cGroup.AddNewDirectoryItem(0, "IEC61107", "Протокол", "IEC61107", new byte[0]));
                 Assert.True(cGroup.AddNewDirectoryItem(1, TcpChannel.NAME, "УСПД", "TCP", Encoding.ASCII.GetBytes("127.0.0.1:" + ((IPEndPoint)Uspd.LocalEndpoint).Port)));
-                cGroup.Network.Objects[0].Devices[1].ProtocolID = cGroup.Network.Protocol.Last().ID;
-                cGroup.Network.Objects[0].Devices[1].CommChanID = cGroup.Network.CommChan.Last().ID;
+                // дерево устройств: УСПД CE805; справочники: протокол и канал связи активированы для этого типа
+                Assert.True(cMain.ChangeActiveDevice(Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == "ce805"), cGroup.ActiveModule.ModuleIdx));
+                Activate(cConst.DLL_PROTOCOL);
+                Activate(cConst.DLL_COMM);
             }
             Changer = new UcCounterChanger { Dock = DockStyle.Fill };
             Host.Controls.Add(Changer);
             Host.Show();
             Changer.LoadNetwork(cGroup.Network);
+        }
+
+        /// <summary>Справочник DllType главного окна: последний элемент активирован для выбранного типа устройства</summary>
+        private static void Activate(byte DllType)
+        {
+            using (frmDirectory DirectoryForm = new frmDirectory(DllType))
+            {
+                DirectoryForm.Show();
+                DirectoryForm.lvItems.Items[DirectoryForm.lvItems.Items.Count - 1].Selected = true;
+                DirectoryForm.Activate();
+            }
         }
 
         private TreeView Tree { get { return (TreeView)Changer.Controls.Find("trvDevices", true)[0]; } }
@@ -83,6 +96,24 @@ namespace AdminTools.Tests
             Assert.Null(Click("btnReadFromUSPD"));
             Assert.Equal(new[] { "", "009876543210", "" }, Grid.Take(3).Select(c => c.Counter));
             Assert.Equal(((byte)cGroup.EXCH_STATE.esOk, cConst.REQ_OK_CAP), (cGroup.Network.Objects[0].Devices[1].ExchangeState, cGroup.Network.Objects[0].Devices[1].ErrorDescription));
+            // у типа УСПД остаётся активированный для него протокол
+            Assert.Equal(cGroup.Network.Protocol.Last().ID, cGroup.ActiveModule.ProtocolID);
+            Assert.Equal("IEC61107", cSetting.GetLoadedDll(cConst.DLL_PROTOCOL, cSetting.MAIN_DLL).Module.Name);
+        }
+
+        [Fact]
+        public void UspdWithItsOwnCommChannelIsReadThroughItAndItsTypeKeepsTheActivatedOne()
+        {
+            Open();
+            int Own = cGroup.Network.CommChan.Last().ID;
+            Assert.True(cGroup.AddNewDirectoryItem(1, TcpChannel.NAME, "Без адреса", "TCP", new byte[0]));
+            Activate(cConst.DLL_COMM);
+            cGroup.Network.Objects[0].Devices[1].CommChanID = Own;
+            Tree.SelectedNode = Tree.Nodes[0].Nodes[0];
+            Assert.Null(Click("btnReadFromUSPD"));
+            Assert.Equal(8, Grid.Count);
+            Assert.Equal(cGroup.Network.CommChan.Last().ID, cGroup.ActiveModule.CommChanID);
+            Assert.Empty(cSetting.GetLoadedDll(cConst.DLL_COMM, cSetting.MAIN_DLL).Setting);
         }
 
         [Fact]
