@@ -120,7 +120,9 @@ namespace AdminTools
             dgvStruct.Rows.Clear();
             foreach (cReport.REPORT_DEVICE Device in Report.Devices)
             {
-                List<object> Row = new List<object> { Device.Caption, Device.TypeName, Device.Address, Device.SerialNumber, Device.DT };
+                // номер, прочитанный поиском, - у прибора сети (cGroup.SetSerialNumber); отчёт по показаниям читает свой
+                string Serial = Device.RequestDone && Device.SerialNumber == "" ? cGroup.Network.Objects[Device.ObjectIdx].Devices[Device.DeviceIdx].SerialNumber : Device.SerialNumber;
+                List<object> Row = new List<object> { Device.Caption, Device.TypeName, Device.Address, Serial, Device.DT };
                 Row.AddRange(Device.CE);
                 Row.AddRange(Device.TariffDesc);
                 Row.Add(Device.RequestDone ? cConst.REQ_OK_CAP : cConst.REPORT_EMPTY_VALUE);
