@@ -161,6 +161,12 @@ internal partial class Module1
         return Prot.valuesArr.Count > 0 ? Prot.valuesArr[0] : "";
     }
 
+    //модель и версия счётчика открытой сессии из идентификации (DL/T 645 - нет)
+    internal static string ModelVersion()
+    {
+        return Prot.IsDLT ? null : Prot.Model + " v" + Prot.Version;
+    }
+
     //описание версии устройства (DeviceDllList[].Device[].Desc) и номер; модель не этого модуля - устройство не найдено
     private static unsafe void FillDeviceInformation(DEVICE_INFORMATION* pInfo)
     {
@@ -179,7 +185,7 @@ internal partial class Module1
     }
 
     //часы счётчика: IEC 61107 - DATE_ (нн.дд.мм.гг) и TIME_ (чч:мм:сс), DL/T 645 - 04.00.01.01 (ГГММДДнн) и 04.00.01.02 (ччммсс)
-    private static DateTime ReadClock()
+    internal static DateTime ReadClock()
     {
         if (Prot.IsDLT)
         {

@@ -23,7 +23,7 @@ namespace v1
             {
                 for (uint i = 0; i < Count; i++)
                 {
-                    string value = pInfo[i].InfoID == 0 ? Module1.SerialNumber() : dll.IsDLT ? null : dll.Model + " v" + dll.Version;
+                    string value = pInfo[i].InfoID == 0 ? Module1.SerialNumber() : Module1.ModelVersion();
                     if (value == null)
                         continue;
                     ZALTETRA.Tools.StrToWchar(value.Length < 255 ? value : value.Substring(0, 255), pInfo[i].Desc);
