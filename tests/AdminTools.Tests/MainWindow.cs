@@ -150,6 +150,13 @@ namespace AdminTools.Tests
             Assert.IsType<ucConfigPage>(Form.Page);
             Assert.Equal(cConst.ITEM_CONFIG, cMain.SectionID);
             Assert.NotEmpty(cMain.Config.Group);
+
+            //элементы тарификации (10, 11, 12) - в узле "Тарификация" (тег "индекс,ID": родитель - по индексу), не в переходе лето/зима (2)
+            TreeNode Tarif = Config.Nodes.Cast<TreeNode>().Single(n => n.Text == "Тарификация");
+            Assert.Equal(new[] { "10", "11", "12" }, Tarif.Nodes.Cast<TreeNode>().Select(n => n.Tag.ToString().Split(',')[1]));
+            Assert.Empty(Config.Nodes.Cast<TreeNode>().Single(n => n.Tag.ToString().EndsWith(",2")).Nodes);
+            Form.tvDevice.SelectedNode = Tarif.Nodes[2];
+            Assert.Equal(12, cMain.Config.ID);
             Form.Close();
         }
 

@@ -55,13 +55,13 @@ namespace ZALTETRA
             return AddItem(item);
         }
 
-        //узел дерева (ItemType.TREE); возвращает его идентификатор
+        //узел дерева (ItemType.TREE); возвращает его индекс в разделе - ParentID его элементов (хост ищет родителя по индексу)
         public int AddTreeItem(int ID, int CaptionID, byte Visible, int ParentID, byte sectionType)
         {
             TreeItem item = new TreeItem();
             item.Init(ID, CaptionID, Visible, ParentID, (byte)ItemType.TREE, sectionType);
             AddItem(item);
-            return ID;
+            return itemsList.Count - 1;
         }
 
         //узел дерева с идентификатором, равным его индексу в разделе
