@@ -341,11 +341,32 @@ namespace AdminTools.Tests
         {
             Start();
             //элементы ce308 (IEC 61107); CProtItem (30): пароли PSW0n - только запись
-            ReadsEveryGroup(new[] { 9, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36, 37 }, new[] { 30, 0, 2 }, new[] { 30, 0, 3 });
+            ReadsEveryGroup(new[] { 9, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36, 37, 40, 41, 42 }, new[] { 30, 0, 2 }, new[] { 30, 0, 3 });
             Dispose();
             StartDLT645();
             //элементы ce208 (DL/T 645); CLimitItem (3): группа доступа IDPAS/PSW - параметры IEC 61107
             ReadsEveryGroup(new[] { 0, 2, 10, 11, 12, 3, 7, 8 }, new[] { 3, 4, 0 });
+        }
+
+        [Fact]
+        public void PortAndTimeCorrectionItemsAreReadAndWritten()
+        {
+            Start();
+            //CPortItem (40, интерфейс 1): CDP01 - параметр n - значение n (списки, целые, флажки портов), SIZ01 - два значения, HID01 - биты
+            Dictionary<string, string> r = Read(40, P(0, 0), P(0, 2), P(0, 3), P(0, 4), P(1, 0), P(2, 0), P(2, 1), P(2, 2));
+            Assert.Equal(new[] { "2", "5", "50", "+---", "1", "500", "1", "0", "1" },
+                new[] { r["0,0,0"], r["0,2,0"], r["0,3,0"], r["0,4,0"], r["1,0,0"], r["1,0,1"], r["2,0,0"], r["2,1,0"], r["2,2,0"] });
+            Write(40, V("0,2,0=6", "0,4,0=+-+-", "1,0,0=0", "1,0,1=1000", "2,1,0=1"));
+            Assert.Equal(("(3)(0A)(06)(32)(05)", "(00)(03E8)", "0007"), (Meter.Stored("CDP01"), Meter.Stored("SIZ01"), Meter.Stored("HID01")));
+            r = Read(40, P(0, 2), P(0, 4), P(1, 0), P(2, 0), P(2, 1));
+            Assert.Equal(new[] { "6", "+-+-", "0", "1000", "1", "1" }, new[] { r["0,2,0"], r["0,4,0"], r["1,0,0"], r["1,0,1"], r["2,0,0"], r["2,1,0"] });
+            Assert.Equal("6", Read(41, P(0, 2))["0,2,0"]);                //интерфейс 2 - CDP02
+
+            //CDTItem (42): CORTI - дробное с точкой
+            Assert.Equal("1,5", Read(42, P(0, 0))["0,0,0"]);
+            Write(42, V("0,0,0=-2,5"));
+            Assert.Equal("-2.5", Meter.Stored("CORTI"));
+            Assert.Equal("-2,5", Read(42, P(0, 0))["0,0,0"]);
         }
 
         private void Refused(int ID, Dictionary<string, string> Values, out string Message)

@@ -107,7 +107,7 @@ namespace ZALTETRA.Config
     class p : ListEditorBase { }
     class MIntItems : ListEditorBase { }
     class EnumEditor : ListEditorBase { }
-    class EnumEditorExt : ListEditorBase { }
+    class EnumEditorExt : ConfigCheckEditor { }   //флажки (элементы со значением 1): порты интерфейса CDPnn
     class Editors : ListEditorBase { }
     class ConfigListEditor : ListEditorBase { }
     class s : ListEditorBase { }

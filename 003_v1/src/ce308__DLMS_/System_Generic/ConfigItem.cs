@@ -133,6 +133,29 @@ namespace v1
 
             AddGroup(CreateHIDDENGroup(numberPort, opokDI_ID));
         }
+        //------Метод, создающий группу настроек интерфейса: CDPnn(формат)(извещения)(скорость)(накопление)(порт)------
+        unsafe ConfigGroup CreatePortGroup(int index, int captionID, int eFormat_ID, int ePort_ID, int eComprt_ID, int eTime_ID, int eEdPort_ID)
+        {
+            int[] editors = { eFormat_ID, ePort_ID, eComprt_ID, eTime_ID, eEdPort_ID };
+            ConfigParametr cCDP;
+
+            ConfigGroup uuu172 = new ConfigGroup(captionID);//Группа интерфейса
+            uuu172.AddValue(6002); //значение
+
+            //-------параметр n - значение n ответа CDPnn------
+            for (int ii = 0; ii < editors.Length; ii++)
+            {
+                cCDP = new ConfigParametr(ii + 4130, (byte)ParametrOption.IsWriting, -1, "CDP", index);
+                cCDP.OnRead += CCDPParametr.ReadValue;
+                cCDP.OnWrite += CCDPParametr.WriteValue;
+                cCDP.OnGetToRead += CCDPParametr.GetToReadParam;
+                cCDP.OnSetReadData += CCDPParametr.SetReadValue;
+                cCDP.AddEditor(editors[ii]);
+                uuu172.AddParametr(cCDP);
+            }
+            return uuu172;
+        }
+
         //------Метод, создающий группу настроек для СИЗ------
         unsafe ConfigGroup CreateSIZGroup(int eSIZCheck_ID, int eSIZ_ID)
         {

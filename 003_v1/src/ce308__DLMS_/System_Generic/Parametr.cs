@@ -23,20 +23,6 @@ namespace v1
         {
             val_cdwin = -1;
         }
-
-        //WINnn - шестнадцатеричное число
-        public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
-        {
-            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
-        }
-        public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
-        {
-            ConfigValue.GroupMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
-        }
-        public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
-        {
-            ConfigValue.WriteMeter(sender.paramName, 0, cValueList, ConfigID, GroupID, ParameterID);
-        }
     }
 
 

@@ -69,6 +69,13 @@ namespace v1
 			return group1;
 		}
 
+		//группа TRSUM с четырьмя редакторами: те же CDWIN (кнопка, синхронизация) и LIMSY; значения для второго редактора (eSyncCurrID) у счётчика нет
+		private unsafe ConfigGroup CreateTRSUMGroup(int eSyncID, int eSyncCurrID, int eBtnID,
+			int eLIMSYID)
+		{
+			return this.CreateTRSUMGroup(eSyncID, eBtnID, eLIMSYID);
+		}
+
 		private void InitGeneral()
 		{
 			int num1, num2, num3, num4, num5;

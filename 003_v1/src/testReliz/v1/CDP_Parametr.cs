@@ -16,5 +16,19 @@ namespace v1
 			ToReadParam.Add(string.Format("CDP{0:D2}()",sender.paramIndex0)); 
             return ToReadParam;
 		}
+
+		//CDPnn(формат)(извещения)(скорость)(накопление)(порт): параметр n группы - значение n, шестнадцатеричное
+		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), ParameterID, cValueList, ConfigID, GroupID, ParameterID);
+		}
+		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			ConfigValue.GroupMeter(String.Format("CDP{0:D2}", sender.paramIndex0), ParameterID, cValueList, ConfigID, GroupID, ParameterID);
+		}
+		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
+		{
+			ConfigValue.WriteMeter(String.Format("CDP{0:D2}", sender.paramIndex0), ParameterID, cValueList, ConfigID, GroupID, ParameterID);
+		}
 	}
 }

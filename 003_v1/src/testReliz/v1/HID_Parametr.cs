@@ -18,18 +18,20 @@ namespace v1
             return ToReadParam;
 		}
 
-		//HIDnn - шестнадцатеричное число
+		//HIDnn - шестнадцатеричное слово: параметр n группы - бит n
+		static readonly int[,] Bits = { { 0, 1 }, { 1, 1 }, { 2, 1 }, { 3, 1 }, { 4, 1 }, { 5, 1 }, { 6, 1 }, { 7, 1 }, { 8, 1 }, { 9, 1 }, { 10, 1 }, { 11, 1 }, { 12, 1 }, { 13, 1 }, { 14, 1 } };
+
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.ReadField(String.Format("HID{0:D2}", sender.paramIndex0), false, Bits, cValueList, ConfigID, GroupID, ParameterID);
 		}
 		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.GroupMeter(String.Format("HID{0:D2}", sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.ReadField(String.Format("HID{0:D2}", sender.paramIndex0), true, Bits, cValueList, ConfigID, GroupID, ParameterID);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.WriteMeter(String.Format("HID{0:D2}", sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.WriteField(String.Format("HID{0:D2}", sender.paramIndex0), Bits, cValueList, ConfigID, GroupID, ParameterID);
 		}
 	}
 }

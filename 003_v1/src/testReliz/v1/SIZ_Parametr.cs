@@ -17,18 +17,18 @@ namespace v1
             return ToReadParam;
 		}
 
-		//SIZnn - шестнадцатеричное число
+		//SIZnn(вкл.)(время) - значения параметра по порядку, шестнадцатеричные
 		public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.ReadMeterValues(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
 		}
 		public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.GroupMeter(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.GroupMeterValues(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
 		}
 		public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
 		{
-			ConfigValue.WriteMeter(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
+			ConfigValue.WriteMeterValues(String.Format("{0}{1:D2}", sender.paramName, sender.paramIndex0), 0, cValueList, ConfigID, GroupID, ParameterID);
 		}
 	}
 }

@@ -41,6 +41,9 @@ namespace v1
             Config_section.AddItem(new CControlItem(37, 0));//Учёт: расчётный день, усреднение, тарифы, лимиты
             Config_section.AddItem(new CPrfItem(38, 0));//Профиль нагрузки: период, каналы
             Config_section.AddItem(new CLimZoneItem_(39, 0));//Зоны лимитов: режимы учёта, активизация, пределы, TAVER, зоны
+            Config_section.AddItem(new CPortItem(40, 1, 4110));//Интерфейс 1: CDP01, SIZ01, HID01
+            Config_section.AddItem(new CPortItem(41, 2, 4111));//Интерфейс 2: CDP02, SIZ02, HID02
+            Config_section.AddItem(new CDTItem(42, 0xe24));//Коррекция времени: CORTI, CDWIN, LIMSY
         }
     }
 }
