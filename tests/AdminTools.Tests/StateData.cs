@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using AdminTools;
 using Xunit;
 using static AdminTools.Tests.MeterStandIn;
@@ -61,9 +62,8 @@ namespace AdminTools.Tests
             l.Add("LST05=(" + D(M.AddMonths(-1)) + ")");
             l.Add("MAXPE(" + D(M.AddMonths(-1)) + ")=(3.500)(" + D(M.AddMonths(-1).AddDays(4)) + ",18:30)");
             l.Add("STAT_=0000000000000005");
-            l.Add("LEN02=(3)(100.00)");
-            l.Add("PERCP=75");
             l.Add("RELAY=(1)(2)");
+            l.Add("JRN1D=(07.12.26,03:40:51,3,03,0000000C)(04.12.26,23:05:10,2,02,00000000)");
             l.Add("EVM01=00000003");
             return l.ToArray();
         }
@@ -107,6 +107,21 @@ namespace AdminTools.Tests
             return cMain.tmpState.Group.Select(g => g.Parameter.Select(p => p.Value.Select(v => v.Value).ToArray()).ToArray()).ToArray();
         }
 
+        /// <summary>Строки страницы состояния StateID после ReadState: параметр и значения, как их показывает ucStatePage</summary>
+        private static string[][] OnPage(int StateID)
+        {
+            ReadState(StateID);
+            cMain.LoadStateFromFile(0, Dev.UniqueKey);
+            using (Form Host = new Form())
+            {
+                ucStatePage Page = new ucStatePage();
+                Host.Controls.Add(Page);
+                Host.Show();
+                Page.ShowModel();
+                return Page.dgValues.Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => (string)c.Value).ToArray()).ToArray();
+            }
+        }
+
         private static string Flags(int Count, params int[] Set)
         {
             return new string(Enumerable.Range(0, Count).Select(i => Set.Contains(i) ? '+' : '-').ToArray());
@@ -135,12 +150,10 @@ namespace AdminTools.Tests
             Assert.Equal(new[] { "07.12.26", "03:12:05" }, S[1][0].Take(2));
             Assert.Equal("", S[1][1][0]);
 
-            foreach (int ID in new[] { 2, 4 })                         //лимиты энергии: флажки LEN0n, процент PERCE/PERCP
-            {
-                S = ReadState(ID);
-                Assert.Equal(new[] { "----", "80" }, S[0][0]);
-                Assert.Equal(new[] { "++--", "75" }, S[0][1]);
-            }
+            //электронные пломбы: последняя запись журналов JRN1C, JRN1D - состояние (биты кода) и количество вскрытий (данные hex32)
+            Assert.Equal(new[] { new[] { "+---", "0" }, new[] { "++--", "12" } }, ReadState(2)[0]);
+            Assert.Equal(new[] { new[] { "Пломба клеммной крышки", "Состояние пломбы 1", "0" },
+                new[] { "Пломба корпуса", "Состояние пломбы 1, Состояние пломбы 2", "12" } }, OnPage(4));
 
             S = ReadState(3);                                          //даты архивов: LST02 (2 параметра), LST01, LST03, LST04, LST05
             Assert.Equal(Shown(M.AddMonths(-1)), S[0][0][0]);
@@ -161,8 +174,8 @@ namespace AdminTools.Tests
             Assert.Equal(new[] { "0", "01.01.26 00:00:00" }, S[0][2]);
             Assert.Equal(new[] { "", "" }, S[0][3]);
 
-            S = ReadState(9);                                          //реле RELAY = (1)(2)
-            Assert.Equal(new[] { Flags(2, 0), Flags(2, 1), "", "" }, S[0].Select(p => p[0]));
+            //реле RELAY = (1)(2): реле 1 отключено, реле 2 включено
+            Assert.Equal(new[] { "Отключено", "Включено", "", "" }, OnPage(9).Select(p => p[1]));
             Assert.Equal(Flags(2, 0), ReadState(10)[0][0][0]);
 
             S = ReadState(11);                                         //текущее время и конец лимита PURTM
@@ -266,6 +279,8 @@ namespace AdminTools.Tests
             Assert.Equal(0, Run(20));
             Assert.Equal(new[] { 27, 28, 29, 34 }, cMain.tmpData.MCInfo.Take(4).Select(m => m.PQType));
             Assert.Equal((5, 10), (cMain.tmpData.MCInfo[45].PQGroup, cMain.tmpData.MCInfo[45].PQType));
+            //прибор показателя: у ce308 его нет - идентификатор пуст, без заполнения буфера хоста
+            Assert.All(cMain.tmpData.MCDevice, d => Assert.Equal("", d.Identifier));
         }
 
         [Fact]
@@ -347,17 +362,23 @@ namespace AdminTools.Tests
         }
 
         [Fact]
-        public void PowerQualityAndVoltageAsymmetryAreTheMetersValues()
+        public void PowerQualityAndVoltageAsymmetryAreTheMetersValuesUnderTheirCaptions()
         {
             Start();
-            cSetting.FILE_DATA[] Got = ReadData(20, T, T);
-            Dictionary<int, double> V = Got.ToDictionary(g => g.MCID, g => g.Value);
-            Assert.Equal(new[] { 230.12, 229.87, 231.05, 2.345, 1.870, 3.012, 50.01 }, Enumerable.Range(0, 7).Select(i => V[i]));
-            Assert.Equal(new[] { 0.5310, 0.4130, 0.7013, 1.6453, 0.0810, 0.0650, 0.0990, 0.2450 }, Enumerable.Range(23, 8).Select(i => V[i]));
-            Assert.Equal(new[] { 0.98, 0.99, 0.97, 120.0, 240.0 }, Enumerable.Range(35, 5).Select(i => V[i]));
-            Assert.DoesNotContain(7, V.Keys);
+            ReadData(20, T, T);
+            ucDataPage Page = new ucDataPage();
+            Page.ShowArchive();
+            //показатель, как его называет страница, - значение счётчика; показателей, которых счётчик не даёт, нет
+            var Expected = new Dictionary<string, double> { { "Частота сети", 50.01 }, { "Активная мощность суммарная", 1.6453 }, { "Реактивная мощность суммарная", 0.2450 },
+                { "Несимметрия напряжений по обратной последовательности", 0.52 }, { "Несимметрия напряжений по нулевой последовательности", 0.48 },
+                { "Несимметрия напряжений 3", 0.50 }, { "Несимметрия напряжений 4", 0.50 } };
+            foreach (var (Name, V) in new[] { ("Напряжение", new[] { 230.12, 229.87, 231.05 }), ("Ток", new[] { 2.345, 1.870, 3.012 }),
+                ("Активная мощность", new[] { 0.5310, 0.4130, 0.7013 }), ("Реактивная мощность", new[] { 0.0810, 0.0650, 0.0990 }), ("Коэффициент мощности", new[] { 0.98, 0.99, 0.97 }) })
+                for (int i = 0; i < 3; i++) Expected[Name + " фазы " + "ABC"[i]] = V[i];
+            Assert.Equal(Expected.Select(e => (e.Key, e.Value.ToString())).OrderBy(e => e.Key),
+                Page.dgvArchive.Rows.Cast<DataGridViewRow>().Select(r => ((string)r.Cells[1].Value, (string)r.Cells[3].Value)).OrderBy(e => e.Item1));
 
-            Got = ReadData(51, T, T);
+            cSetting.FILE_DATA[] Got = ReadData(51, T, T);
             Assert.Equal(new[] { 0.52, 0.48, 0.50, 0.50 }, Got.OrderBy(g => g.MCID).Select(g => g.Value));
         }
 

@@ -163,8 +163,8 @@ namespace AdminTools.Tests
         [Fact]
         public void StateReadFromTheMeterIsWrittenToTheStorageAndReadBack()
         {
-            Start("STAT_=0000000000000005", "LEN02=(3)(100.00)", "PERCP=75", "RELAY=(1)(2)");
-            //слово состояния (0), лимиты энергии (2), реле (10), время и конец лимита (11); пустые значения (счётчики 6) запрос 18 не пишет
+            Start("STAT_=0000000000000005", "JRN1D=(07.12.26,03:40:51,3,03,0000000C)", "RELAY=(1)(2)");
+            //слово состояния (0), электронные пломбы (2), реле (10), время и конец лимита (11); пустые значения (счётчики 6) запрос 18 не пишет
             foreach (int ID in new[] { 0, 2, 10, 11 })
             {
                 string[][][] Read = State(16, ID, true);
@@ -172,7 +172,7 @@ namespace AdminTools.Tests
                 State(18, ID, false);
                 Assert.Equal(Read, State(17, ID, true));
             }
-            Assert.Equal(new[] { "++--", "75" }, State(17, 2, true)[0][1]);
+            Assert.Equal(new[] { "++--", "12" }, State(17, 2, true)[0][1]);
         }
         #endregion
 

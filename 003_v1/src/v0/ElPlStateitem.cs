@@ -46,10 +46,10 @@ namespace v0
             return new ConfigStringEditor(0, 0);
         }
 
-        //чтение значений группы состояния: параметр 0 - лимит энергии 1, параметр 1 - лимит энергии 2;
-        //значение 0 - флажки состояния лимита (первое значение LEN0n), значение 1 - процент лимита (PERCE, PERCP)
-        private static readonly string[] lenNames = { "LEN01", "LEN02" };
-        private static readonly string[] percNames = { "PERCE", "PERCP" };
+        //чтение значений группы состояния: параметр 0 - пломба клеммной крышки, параметр 1 - пломба корпуса, как в журнале
+        //электронных пломб (JJournalsInits.CreateJournalElPl: JRN1C, JRN1D); последняя запись журнала "дата,время,номер,код hex8,
+        //данные hex32" (первая в ответе): значение 0 - состояние пломбы (флажки - биты кода), значение 1 - количество вскрытий (данные)
+        private static readonly string[] jrnNames = { "JRN1C", "JRN1D" };
 
         internal static unsafe void GetELPLState_EventExecute(object sender, SESSION Session, System.Collections.Generic.List<System.IntPtr> values, void* pProcessCallBack, bool* IsOpenSes)
         {
@@ -57,11 +57,12 @@ namespace v0
             foreach (System.IntPtr ptr in values)
             {
                 STATE_VALUE* sv = StateValue.Get(ptr);
-                if (sv->ParameterID < 0 || sv->ParameterID >= lenNames.Length || sv->ValueID > 1)
+                if (sv->ParameterID < 0 || sv->ParameterID >= jrnNames.Length || sv->ValueID > 1)
                     continue;
-                string[] val = StateValue.Read(Session, (sv->ValueID == 0 ? lenNames : percNames)[sv->ParameterID] + "()");
-                if (val.Length > 0)
-                    StateValue.Set(ptr, val[0]);
+                string[] val = StateValue.Read(Session, jrnNames[sv->ParameterID] + "()");
+                string[] f = val.Length > 0 ? val[0].Split(',') : new string[0];
+                if (f.Length > 4)
+                    StateValue.Set(ptr, sv->ValueID == 0 ? f[3] : System.Convert.ToInt64(f[4], 16).ToString());
             }
         }
     }

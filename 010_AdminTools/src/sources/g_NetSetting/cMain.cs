@@ -301,7 +301,7 @@ public partial class cMain
 				    tmpData.MCDevice[i].ID = MCDevice[j].ID;
 				    tmpData.MCDevice[i].NetAddress = MCDevice[j].NetAddr;
 				    tmpData.MCDevice[i].Address = MCDevice[j].Addr;
-				    tmpData.MCDevice[i].Identifier = Marshal.PtrToStringUni(MCDevice[j].pIdentifier);
+				    tmpData.MCDevice[i].Identifier = Marshal.PtrToStringUni(MCDevice[j].pIdentifier).TrimEnd();
 
 				    break;
 				}
