@@ -92,15 +92,15 @@ namespace AdminTools.Tests
             //другой интервал: нет записей
             Assert.Empty(ReadJournal(69, new[] { 0, 2 }, new DateTime(2026, 1, 1), new DateTime(2026, 1, 2)));
 
-            //электропитание (50): источник 0x39 (JRN1D) на глубину 1 сутки - только запись последнего часа
-            Events = ReadJournal(50, new[] { 0x39 }, null, DateTime.Now, 1);
+            //электропитание (100): источник 0x39 (JRN1D) на глубину 1 сутки - только запись последнего часа
+            Events = ReadJournal(100, new[] { 0x39 }, null, DateTime.Now, 1);
             Assert.Single(Events);
             Assert.Equal(Hour.ToString("dd.MM.yyyy HH:mm:ss"), Events[0].DT);
             Assert.Equal(new[] { "7", "++---", "42" }, Events[0].Values);
-            Assert.Equal(2, ReadJournal(50, new[] { 0x39 }, null, DateTime.Now, 5).Count);
+            Assert.Equal(2, ReadJournal(100, new[] { 0x39 }, null, DateTime.Now, 5).Count);
 
             //журнал, которого нет в счётчике (JRN05): событий нет
-            Assert.Empty(ReadJournal(56, new[] { 1 }, new DateTime(2020, 1, 1), DateTime.Now));
+            Assert.Empty(ReadJournal(106, new[] { 1 }, new DateTime(2020, 1, 1), DateTime.Now));
         }
 
         [Fact]
@@ -127,6 +127,34 @@ namespace AdminTools.Tests
             Assert.Equal(new[] { "09.12.2026 06:00:00" }, Events.Select(e => e.DT));
             Assert.Equal(cSetting.GetCaption(2, 0, 2466), Events[0].Values[0]);
             Assert.Empty(ReadJournal(80, new[] { 80 }, new DateTime(2026, 11, 1), new DateTime(2026, 11, 30)));
+        }
+
+        [Fact]
+        public void JournalsOfTheCE208GiveTheDLT645EventRecordsOfTheIntervalWithTheirDescriptions()
+        {
+            Meter.Start("model=CE208");
+            Meter.Connect("DLT645", "02123456");
+            Assert.Equal(0, Run(2));
+
+            //отключения питания (59, записи 03.11.00.nn): записи 1-9 декабря - номер записи, признаки отключения и включения
+            List<Ev> Events = ReadJournal(59, new[] { 0 }, new DateTime(2026, 12, 1), new DateTime(2026, 12, 9));
+            Assert.Equal(new[] { "08.12.2026 10:15:00", "01.12.2026 09:02:41" }, Events.Select(e => e.DT));
+            Assert.Equal(new[] { "2", "++" }, Events[1].Values);
+            Assert.True(Meter.Logged("DLT645 68103254769800681104343344366A16"));     //чтение записи 1: DI 01 00 11 03 (+33)
+            Assert.Equal(3, ReadJournal(59, new[] { 0 }, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31)).Count);   //записи 4 нет
+
+            //вскрытие клеммной крышки (60, 03.30.0E.nn): последняя запись без окончания - крышка не закрыта
+            Events = ReadJournal(60, new[] { 0 }, new DateTime(2026, 12, 1), new DateTime(2026, 12, 9));
+            Assert.Equal(new[] { "1", "+-", "" }, Events[0].Values);
+            Assert.Equal(new[] { "2", "++", "04.12.2026 23:10:00" }, Events[1].Values);
+
+            //установка времени (53, 03.30.04.nn): время до установки - время события, установленное - значение
+            Events = ReadJournal(53, new[] { 0 }, new DateTime(2026, 12, 1), new DateTime(2026, 12, 10));
+            Assert.Equal(("09.12.2026 11:55:42", "09.12.2026 12:00:00"), (Events[0].DT, Events[0].Values[1]));
+
+            //реле (63): источники отключения (1D.00.01.nn) и включения (1E.00.01.nn); записи самодиагностики (51) нет
+            Assert.Equal(new[] { "0 03.12.2026 08:00:00", "1 03.12.2026 08:30:00" }, ReadJournal(63, new[] { 0, 1 }, new DateTime(2026, 12, 1), new DateTime(2026, 12, 9)).Select(e => e.Source + " " + e.DT));
+            Assert.Empty(ReadJournal(51, new[] { 0 }, new DateTime(2020, 1, 1), DateTime.Now));
         }
 
         private static Ev Single(List<Ev> Events)

@@ -78,9 +78,9 @@ namespace v1
         private void CreateGroupSummerWinter(int everyYearEditor_ID, int yearEditor_ID, int monthEditorSummer_ID, int monthEditorWinter_ID, int weekEditor_ID, int dayWeekEditor_ID, int timeEditorWinter_ID, int timeEditorSummer_ID)
         {
             ConfigGroup gr = new ConfigGroup(0x141e);
-            gr.AddValue(0x1450);
-            gr.AddValue(0x1451);
-            gr.AddValue(0x1452);
+            gr.AddValue(0x1C1A); //Ежегодно, Год, Месяц (0x1450-0x1452 - столбцы журналов ce308)
+            gr.AddValue(0x1C1B);
+            gr.AddValue(0x1C1C);
             gr.AddValue(0x1453);
             gr.AddValue(0x1454);
             gr.AddValue(0x1455);
