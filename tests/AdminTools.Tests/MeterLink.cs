@@ -139,7 +139,7 @@ namespace AdminTools.Tests
             Meter.Open();                              //сеанс открыт: запросы к прибору
             cMain.DeviceDesc.UniqueKey = Dev.UniqueKey;
             Assert.Equal(0, cMain.LoadInfoStruct(0));
-            Assert.Equal(new[] { 1607, 6052 }, cMain.Info.Items.Select(i => i.CaptionID));
+            Assert.Equal(new[] { 1607, 1608 }, cMain.Info.Items.Select(i => i.CaptionID));
             for (int i = 0; i < cMain.Info.Items.Length; i++) cMain.Info.Items[i].State = 1;
             cMain.Info.Save = true;
             cMain.SaveInfoToFile(Dev.UniqueKey);

@@ -9,8 +9,8 @@ namespace v1
         public Info_v1()
         {
             iSection = new ZALTETRA.Information.Info();
-            iSection.AddInfoItem(new InfoItem(1607));   //заводской номер счётчика (SNUMB)
-            iSection.AddInfoItem(new InfoItem(6052));   //модель и версия счётчика (из идентификации)
+            iSection.AddInfoItem(new InfoItemSN(1607));             //заводской номер счётчика (SNUMB)
+            iSection.AddInfoItem(new InfoItemDlmsModelIec(1608));   //модель и версия счётчика (из идентификации)
             iSection.OnGetGetInformation += GetInformation;
         }
 

@@ -38,6 +38,9 @@ namespace v1
 
 	class InfoItemSN : InfoItem, IDisposable
 	{
+		//заводской номер счётчика (SNUMB)
+		public InfoItemSN(int captionID) : base(captionID) { }
+
 		//Задаем поведение инфоитема после заполнения информации
 		unsafe byte* param;
 		unsafe void Afteradding()

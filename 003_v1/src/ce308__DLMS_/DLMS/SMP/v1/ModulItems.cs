@@ -22,6 +22,9 @@ namespace v1
     {
         /*! OBIS код информации */
         private string obis;
+
+        //модель и версия прибора из ответа на идентификацию
+        public InfoItemDlmsModelIec(int captionID) : base(captionID) { }
     }
 
     class SUBSCCommandValue : ZALTETRA.Command.CommandValue
