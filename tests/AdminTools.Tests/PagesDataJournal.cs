@@ -241,9 +241,10 @@ namespace AdminTools.Tests
             Assert.Equal(100, Form.pbReport.Value);
             Assert.Equal(0, Form.dgvStruct.Rows.Count);
 
-            string ReportPath = Path.Combine(Path.GetTempPath(), "report.dnw");
+            string ReportPath = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N") + ".dnw");
             Assert.True(Form.Report.SaveNetworkToFile(ReportPath));
             Assert.Equal("3.3", File.ReadLines(ReportPath).First());
+            File.Delete(ReportPath);
 
             // временный объект поиска уходит из сети вместе с окном
             Form.Close();

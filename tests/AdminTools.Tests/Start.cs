@@ -25,6 +25,10 @@ namespace AdminTools.Tests
         {
             Fresh.Start();
             cGroup.AddNewObject("Подстанция 1");
+            Assert.True(cGroup.AddNewDevice(0, "ce308", "v1", "Счётчик"));
+            cGroup.Network.Objects[0].Devices[0].UseSessionParam = true;
+            cGroup.SetSessionUserPass(0, 0, "777777");
+            cGroup.SetDeviceChecked(0, 0, true);
 
             frmMain Form = new frmMain();
             Form.Show();
@@ -38,6 +42,8 @@ namespace AdminTools.Tests
             Assert.True(File.Exists(cMain.SETTING_FOLDER + "Network.dnw"));
             Program.Start();
             Assert.Equal("Подстанция 1", cGroup.Network.Objects.Single().Caption);
+            cGroup.DEVICE Device = cGroup.Network.Objects[0].Devices.Single();
+            Assert.Equal(("Счётчик", "ce308", "v1", "777777", true), (Device.Caption, Device.ModuleDesc, Device.VersionDesc, Device.UserPass, Device.Checked));
         }
     }
 }
