@@ -218,7 +218,7 @@ namespace AdminTools.Tests
             Assert.Equal("1", Meter.Stored("CMDCT"));
             Assert.Equal(0, Command(16, "+"));
             Assert.Equal("2", Meter.Stored("CMDCT"));
-            Assert.True(Meter.Logged("W1 CMDCT(2)"));
+            Meter.WaitLog("W1 CMDCT(2)");
         }
     }
 }

@@ -375,7 +375,7 @@ namespace AdminTools.Tests
             foreach (var (Name, V) in new[] { ("Напряжение", new[] { 230.12, 229.87, 231.05 }), ("Ток", new[] { 2.345, 1.870, 3.012 }),
                 ("Активная мощность", new[] { 0.5310, 0.4130, 0.7013 }), ("Реактивная мощность", new[] { 0.0810, 0.0650, 0.0990 }), ("Коэффициент мощности", new[] { 0.98, 0.99, 0.97 }) })
                 for (int i = 0; i < 3; i++) Expected[Name + " фазы " + "ABC"[i]] = V[i];
-            Assert.Equal(Expected.Select(e => (e.Key, e.Value.ToString())).OrderBy(e => e.Key),
+            Assert.Equal(Expected.Select(e => (e.Key, e.Value.ToString(cMain.DataPage.ValueFormat ?? ""))).OrderBy(e => e.Key),
                 Page.dgvArchive.Rows.Cast<DataGridViewRow>().Select(r => ((string)r.Cells[1].Value, (string)r.Cells[3].Value)).OrderBy(e => e.Item1));
 
             cSetting.FILE_DATA[] Got = ReadData(51, T, T);
