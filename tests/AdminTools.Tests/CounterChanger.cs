@@ -117,6 +117,32 @@ namespace AdminTools.Tests
         }
 
         [Fact]
+        public void TypeOfTheMainWindowIsActiveAgainWhenTheChangerCloses()
+        {
+            Open();
+            frmMain Form = new frmMain();
+            Form.Show();
+            Form.tvDevice.SelectedNode = Form.tvDevice.Nodes[0].Nodes[0].Nodes[0];   //СЕ308 в дереве устройств
+            int ModuleIdx = cGroup.ActiveModule.ModuleIdx, VersionIdx = cGroup.ActiveModule.VersionIdx;
+            Assert.Equal("ce308", cGroup.ActiveModule.ModuleName);
+            int Read = 0;
+            Dialog.Answer(f =>
+            {
+                UcCounterChanger Opened = f.Controls.OfType<UcCounterChanger>().Single();
+                TreeView Devices = (TreeView)Opened.Controls.Find("trvDevices", true)[0];
+                Devices.SelectedNode = Devices.Nodes[0].Nodes[0];
+                ((Button)Opened.Controls.Find("btnReadFromUSPD", true)[0]).PerformClick();
+                Read = ((DataGridView)Opened.Controls.Find("dgvCounters", true)[0]).Rows.Count;
+                f.Close();
+            });
+            Form.ShowCounterChanger();
+            Assert.Equal(8, Read);
+            Assert.Equal(("ce308", ModuleIdx, VersionIdx), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.ModuleIdx, cGroup.ActiveModule.VersionIdx));
+            Assert.Contains(Form.tvNetwork.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text.Contains("Счётчик"));
+            Form.Close();
+        }
+
+        [Fact]
         public void NumberLongerThanTheFieldAllowsIsRefusedBeforeWriting()
         {
             Open();

@@ -388,8 +388,11 @@ namespace AdminTools
                 counterChanger.UcCounterChanger Changer = new counterChanger.UcCounterChanger { Dock = DockStyle.Fill, CommsDir = cMain.PROG_FOLDER, SettingsDir = cMain.SETTING_FOLDER };
                 Dialog.Controls.Add(Changer);
                 Changer.LoadNetwork(cGroup.Network);
+                int PrevModuleIdx = cGroup.ActiveModule.ModuleIdx, PrevVersionIdx = cGroup.ActiveModule.VersionIdx;
                 Dialog.ShowDialog(this);
                 Changer.RestoreComChannels();
+                // замена делает активным тип УСПД - вернуть тип главного окна, как после отчёта
+                if (PrevModuleIdx >= 0 && cMain.ChangeActiveDevice(PrevModuleIdx, -1)) cGroup.ActiveModule.VersionIdx = PrevVersionIdx;
             }
             cMain.ParentControl = this;
             FillNetwork();
