@@ -99,6 +99,11 @@ namespace AdminTools.Tests
             Assert.Equal(new[] { "7", "++---", "42" }, Events[0].Values);
             Assert.Equal(2, ReadJournal(100, new[] { 0x39 }, null, DateTime.Now, 5).Count);
 
+            //состояние реле (64): источник 0 (JRN18); текст - данные записи, столбец со своим заголовком (не "Неделя" перехода лето/зима)
+            Events = ReadJournal(64, new[] { 0 }, new DateTime(2026, 12, 1), new DateTime(2026, 12, 9));
+            Assert.Equal(new[] { "2", "00000001" }, Events[0].Values);
+            Assert.Equal("Состояние реле", cSetting.GetCaption(2, 0, cMain.Journal.EventValue[1].CaptionID));
+
             //журнал, которого нет в счётчике (JRN05): событий нет
             Assert.Empty(ReadJournal(106, new[] { 1 }, new DateTime(2020, 1, 1), DateTime.Now));
         }

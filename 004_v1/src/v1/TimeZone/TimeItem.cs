@@ -78,12 +78,12 @@ namespace v1
         private void CreateGroupSummerWinter(int everyYearEditor_ID, int yearEditor_ID, int monthEditorSummer_ID, int monthEditorWinter_ID, int weekEditor_ID, int dayWeekEditor_ID, int timeEditorWinter_ID, int timeEditorSummer_ID)
         {
             ConfigGroup gr = new ConfigGroup(0x141e);
-            gr.AddValue(0x1C1A); //Ежегодно, Год, Месяц (0x1450-0x1452 - столбцы журналов ce308)
+            gr.AddValue(0x1C1A); //Ежегодно, Год, Месяц, Неделя, День недели, Время (0x1450-0x1455 - столбцы журналов ce308)
             gr.AddValue(0x1C1B);
             gr.AddValue(0x1C1C);
-            gr.AddValue(0x1453);
-            gr.AddValue(0x1454);
-            gr.AddValue(0x1455);
+            gr.AddValue(0x1C1D);
+            gr.AddValue(0x1C1E);
+            gr.AddValue(0x1C1F);
             ConfigParametr par = new ConfigParametr(0x1420, (byte)2, -1, "04.00.05.B0");
             par.OnRead += new ConfigParametr.ExecuteValueHandler(ParameterSummerWinter.ReadValue);
             par.OnWrite += new ConfigParametr.ExecuteValueHandler(ParameterSummerWinter.WriteValue);
