@@ -125,6 +125,7 @@ namespace AdminTools.Tests
             Form.tvDevice.SelectedNode = Form.tvDevice.Nodes[0].Nodes[0].Nodes[0];   //СЕ308 в дереве устройств
             int ModuleIdx = cGroup.ActiveModule.ModuleIdx, VersionIdx = cGroup.ActiveModule.VersionIdx;
             Assert.Equal("ce308", cGroup.ActiveModule.ModuleName);
+            cGroup.SetDeviceChecked(0, 0, true);                        //счётчик отмечен для поиска
             int Read = 0;
             Dialog.Answer(f =>
             {
@@ -139,6 +140,7 @@ namespace AdminTools.Tests
             Assert.Equal(8, Read);
             Assert.Equal(("ce308", ModuleIdx, VersionIdx), (cGroup.ActiveModule.ModuleName, cGroup.ActiveModule.ModuleIdx, cGroup.ActiveModule.VersionIdx));
             Assert.Contains(Form.tvNetwork.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text.Contains("Счётчик"));
+            Assert.Equal((true, false), (cGroup.Network.Objects[0].Devices[0].Checked, cGroup.Network.Objects[0].Devices[1].Checked));
             Form.Close();
         }
 

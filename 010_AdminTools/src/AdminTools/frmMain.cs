@@ -389,10 +389,13 @@ namespace AdminTools
                 Dialog.Controls.Add(Changer);
                 Changer.LoadNetwork(cGroup.Network);
                 int PrevModuleIdx = cGroup.ActiveModule.ModuleIdx, PrevVersionIdx = cGroup.ActiveModule.VersionIdx;
+                bool[][] Checked = Array.ConvertAll(cGroup.Network.Objects, o => Array.ConvertAll(o.Devices, d => d.Checked));
                 Dialog.ShowDialog(this);
                 Changer.RestoreComChannels();
-                // замена делает активным тип УСПД - вернуть тип главного окна, как после отчёта
+                // замена делает активным тип УСПД и отмечает для запроса только его - вернуть тип главного окна, как после отчёта, и отметки приборов
                 if (PrevModuleIdx >= 0 && cMain.ChangeActiveDevice(PrevModuleIdx, -1)) cGroup.ActiveModule.VersionIdx = PrevVersionIdx;
+                for (int i = 0; i < Checked.Length; i++)
+                    for (int j = 0; j < Checked[i].Length; j++) cGroup.SetDeviceChecked(i, j, Checked[i][j]);
             }
             cMain.ParentControl = this;
             FillNetwork();
