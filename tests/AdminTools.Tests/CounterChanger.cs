@@ -129,11 +129,10 @@ namespace AdminTools.Tests
             int Read = 0;
             Dialog.Answer(f =>
             {
-                UcCounterChanger Opened = f.Controls.OfType<UcCounterChanger>().Single();
-                TreeView Devices = (TreeView)Opened.Controls.Find("trvDevices", true)[0];
-                Devices.SelectedNode = Devices.Nodes[0].Nodes[0];
-                ((Button)Opened.Controls.Find("btnReadFromUSPD", true)[0]).PerformClick();
-                Read = ((DataGridView)Opened.Controls.Find("dgvCounters", true)[0]).Rows.Count;
+                Changer = f.Controls.OfType<UcCounterChanger>().Single();   //элемент открытого окна замены - его читают Tree и Grid
+                Tree.SelectedNode = Tree.Nodes[0].Nodes[0];
+                ((Button)Changer.Controls.Find("btnReadFromUSPD", true)[0]).PerformClick();
+                Read = Grid.Count;
                 f.Close();
             });
             Form.ShowCounterChanger();
