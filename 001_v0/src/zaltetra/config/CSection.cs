@@ -18,12 +18,13 @@ namespace zaltetra.config
 		{
 
 			int i = 0;
+			List<CItem> items = new List<CItem>(cItemList.Values);
 			if (0 < cItemList.Count)
 			{
 				do
 				{
 					{
-						CItem cConfiguration = cItemList[i];
+						CItem cConfiguration = items[i];
 						IDisposable d2 = cConfiguration;
 						if (d2 != null)
 							d2.Dispose();
