@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ce308;
 using ZALTETRA;
 using ZALTETRA.Journal;
@@ -100,40 +101,40 @@ namespace v2
                     Set(8903, ev.Gethex32());
                     break;
                 case 61:
-                    Set(8909, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8909, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 63:
-                    Set(8914, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8914, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 65:
-                    Set(8911, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8911, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 67:
-                    Set(8906, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8906, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 69:
-                    Set(8912, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8912, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 77:
-                    Set(8904, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8904, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 79:
-                    Set(8905, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8905, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 81:
-                    Set(8907, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8907, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 83:
-                    Set(8913, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8913, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 89:
-                    Set(8908, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8908, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 91:
-                    Set(8910, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8910, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 case 122:
-                    Set(8915, SecToDT(ulong.Parse(ev.Gethex32())));
+                    Set(8915, SecToDT(ulong.Parse(ev.Gethex32(), NumberStyles.HexNumber)));
                     break;
                 default:
                     break;
