@@ -51,7 +51,7 @@ namespace v1
 				param1.AddEditor(wins_bat_defs[num1]);
 				int d = (num1 != 0) ? (int)epriznak_ID : (int)eShowDef_ID;
 				param1.AddEditor(d);
-				int t = (num1 != 0) ? (int)epriznak_ID : (int)eShowDef_ID;
+				int t = (int)eShowNDef_ID;
 				param1.AddEditor(t);
 				param1.AddEditor(epriznak_ID);
 				param1.AddEditor(eWinNumGr_ID);
