@@ -51,7 +51,7 @@ namespace ZALTETRA
         //элемент в узле дерева с индексом parentIndex
         public TreeItem AddItem(TreeItem item, int parentIndex)
         {
-            item.SetParentID(itemsList[parentIndex].ItemID);
+            item.SetParentID(parentIndex);
             return AddItem(item);
         }
 
