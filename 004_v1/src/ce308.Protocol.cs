@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using AdminTools;
@@ -236,7 +237,10 @@ namespace ce308
             else
             {
                 foreach (KeyValuePair<string, string[]> item in IecRead(param))
-                    groupValues[item.Key] = item.Value;
+                {
+                    string[] old;
+                    groupValues[item.Key] = groupValues.TryGetValue(item.Key, out old) ? old.Concat(item.Value).ToArray() : item.Value;
+                }
             }
             foreach (string[] v in groupValues.Values)
                 valuesArr.AddRange(v);
