@@ -104,7 +104,7 @@ namespace counterChanger
                     case cConst.EDITOR_TYPE_EDIT_EDTB: CharArray = cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value.ToCharArray();
                         ArrayDateTime = new DateTime[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
                         for (i = 0; i < ArrayDateTime.Length; i++) { ArrayDateTime[i] = DateTime.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].MinLimit); }
-                        if (CharArray.Length >= ArrayDateTime.Length) { for (i = 0; i < ArrayDateTime.Length; i++) { if (CharArray[i] == cConst.CHECK_SIGN) { ArrayDateTime[i] = DateTime.Parse(cMain.Editor[Config.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value); } } }
+                        if (CharArray.Length >= ArrayDateTime.Length) { for (i = 0; i < ArrayDateTime.Length; i++) { if (CharArray[i] == cConst.CHECK_SIGN) { ArrayDateTime[i] = DateTime.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value); } } }
                         break;
                 }
             }
