@@ -7,6 +7,8 @@ namespace AdminTools
 {
     public partial class cMain
     {
+        private static bool bSessionReopenActive = false;
+
         public static RESULT ChangeActiveStorage(int NewStorageID, int CurrentStorageID)
         {
             RESULT Result = new RESULT();
@@ -776,9 +778,23 @@ namespace AdminTools
 
                             cGroup.SetExchangeState(ObjIdx, DevIdx, (byte)cGroup.EXCH_STATE.esError);
 
-                            if (MasterWork && Description == "Не открыт сеанс связи")
+                            if (MasterWork && !bSessionReopenActive && Description == "Не открыт сеанс связи")
                             {
-                                cMain.ExecuteDeviceRequest(2, Session, ObjIdx, DevIdx, LastDevice, ShowError);
+                                bSessionReopenActive = true;
+                                try
+                                {
+                                    if (cMain.ExecuteDeviceRequest(2, Session, ObjIdx, DevIdx, LastDevice, ShowError) == 0 && RequestType != 0)
+                                    {
+                                        RequestType = ReqType;
+                                        return cMain.ExecuteDeviceRequest(ReqType, Session, ObjIdx, DevIdx, LastDevice, ShowError);
+                                    }
+                                }
+                                finally
+                                {
+                                    bSessionReopenActive = false;
+                                }
+
+                                if (RequestType != 0) RequestType = ReqType;
                             }
 
                             if (ShowError && MasterWorkShowErrors && ShowExchangeErrorDlg(Description, !LastDevice) == DialogResult.No) RequestType = 0;
