@@ -419,7 +419,7 @@ namespace AdminTools
 						DT.stDiff = MyStream.ReadLine();
 						DT.stGmtDiff = MyStream.ReadLine();
 						
-						DT.ExecuteDT = DateTime.Parse(MyStream.ReadLine());
+						DT.ExecuteDT = DateTime.ParseExact(MyStream.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 					}
 					catch
 					{
@@ -568,7 +568,7 @@ namespace AdminTools
 								Info.Items[i].Description = MyStream.ReadLine();
 							}
 						}
-						Info.ExecuteDT = DateTime.Parse(MyStream.ReadLine());
+						Info.ExecuteDT = DateTime.ParseExact(MyStream.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 					}
 					catch
 					{
@@ -836,7 +836,7 @@ namespace AdminTools
 									BadFile = true;
 								}
 							}
-							Command.ExecuteDT = DateTime.Parse(MyStream.ReadLine());
+							Command.ExecuteDT = DateTime.ParseExact(MyStream.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 					catch

@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Text;
+using System.Globalization;
 
 namespace AdminTools
 {
@@ -272,7 +273,7 @@ namespace AdminTools
                                 }
                             }
 
-                            State.ExecuteDT = DateTime.Parse(MyStreamReader.ReadLine());
+                            State.ExecuteDT = DateTime.ParseExact(MyStreamReader.ReadLine(), "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                         }
                     }
 
@@ -311,7 +312,7 @@ namespace AdminTools
                                 }
                             }
 
-                            tmpState.ExecuteDT = DateTime.Parse(MyStreamReader.ReadLine());
+                            tmpState.ExecuteDT = DateTime.ParseExact(MyStreamReader.ReadLine(), "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                         }
                     }
                 }

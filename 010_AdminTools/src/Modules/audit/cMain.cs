@@ -103,7 +103,7 @@ namespace AdminTools
                             }
                         }
 
-                        Data.ExecuteDT = DateTime.Parse(srFile.ReadLine());
+                        Data.ExecuteDT = DateTime.ParseExact(srFile.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (StructType == 1)
                     {
@@ -165,7 +165,7 @@ namespace AdminTools
                             }
                         }
 
-                        tmpData.ExecuteDT = DateTime.Parse(srFile.ReadLine());
+                        tmpData.ExecuteDT = DateTime.ParseExact(srFile.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                 }
@@ -674,7 +674,7 @@ namespace AdminTools
                         }
                     }
 
-                    Journal.ExecuteDT = DateTime.Parse(srFile.ReadLine());
+                    Journal.ExecuteDT = DateTime.ParseExact(srFile.ReadLine(), "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     
                 }
                 catch
