@@ -427,6 +427,7 @@ namespace AdminTools.Tests
 
             //интервал хоста: периоды между началом и концом, каждый - своим концом
             Assert.Equal(3, cMain.CountDataPeriods(new DateTime(2026, 2, 27), new DateTime(2026, 3, 2), cConst.DAY, 1));
+            Assert.Equal(3, cMain.CountDataPeriods(new DateTime(2026, 2, 27, 13, 0, 30), new DateTime(2026, 3, 2), cConst.DAY, 1)); //начало - с начала суток, и секунды
             Assert.Equal(new DateTime(2026, 2, 28), cMain.RaundDTAndAddPeriod(new DateTime(2026, 2, 27, 13, 0, 0), cConst.DAY, 1));
             Assert.Equal(2, cMain.CountDataPeriods(new DateTime(2025, 11, 1), new DateTime(2026, 1, 1), cConst.MON, 1));
             Assert.Equal(new DateTime(2026, 1, 1), cMain.RaundDTAndAddPeriod(new DateTime(2025, 12, 1), cConst.MON, 1));

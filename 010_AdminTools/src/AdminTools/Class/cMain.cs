@@ -526,6 +526,7 @@ namespace AdminTools
                     {
                         // Округляем начала интервала до значения умешьшаемого на PeriodCount
                         Start = Start.AddMilliseconds(-Start.Millisecond);
+                        Start = Start.AddSeconds(-Start.Second);
                         Start = Start.AddMinutes(-Start.Minute);
                         Start = Start.AddHours(-Start.Hour);
 
