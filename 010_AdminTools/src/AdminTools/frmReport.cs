@@ -9,6 +9,7 @@ namespace AdminTools
     public class frmReport : Form
     {
         public cReport Report = new cReport();
+        private bool Running;
         public RadioButton rbSearch = new RadioButton { Checked = true, AutoSize = true }, rbState = new RadioButton { AutoSize = true }, rbStruct = new RadioButton { AutoSize = true };
         public NumericUpDown nudFirst = new NumericUpDown { Maximum = uint.MaxValue, Value = 1, Width = 90 }, nudLast = new NumericUpDown { Maximum = uint.MaxValue, Value = 1, Width = 90 };
         public CheckedListBox clbDeviceType = new CheckedListBox(), clbProtocol = new CheckedListBox(), clbCommChan = new CheckedListBox();
@@ -68,12 +69,14 @@ namespace AdminTools
             Controls.Add(pbReport);
             Controls.Add(Run);
             // временный объект поиска удаляется из сети вместе с окном
+            FormClosing += (s, e) => { if (Running) { e.Cancel = true; cMain.RequestType = 0; } };
             FormClosed += (s, e) => cGroup.DeleteTempObjectsForReport();
         }
 
         /// <summary>Выполнить отчёт ReportType (cReport.NETWORK_*) и показать его приборы</summary>
         public int Execute(byte ReportType)
         {
+            if (Running) return cConst.ERROR_OTHER;
             int ObjectIndex = -1;
             if (ReportType == cReport.NETWORK_SEARCH)
             {
@@ -98,6 +101,7 @@ namespace AdminTools
             Report.SetProgress = Percent => { pbReport.Value = Percent; Application.DoEvents(); return cMain.RequestType != 0; };
             Report.Devices = new cReport.REPORT_DEVICE[0];
             int Result;
+            Running = true;
             try
             {
                 Result = Report.ExecuteReport(ObjectIndex, DeviceType, ConnectSetting.ToArray(), ReportType);
@@ -106,6 +110,7 @@ namespace AdminTools
             {
                 cMain.fnNetReportInitProgres = null;
                 cMain.fnNetReportProgresAddValue = null;
+                Running = false;
             }
             // отчёт сбрасывает активный тип прибора - вернуть тип главного окна
             if (PrevModuleIdx >= 0 && cMain.ChangeActiveDevice(PrevModuleIdx, -1)) cGroup.ActiveModule.VersionIdx = PrevVersionIdx;
