@@ -182,6 +182,8 @@ namespace AdminTools.Tests
             Form.SetAction(cConst.TASK_ACTION_EXECUTE_OPEN, 1);
             Form.lvActions.Items[1].Selected = true;
             Form.SetAction(cConst.TASK_ACTION_EXECUTE_READ, 0);
+            Form.lvActions.SelectedIndices.Clear();                   //без выбранного действия выбор типа выполнения ничего не меняет
+            Form.cbExecute.SelectedIndex = 2;
             Form.SaveTask(cTask.ActiveTask.Desc.FileName);
 
             cTask.ResetActiveTaskSetting();

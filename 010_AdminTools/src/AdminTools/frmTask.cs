@@ -94,7 +94,7 @@ namespace AdminTools
             txtName.TextChanged += (s, e) => { if (!Showing) cTask.ActiveTask.Desc.Caption = txtName.Text; };
             txtDesc.TextChanged += (s, e) => { if (!Showing) cTask.ActiveTask.Desc.Description = txtDesc.Text; };
             lvActions.SelectedIndexChanged += (s, e) => ShowAction();
-            cbExecute.SelectedIndexChanged += (s, e) => { if (!Showing) SetAction(ExecuteTypes[Selected.ActionType][cbExecute.SelectedIndex], (uint)nudWait.Value); };
+            cbExecute.SelectedIndexChanged += (s, e) => { if (!Showing && lvActions.SelectedIndices.Count > 0) SetAction(ExecuteTypes[Selected.ActionType][cbExecute.SelectedIndex], (uint)nudWait.Value); };
             nudWait.ValueChanged += (s, e) => { if (!Showing && lvActions.SelectedIndices.Count > 0) SetAction(cTask.GetTaskActionDesc(Selected.ActionType, Selected.ActionIndex).ExecuteType, (uint)nudWait.Value); };
 
             cTask.ResetActiveTaskSetting();
