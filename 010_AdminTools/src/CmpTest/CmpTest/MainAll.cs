@@ -248,7 +248,7 @@ namespace AdminTools
                                     DeviceDllList[i].Device = new TREE_DEVICE_DESC[iDeviceCount];
                                     for (j = 0; j < DeviceDllList[i].Device.Length; j++)
                                     {
-                                        DeviceDllList[i].Device[j].Visible = true;
+                                        DeviceDllList[i].Device[j].Visible = false;
                                         DeviceDllList[i].Device[j].Caption = "";
                                         DeviceDllList[i].Device[j].ID = -1;
                                         DeviceDllList[i].Device[j].Desc = "";
