@@ -135,7 +135,7 @@ namespace AdminTools
                         int mcCnt = int.Parse(srFile.ReadLine());
                         int tariffCnt = int.Parse(srFile.ReadLine());
 
-                        if ((mcCnt == tmpData.MCCount) && (tariffCnt == tmpData.TariffCount))
+                        if ((apCnt == tmpData.APCount) && (mcCnt == tmpData.MCCount) && (tariffCnt == tmpData.TariffCount))
                         {
                             for (int i = 0; i < tmpData.APCount; i++)
                             {
