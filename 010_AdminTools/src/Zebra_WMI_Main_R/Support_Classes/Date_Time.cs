@@ -71,6 +71,7 @@ namespace SupportClassLibrary
 			retDT.Year = System.Convert.ToInt32(dt.Year - 2000);
 			retDT.Mon = System.Convert.ToInt32(dt.Month);
 			retDT.Day = System.Convert.ToInt32(dt.Day);
+			retDT.WeekDay = System.Convert.ToInt32(m_GetDayOfWeekCode(dt.DayOfWeek));
 			retDT.Hour = System.Convert.ToInt32(dt.Hour);
 			retDT.Min = System.Convert.ToInt32(dt.Minute);
 			retDT.Sec = System.Convert.ToInt32(dt.Second);
@@ -90,6 +91,7 @@ namespace SupportClassLibrary
 			retDT.Year = System.Convert.ToInt32(net_td.Year - 2000);
 			retDT.Mon = System.Convert.ToInt32(net_td.Month);
 			retDT.Day = System.Convert.ToInt32(net_td.Day);
+			retDT.WeekDay = System.Convert.ToInt32(m_GetDayOfWeekCode(net_td.DayOfWeek));
 			retDT.Hour = System.Convert.ToInt32(net_td.Hour);
 			retDT.Min = System.Convert.ToInt32(net_td.Minute);
 			retDT.Sec = System.Convert.ToInt32(net_td.Second);
