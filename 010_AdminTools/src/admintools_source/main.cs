@@ -315,7 +315,7 @@ namespace AdminTools
                             //
                             try
                             {
-                                Config.ExecuteDT = System.DateTime.Parse(sr.ReadLine());
+                                Config.ExecuteDT = System.DateTime.ParseExact(sr.ReadLine(), "dd.MM.yyyy HH:mm:ss", null);
                             }
                             catch
                             {
@@ -375,7 +375,7 @@ namespace AdminTools
                             //
                             try
                             {
-                                tmpConfig.ExecuteDT = System.DateTime.Parse(sr.ReadLine());
+                                tmpConfig.ExecuteDT = System.DateTime.ParseExact(sr.ReadLine(), "dd.MM.yyyy HH:mm:ss", null);
                             }
                             catch
                             {
@@ -605,7 +605,7 @@ namespace AdminTools
                             //
                             try
                             {
-                                Config.ExecuteDT = System.DateTime.Parse(sr.ReadLine());
+                                Config.ExecuteDT = System.DateTime.ParseExact(sr.ReadLine(), "dd.MM.yyyy HH:mm:ss", null);
                             }
                             catch
                             {
