@@ -209,7 +209,7 @@ namespace AdminTools
 										DateTimeStr = MyStream.ReadLine();
 										try
 										{
-											dt = DateTime.Parse(DateTimeStr);
+											dt = DateTime.ParseExact(DateTimeStr, "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 										}
 										catch
 										{
