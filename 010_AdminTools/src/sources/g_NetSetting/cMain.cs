@@ -89,7 +89,7 @@ public partial class cMain
 
 	    fixed (cSetting.STORAGE_TARIFF_DESC* ptrTariffDesc = TariffDesc)
 	    {
-		res = cSetting.StorageSaveTariffInfo(Device, ptrTariffDesc, (uint)Data.TariffCount);
+		res = cSetting.StorageSaveTariffInfo(Device, ptrTariffDesc, (uint)tmpData.TariffCount);
 	    }
 	}
 
@@ -213,14 +213,14 @@ public partial class cMain
 		    {
 			if (Action == (byte)cConst.ACTION_GET)
 			{
-			    Data.MCInfo[i].PQGroup = -1;
-			    Data.MCInfo[i].PQType = -1;
-			    Data.MCInfo[i].PQMSU = -1;
+			    tmpData.MCInfo[i].PQGroup = -1;
+			    tmpData.MCInfo[i].PQType = -1;
+			    tmpData.MCInfo[i].PQMSU = -1;
 
-			    Data.MCDevice[i].ID = 0;
-			    Data.MCDevice[i].NetAddress = 0;
-			    Data.MCDevice[i].Address = 0;
-			    Data.MCDevice[i].Identifier = "";
+			    tmpData.MCDevice[i].ID = 0;
+			    tmpData.MCDevice[i].NetAddress = 0;
+			    tmpData.MCDevice[i].Address = 0;
+			    tmpData.MCDevice[i].Identifier = "";
 			}
 
 			MCInfo[count].DataID = tmpData.ID;
