@@ -31,6 +31,7 @@ namespace ScanWRMNet
                     {
                         break;
                     }
+                    if (receiveBytes.Count == part.Length) start = DateTime.Now;
                     wait = WaitAfterResive;
                 }
                 if (this.IsAllResive() && receiveBytes.Count > 0 && this.ParseAnswer())
