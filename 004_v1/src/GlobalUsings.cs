@@ -1,4 +1,4 @@
-// Интерфейсные структуры модуля (PLAN, решение 4): определены один раз во вложенных типах
+// Интерфейсные структуры модуля: определены один раз во вложенных типах
 // AdminTools.cSetting (010 CmpTest/CmpTest/Setting.cs, MainAll.cs) и используются модулем без квалификации.
 // Имена VALUE, CONFIG_VALUE, STATE_VALUE и DATA - прежние имена модуля для REQ_VALUE и REQ_DATA.
 global using static AdminTools.cSetting;
