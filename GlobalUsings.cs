@@ -1,5 +1,5 @@
 // Интерфейсные структуры модуля: определены один раз во вложенных типах
-// AdminTools.cSetting (010 CmpTest/CmpTest/Setting.cs, MainAll.cs) и используются модулем без квалификации.
+// AdminTools.cSetting (AdminTools/Setting.cs, MainAll.cs) и используются модулем без квалификации.
 // Имена VALUE, CONFIG_VALUE, STATE_VALUE и DATA - прежние имена модуля для REQ_VALUE и REQ_DATA.
 global using static AdminTools.cSetting;
 global using VALUE = AdminTools.cSetting.REQ_VALUE;

@@ -46,7 +46,7 @@ internal partial class Module1
     }
 }
 
-// Сканер сети WM-RNet (011): освобождение модуля канала связи и текст хода сканирования
+// Сканер сети WM-RNet (ScanWRMNet): освобождение модуля канала связи и текст хода сканирования
 internal partial class Module1
 {
     //модуль, загруженный ZALTETRABridge.ZALTETRA.Load: освобождается описатель и сам модуль

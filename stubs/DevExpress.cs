@@ -1,6 +1,6 @@
 // Заглушка DevExpress (XtraGrid, XtraEditors; коммерческая библиотека, здесь её нет): только то, что называет
-// counterChanger.UcCounterChanger (005) - сетка счётчиков GridControl с видом GridView и выбор GridLookUpEdit,
-// построенные на DataGridView и ComboBox из WinForms. Пространства имён - те, что называют using-и 005.
+// counterChanger.UcCounterChanger - сетка счётчиков GridControl с видом GridView и выбор GridLookUpEdit,
+// построенные на DataGridView и ComboBox из WinForms. Пространства имён - те, что называют using-и counterChanger.
 namespace DevExpress.XtraGrid.Columns { }
 namespace DevExpress.XtraGrid.Views.BandedGrid { }
 namespace DevExpress.XtraPrinting { }

@@ -25,7 +25,7 @@ namespace v1
         private static byte[] profConfigfVal = new byte[6]{0,0,0,0,0,0};
         private static DateTime dtFind = new DateTime(2000, 1, 1);
 
-        // раздел data_section и конструктор (дерево 1310-1312, архивы, качество, профили) - в части класса 003 Data_v1.cs
+        // раздел data_section и конструктор (дерево 1310-1312, архивы, качество, профили) - в части класса Data_v1.cs
 
         public ZALTETRA.Data.DataItem createPRF()
         {
@@ -232,7 +232,7 @@ namespace v1
             return entity.MCID >= minMC && entity.MCID <= maxMC;
         }
 
-        //чтение показателей качества, профилей нагрузки (PRF, PRF25) и описание данных профиля - читатели части 003 (ReadDataQual, ReadDataPrf)
+        //чтение показателей качества, профилей нагрузки (PRF, PRF25) и описание данных профиля - читатели ReadDataQual, ReadDataPrf
         private unsafe void GetQualData(SESSION Session, List<ZALTETRA.Data.CData> datas, void* pProcessCallBack, bool* IsOpenSes)
         {
             readDataQual.GetQualData(Session, datas, pProcessCallBack, IsOpenSes);

@@ -5,7 +5,7 @@ using ZALTETRA;
 using ZALTETRA.Data;
 
 // Показатели качества электроэнергии (данные 20) и несимметрия напряжений (данные 51);
-// каналы - таблица Data_v1.createQual (004 Result/v1/MultitoolData.Data.cs).
+// каналы - таблица Data_v1.createQual (MultitoolData.Data.cs).
 internal partial class ReadDataQual
 {
     private static readonly int[] pqTypes = { 27, 28, 29, 34, 35, 36, 33, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67, 68, 69, 70, 71, 72,

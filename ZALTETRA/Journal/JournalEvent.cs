@@ -9,7 +9,7 @@ namespace ZALTETRA.Journal
     partial class JournalEvent
     {
         // dt (время события) и numbVal (идентификатор события, который указывает на Caption в интерфейсе) -
-        // в части класса 003 ce308__DLMS_/Journal/EventList.cs
+        // в части класса EventList.cs
 
         /// <summary>
         /// Поля ниже не все используются для каждого журнала

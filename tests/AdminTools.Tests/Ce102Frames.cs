@@ -9,7 +9,7 @@ namespace AdminTools.Tests
     public class Ce102FramesTests
     {
         /// <summary>
-        /// 006: кадр CE102 (Ce102Exch.Send) уходит через канал связи хоста: END, OPT, адреса (младший байт первым), PAL,
+        /// Кадр CE102 (Ce102Exch.Send) уходит через канал связи хоста: END, OPT, адреса (младший байт первым), PAL,
         /// CRC8 (полином 0xB5) по OPT..PAL, END; байты END/ESC внутри заменены парами ESC-repEND/ESC-repESC
         /// </summary>
         [Fact]

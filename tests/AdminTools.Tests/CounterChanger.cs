@@ -14,7 +14,7 @@ using Xunit;
 namespace AdminTools.Tests
 {
     /// <summary>
-    /// Замена счётчиков УСПД (005 UcCounterChanger) против заглушки модуля УСПД ce805: чтение списка счётчиков в сетку,
+    /// Замена счётчиков УСПД (UcCounterChanger) против заглушки модуля УСПД ce805: чтение списка счётчиков в сетку,
     /// правка и запись кнопками самого элемента; канал связи - TcpChannel на слушающий порт этого компьютера
     /// </summary>
     public class CounterChangerTests : IDisposable

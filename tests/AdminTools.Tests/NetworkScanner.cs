@@ -11,8 +11,8 @@ using Xunit;
 namespace AdminTools.Tests
 {
     /// <summary>
-    /// Сканер сети WM-RNet (011): SNReader с модулем модема (заглушка CE831wmrnet) и заглушками счётчиков за модулями сети,
-    /// файл Excel сканирования и его чтение ExcelParse (007)
+    /// Сканер сети WM-RNet: SNReader с модулем модема (заглушка CE831wmrnet) и заглушками счётчиков за модулями сети,
+    /// файл Excel сканирования и его чтение ExcelParse
     /// </summary>
     public class NetworkScannerTests : IDisposable
     {
