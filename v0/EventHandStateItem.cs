@@ -18,7 +18,7 @@ namespace v0
 
                 stateGroup7490.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetFixedEventExecute);
 
-                am eventViewer = new am();
+                ConfigListEditor eventViewer = new ConfigListEditor();
                 for (int i = 0; i < 32; i++)
                     eventViewer.AddItem(5601 + i, 1);
                 shelkItem.AddViewer(eventViewer);
@@ -43,7 +43,7 @@ namespace v0
 
                 Cshelk.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetPeredEventExecute);
 
-                shelkItem.AddViewer(new aj(0, 50));
+                shelkItem.AddViewer(new NumericEditor(0, 50));
                 {
                     for (Int32 i = 454; i < 454 + 4; i++)
                     {
@@ -63,7 +63,7 @@ namespace v0
         {
             StateItem seductionItem = new StateItem(idItem, 2000, true);
             {
-                seductionItem.AddViewer(new aj(0, 50));
+                seductionItem.AddViewer(new NumericEditor(0, 50));
 
                 {
                     StateGroup forwardEnergyGroup567 = new StateGroup(2001); //Дата и время записи 40 последних событий

@@ -13,7 +13,7 @@ namespace v0
                 StateGroup rkitem_1 = new StateGroup(5821); //Режим работы передатчика ПКЭ
                 rkitem_1.AddValue(6002);
 
-                ai modeViewer = new ai();
+                ConfigCheckEditor modeViewer = new ConfigCheckEditor();
                 for (int i = 7844; i < 7844 + 5; i++)
                     modeViewer.AddItem(i, 1);
 
@@ -34,7 +34,7 @@ namespace v0
 
         private static ConfigEditor CreateStringEditor()
         {
-            return new aj(0, 20);
+            return new NumericEditor(0, 20);
         }
 
         //чтение значений группы состояния: режим работы передатчика ПКЭ QUALM (номер режима 0..4 - флажок просмотрщика)

@@ -23,7 +23,7 @@ namespace v0
                 }
                 while (index2 < 13);
                 group.OnGetGroupValue += new StateGroup.GetGroupValueExecute(GetFixedEventExecute);
-                item.AddViewer(new v(0L, 0L));
+                item.AddViewer(new ConfigStringEditor(0L, 0L));
                 index = 0;
                 do
                 {
@@ -81,7 +81,7 @@ namespace v0
       {
         int num;
         StateItem item = new StateItem(idItem, 0x1402, 1, -1, 1, sectionType);
-          s viewer = new s();
+          ConfigListEditor viewer = new ConfigListEditor();
           num = 0;
           do
           {
@@ -90,7 +90,7 @@ namespace v0
           }
           while (num < 4);
           item.AddViewer(viewer);
-          item.AddViewer(new u(1L, 100L));
+          item.AddViewer(new NumericEditor(1L, 100L));
           ZALTETRA.State.StateGroup group = new StateGroup(0x1402);
           group.AddValue(0x1403);
           group.AddValue(0x1401);
@@ -108,13 +108,13 @@ namespace v0
       }
         private static ConfigEditor CreateStringEditor()
         {
-            return new v(0L, 0L);
+            return new ConfigStringEditor(0L, 0L);
         }
         public static unsafe StateItem GetState_Item(int idItem, byte sectionType)
         {
             int num;
             StateItem item = new StateItem(idItem, 0xed8, 1, -1, 1, sectionType);
-                s viewer = new s();
+                ConfigListEditor viewer = new ConfigListEditor();
                 num = 0;
                 do
                 {

@@ -125,7 +125,7 @@ namespace v1
             int pEditor_id1;
 
             {
-                p pEditor = new p();
+                ConfigListEditor pEditor = new ConfigListEditor();
                 {
                     for (int i = 0; i < 5; i++)
                         pEditor.AddItem(1352 + i, i);
@@ -133,12 +133,12 @@ namespace v1
                 }
                 pEditor_id = this.AddEditor(pEditor);
 
-                q configEditor2 = new q(0x0, 0x3F);
+                IntRangeEditor configEditor2 = new IntRangeEditor(0x0, 0x3F);
                 intEditor = this.AddEditor(configEditor2);
             }
 
             {
-                p pEditor = new p();
+                ConfigListEditor pEditor = new ConfigListEditor();
                 {
                     for (int i = 0; i < 2; i++)
                         pEditor.AddItem(1362 + i, i);
@@ -217,7 +217,7 @@ namespace v1
             int pEditor_id2;
 
             {
-                p pEditor = new p();
+                ConfigListEditor pEditor = new ConfigListEditor();
                 {
                     for (int i = 0; i < 2; i++)
                         pEditor.AddItem(952 + i, i);
@@ -226,7 +226,7 @@ namespace v1
                 pEditor_id = this.AddEditor(pEditor);
             }
             {
-                p pEditor = new p();
+                ConfigListEditor pEditor = new ConfigListEditor();
                 {
                     for (int i = 0; i < 2; i++)
                         pEditor.AddItem(955 + i, i);
@@ -235,7 +235,7 @@ namespace v1
                 pEditor_id1 = this.AddEditor(pEditor);
             }
             {
-                p pEditor = new p();
+                ConfigListEditor pEditor = new ConfigListEditor();
                 {
                     for (int i = 0; i < 2; i++)
                         pEditor.AddItem(958 + i, i);

@@ -93,7 +93,7 @@ namespace v1
         void InitDop()
         {
            
-            p ss = new p();
+            ConfigListEditor ss = new ConfigListEditor();
             ss.AddItem(4635,0);
             ss.AddItem(4636, 1);
             ss.AddItem(4637, 2);

@@ -84,10 +84,10 @@ namespace v1
         void InitBuff()
         {
 
-            al eEditCTE = new al(0.0, 1000000, "F3");
+            ConfigDoubleEditor eEditCTE = new ConfigDoubleEditor(0.0, 1000000, "F3");
             Int32 eCTE_ID = AddEditor(eEditCTE);
 
-            al eEditCEN = new al(0.0, 10000000.0, "F2");
+            ConfigDoubleEditor eEditCEN = new ConfigDoubleEditor(0.0, 10000000.0, "F2");
             Int32 eCEN_ID = AddEditor(eEditCEN);
 
             #region первый пакет

@@ -180,8 +180,8 @@ namespace v1
         //редакторы групп - те же, что у CControlGenItem (режимы энергии), CCENItem (CTE, CEN) и CEnLimItem (LEN)
         void InitBuff()
         {
-            Int32 eBILNG_ID = AddEditor(new q(1, 28));
-            Int32 eTAVER_ID = AddEditor(new q(1, 60));
+            Int32 eBILNG_ID = AddEditor(new IntRangeEditor(1, 28));
+            Int32 eTAVER_ID = AddEditor(new IntRangeEditor(1, 60));
             MIntItems eDateTimeType = new MIntItems();
             eDateTimeType.AddItem(4262, 0);
             eDateTimeType.AddItem(4261, 1);
@@ -194,8 +194,8 @@ namespace v1
             for (int i = 0; i < 11; i++)
                 eValueCalcClock.AddItem(3052 + i, i);
             Int32 eHeapEnergy_ID = AddEditor(eValueCalcClock);
-            Int32 eCTE_ID = AddEditor(new al(0.0, 1000000, "F3"));
-            Int32 eCEN_ID = AddEditor(new al(0.0, 10000000.0, "F2"));
+            Int32 eCTE_ID = AddEditor(new ConfigDoubleEditor(0.0, 1000000, "F3"));
+            Int32 eCEN_ID = AddEditor(new ConfigDoubleEditor(0.0, 10000000.0, "F2"));
             Int32 eLEN_ID = AddEditor(new MDouble(0, 9999.999, "F3"));
 
             AddGroup(CreateGroupBILNG(eBILNG_ID));

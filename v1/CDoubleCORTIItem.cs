@@ -81,14 +81,14 @@ namespace v1
 			int num1, num2, num3, num4, num5;
 			uint num6;
 			int num7;
-			p pVolta, pCURRE, pSyncE, pLim, pSyncCurr, pBtnCurr;
+			ConfigListEditor pVolta, pCURRE, pSyncE, pLim, pSyncCurr, pBtnCurr;
 			int num8;
-			q qDTW_Txt;
+			IntRangeEditor qDTW_Txt;
 			int num9, num10, num11, num12, num13, num14, num15;
-			al count1 = new al(-11d, 5.5, "F1");
+			ConfigDoubleEditor count1 = new ConfigDoubleEditor(-11d, 5.5, "F1");
 			num15 = this.AddEditor(count1);
 			this.AddGroup(this.CreateCORTIGroup(num15));
-			pLim = new p();
+			pLim = new ConfigListEditor();
 			num7 = 0x668;
 			num6 = 12u;
 			do
@@ -99,7 +99,7 @@ namespace v1
 			}
 			while (num6 > 0u);
 			num14 = this.AddEditor(pLim);
-			pBtnCurr = new p();
+			pBtnCurr = new ConfigListEditor();
 			num5 = 0;
 			do
 			{
@@ -108,7 +108,7 @@ namespace v1
 			}
 			while (num5 < 0x20);
 			num13 = this.AddEditor(pBtnCurr);
-			pSyncCurr = new p();
+			pSyncCurr = new ConfigListEditor();
 			num4 = 0;
 			do
 			{
@@ -117,7 +117,7 @@ namespace v1
 			}
 			while (num4 < 0x18);
 			num12 = this.AddEditor(pSyncCurr);
-			pSyncE = new p();
+			pSyncE = new ConfigListEditor();
 			num3 = 0;
 			do
 			{
@@ -127,7 +127,7 @@ namespace v1
 			while (num3 < 2);
 			num11 = this.AddEditor(pSyncE);
 			this.AddGroup(this.CreateTRSUMGroup(num11, num12, num13, num14));
-			pVolta = new p();
+			pVolta = new ConfigListEditor();
 			num2 = 0;
 			do
 			{
@@ -136,7 +136,7 @@ namespace v1
 			}
 			while (num2 < 2);
 			num10 = this.AddEditor(pVolta);
-			pCURRE = new p();
+			pCURRE = new ConfigListEditor();
 			num1 = 0;
 			do
 			{
@@ -145,7 +145,7 @@ namespace v1
 			}
 			while (num1 < 2);
 			num9 = this.AddEditor(pCURRE);
-			qDTW_Txt = new q(0L, 65535L);
+			qDTW_Txt = new IntRangeEditor(0L, 65535L);
 			num8 = this.AddEditor(qDTW_Txt);
 			this.AddGroup(this.CreateTRSUMGroup(num10, num9, num8));
 		}

@@ -33,19 +33,19 @@ namespace v1
 
         void InitBuff()
         {
-            p ps = new p();//CtrlOnOff
+            ConfigListEditor ps = new ConfigListEditor();//CtrlOnOff
             ps.AddItem(4261, 0);
             ps.AddItem(4262, 1);
             Int32 eCtrlOnOff_ID = AddEditor(ps);
 
-            al dd = new al(0.01,300000.0,"F2");//fNumber
+            ConfigDoubleEditor dd = new ConfigDoubleEditor(0.01,300000.0,"F2");//fNumber
             Int32 eQUALU_ID = AddEditor(dd);
 
-            q qq = new q(0,255);//Byte
+            IntRangeEditor qq = new IntRangeEditor(0,255);//Byte
             Int32 eLQBzz_ID = AddEditor(qq);
 
 
-            p pp = new p();//BufSizeProfile
+            ConfigListEditor pp = new ConfigListEditor();//BufSizeProfile
             for (int i = 0; i < 7; i++)
             {
                 Int32 data = 0;

@@ -97,9 +97,9 @@ namespace v1
         //имя, условие и код канала профиля - байт
         void InitBuff()
         {
-            Int32 eTAVER_ID = AddEditor(new q(1, 60));
-            Int32 eIdFaz_ID = AddEditor(new q(0, 3));
-            Int32 eCode_ID = AddEditor(new q(0, 0xFF));
+            Int32 eTAVER_ID = AddEditor(new IntRangeEditor(1, 60));
+            Int32 eIdFaz_ID = AddEditor(new IntRangeEditor(0, 3));
+            Int32 eCode_ID = AddEditor(new IntRangeEditor(0, 0xFF));
 
             AddGroup(CreateGroupTAVER(eTAVER_ID));
             AddGroup(CreateGroupPRF(eCode_ID, eIdFaz_ID, eCode_ID));

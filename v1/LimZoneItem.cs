@@ -50,7 +50,7 @@ namespace v1
             ConfigParametr configParametr;
             int hexEditor;
             {
-                q hexEditor1 = new q(0x0, 0xFF);
+                IntRangeEditor hexEditor1 = new IntRangeEditor(0x0, 0xFF);
                 hexEditor = this.AddEditor(hexEditor1);
 
                 configParametr = new ConfigParametr(4252, 0x2, -1, "PERCP", -1);
@@ -422,7 +422,7 @@ namespace v1
             eCheck.AddItem(4262, 0);
             eCheck.AddItem(4261, 1);
             Int32 eCheck_ID = AddEditor(eCheck);
-            p eActiv = new p();
+            ConfigListEditor eActiv = new ConfigListEditor();
             eActiv.AddItem(4635, 0);
             eActiv.AddItem(4636, 1);
             eActiv.AddItem(4637, 2);
@@ -431,7 +431,7 @@ namespace v1
             Int32 eZonaPerecl_ID = AddEditor(new DateTimeEditor("dd.MM"));
             Int32 eTimePerecl_ID = AddEditor(new DateTimeEditor("HH:mm"));
             Int32 eLnz_ID = AddEditor(new MDouble(0, 9999.999, "F3"));
-            Int32 eTAVER_ID = AddEditor(new q(1, 60));
+            Int32 eTAVER_ID = AddEditor(new IntRangeEditor(1, 60));
 
             AddGroup(CreategroupMDENR(4308, groupID, eCheck_ID, eCheck_ID, eCheck_ID));
             AddGroup(groupID == 1 ? CreateGroupActivRead(eTime_ID) : CreateGroupActiv(eTime_ID, eActiv_ID));

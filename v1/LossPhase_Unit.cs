@@ -16,10 +16,10 @@ namespace v1
             int powerEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 99.9999, "0.0000"));
             int voltaEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 999.9, "0.0"));
             int curreEditorID = AddEditor(new ZALTETRA.Config.DoubleRangeEditor(0, 99.999, "0.000"));
-            int timeEditorID = AddEditor(new ZALTETRA.Config.q(0, 99));
-            int judgingEditorID = AddEditor(new ZALTETRA.Config.q(0, 9999));
-            int idpasEditorID = AddEditor(new ZALTETRA.Config.ap(0, 16));
-            int pswEditorID = AddEditor(new ZALTETRA.Config.aw(6, 6));
+            int timeEditorID = AddEditor(new ZALTETRA.Config.IntRangeEditor(0, 99));
+            int judgingEditorID = AddEditor(new ZALTETRA.Config.IntRangeEditor(0, 9999));
+            int idpasEditorID = AddEditor(new ZALTETRA.Config.StringLengthEditor(0, 16));
+            int pswEditorID = AddEditor(new ZALTETRA.Config.PasswordEditor(6, 6));
             AddPowLimitTable_Full(checkEditorID, powerEditorID, timeEditorID, judgingEditorID);
             AddLossPhaseLimitTables(voltaEditorID, curreEditorID, judgingEditorID);
             AddLossZeroTables(judgingEditorID, judgingEditorID);

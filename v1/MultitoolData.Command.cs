@@ -14,7 +14,7 @@ namespace v1
             
             //переключение тарифа
             CommandItem com1 = new CommandItem(0, 3505, 1, -1, 1, 0);
-            av seasons = new av();
+            IntListEditor seasons = new IntListEditor();
             seasons.AddItem(3506, 0);
             seasons.AddItem(3507, 1);
             int ri = com1.AddEditor(seasons);
@@ -24,7 +24,7 @@ namespace v1
 
             //УСТАНОВКА МАС
             CommandItem com2 = new CommandItem(5, 1707, 1, -1, 1, 0);
-            ap mac = new ap(12, 12);
+            StringLengthEditor mac = new StringLengthEditor(12, 12);
             int ri2 = com2.AddEditor(mac);
             CommandMAK c_mak = new CommandMAK(1708, ri2);
             com2.AddValue(c_mak);
@@ -32,7 +32,7 @@ namespace v1
 
             //УСТАНОВКА ЗАВОДСКОГО НОМЕРА
             CommandItem com3 = new CommandItem(10, 1607, 1, -1, 1, 0);
-            ap serNum = new ap(0, 16);
+            StringLengthEditor serNum = new StringLengthEditor(0, 16);
             int ri3 = com3.AddEditor(serNum);
             CommandSNUMB c_snum = new CommandSNUMB(1607, ri3);
             com3.AddValue(c_snum);

@@ -34,23 +34,23 @@ namespace v1
 		{
 			ConfigGroup DEPGroup = new ConfigGroup(5780);
 			DEPGroup.AddValue(6002);
-			q i0Item = new q(0, 99);
+			IntRangeEditor i0Item = new IntRangeEditor(0, 99);
 			int i0 = AddEditor(i0Item);
 			ConfigParametr DEP01 = new ConfigParametr(5781, (byte)2, -1, "DEP01", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP01.AddEditor(i0);
 			DEPGroup.AddParametr(DEP01);
-			q i1Item = new q(0, 39);
+			IntRangeEditor i1Item = new IntRangeEditor(0, 39);
 			int i1 = AddEditor(i1Item);
 			ConfigParametr DEP02 = new ConfigParametr(5782, (byte)2, -1, "DEP02", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP02.AddEditor(i1);
 			DEPGroup.AddParametr(DEP02);
-			q i2Item = new q(0, 9);
+			IntRangeEditor i2Item = new IntRangeEditor(0, 9);
 			int i2 = AddEditor(i2Item);
 			ConfigParametr DEP03 = new ConfigParametr(5783, (byte)2, -1, "DEP03", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP03.AddEditor(i2);
 			DEPGroup.AddParametr(DEP03);
-			q i3Item = new q(1, 20);
+			IntRangeEditor i3Item = new IntRangeEditor(1, 20);
 			int i3 = AddEditor(i3Item);
 			ConfigParametr DEP06 = new ConfigParametr(5786, (byte)2, -1, "DEP06", -1) { paramIndex3 = 1, OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP06.AddEditor(i3);
 			DEPGroup.AddParametr(DEP06);
-			q i4Item = new q(0, 12);
+			IntRangeEditor i4Item = new IntRangeEditor(0, 12);
 			int i4 = AddEditor(i4Item);
 			ConfigParametr DEP05 = new ConfigParametr(5785, (byte)2, -1, "DEP05", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; DEP05.AddEditor(i4);
 			DEPGroup.AddParametr(DEP05);
@@ -61,7 +61,7 @@ namespace v1
 		{
 			ConfigGroup WTIGroup = new ConfigGroup(5787);
 			WTIGroup.AddValue(6002);
-			q iNItem = new q(5, 30);
+			IntRangeEditor iNItem = new IntRangeEditor(5, 30);
 			int iN = AddEditor(iNItem);
 			ConfigParametr WTI01 = new ConfigParametr(5788, (byte)2, -1, "WTI01", -1) { OnRead = CHexParametr.ReadValue, OnWrite = CHexParametr.WriteValue, OnGetToRead = CHexParametr.GetToReadParam, OnSetReadData = CHexParametr.SetReadValue }; WTI01.AddEditor(iN);
 			WTIGroup.AddParametr(WTI01);
@@ -75,7 +75,7 @@ namespace v1
 			ConfigGroup WENGroup = new ConfigGroup(5790);
 			WENGroup.AddValue(6004);
 			int i;
-			ai IW001 = new ai();
+			ConfigCheckEditor IW001 = new ConfigCheckEditor();
 			for (i = 0; i < 4; i++)
 			{
 				IW001.AddItem(i + 5791, 1);
@@ -93,7 +93,7 @@ namespace v1
 			ConfigGroup WTRGroup = new ConfigGroup(5880);
 			WTRGroup.AddValue(6004);
 			int i;
-			ai IW01 = new ai();
+			ConfigCheckEditor IW01 = new ConfigCheckEditor();
 			for (i = 0; i < 11; i++)
 			{
 				IW01.AddItem(i + 5881, 1);
@@ -120,7 +120,7 @@ namespace v1
 		{
 			ConfigGroup CDWinGroup = new ConfigGroup(0x170c);
 			CDWinGroup.AddValue(0x1772);
-			q iWItem = new q(0, 65535);
+			IntRangeEditor iWItem = new IntRangeEditor(0, 65535);
 			int iW = AddEditor(iWItem);
 			ConfigParametr CDWIN1 = new ConfigParametr(0x165c, (byte)2, -1, "CDWIN", -1) { OnRead = CDWIN_Parametr.ReadValue, OnWrite = CDWIN_Parametr.WriteValue, OnGetToRead = CDWIN_Parametr.GetToReadParam, OnSetReadData = CDWIN_Parametr.SetReadValue }; CDWIN1.AddEditor(iW);
 			CDWinGroup.AddParametr(CDWIN1);

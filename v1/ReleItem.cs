@@ -25,21 +25,21 @@ namespace v1
 
         private void InitRele()
         {
-            av releOnUserEditor = new av();
+            IntListEditor releOnUserEditor = new IntListEditor();
             releOnUserEditor.AddItem(0x304, (long) 0L);
             releOnUserEditor.AddItem(0x305, (long) 1L);
             int releOnUserEditorID = this.AddEditor(releOnUserEditor);
-            av userApplyEditor = new av();
+            IntListEditor userApplyEditor = new IntListEditor();
             userApplyEditor.AddItem(0x151a, (long) 0L);
             userApplyEditor.AddItem(0x151b, (long) 1L);
             int userApplyEditorID = this.AddEditor(userApplyEditor);
-            q delayEditor = new q(30L, 0x270fL);
+            IntRangeEditor delayEditor = new IntRangeEditor(30L, 0x270fL);
             int delayEditorID = this.AddEditor(delayEditor);
-            av autoRecoverEditor = new av();
+            IntListEditor autoRecoverEditor = new IntListEditor();
             autoRecoverEditor.AddItem(0x151d, (long) 0L);
             autoRecoverEditor.AddItem(0x151e, (long) 1L);
             int autoRecoverEditorID = this.AddEditor(autoRecoverEditor);
-            q countEditor = new q(0L, 0x270fL);
+            IntRangeEditor countEditor = new IntRangeEditor(0L, 0x270fL);
             int countEditorID = this.AddEditor(countEditor);
             this.AddReleUserApplyGroup(userApplyEditorID);
             this.AddReleONEventSettGroup(releOnUserEditorID);

@@ -105,7 +105,7 @@ namespace v1
         {
             ConfigParametr dataActivParam;
             ConfigGroup dataActivGroup;
-            p dataActivItems = new p();
+            ConfigListEditor dataActivItems = new ConfigListEditor();
             dataActivItems.AddItem(4635, 0); dataActivItems.AddItem(4636, 1); dataActivItems.AddItem(4637, 2);
             int editID = AddEditor(dataActivItems); DateTimeEditor dateTimeEditor; int dateTimeEditorID = AddEditor(dateTimeEditor = new DateTimeEditor("dd.MM.yy"));
             dataActivGroup = new ConfigGroup(5509); dataActivGroup.AddValue(4634); dataActivGroup.AddValue(451);
@@ -128,9 +128,9 @@ namespace v1
             ConfigParametr param;
             int i;
             ConfigGroup EVMGroup;
-            p paramnump;
+            ConfigListEditor paramnump;
             int paramID;
-            paramnump = new p();
+            paramnump = new ConfigListEditor();
             paramnump.AddItem(5508, 0); paramnump.AddItem(5507, 1);
             paramID = AddEditor(paramnump);
             EVMGroup = new ConfigGroup(5506); EVMGroup.AddValue(5504); EVMGroup.AddValue(5505);
@@ -161,7 +161,7 @@ namespace v1
             ConfigParametr typeActions;
             int i, j;
 
-            p OEP = new p();
+            ConfigListEditor OEP = new ConfigListEditor();
             OEP.AddItem(3150, 0);
 
             if (relNumb < 2)
@@ -170,14 +170,14 @@ namespace v1
             OEP.AddItem(3153, 3);
 
             int EditoreModeRele = AddEditor(OEP);
-            p PertEditor = new p();
+            ConfigListEditor PertEditor = new ConfigListEditor();
             for (i = 0; i < 8; ++i)
             {
                 PertEditor.AddItem(i + 3170, i);
             }
             int EditoreEventTM0 = AddEditor(PertEditor);
 
-            p CDEditor = new p();
+            ConfigListEditor CDEditor = new ConfigListEditor();
             for (j = 0; j < 3; ++j)
             {
                 CDEditor.AddItem(j + 3203, j);
@@ -185,7 +185,7 @@ namespace v1
 
             AddEditor(CDEditor);
 
-            p pTypeActions = new p();
+            ConfigListEditor pTypeActions = new ConfigListEditor();
 
             if (relNumb != 3)
                 pTypeActions.AddItem(3206, 0);
@@ -193,17 +193,17 @@ namespace v1
             pTypeActions.AddItem(3207, 1);
             int typeActionsId = AddEditor(pTypeActions);
 
-            ai RCOEditor = new ai();
+            ConfigCheckEditor RCOEditor = new ConfigCheckEditor();
             RCOEditor.AddItem(3141, 1); RCOEditor.AddItem(3142, 1);
             int AckRetKey = AddEditor(RCOEditor);
 
-            q i2Item = new q(0, 15);
+            IntRangeEditor i2Item = new IntRangeEditor(0, 15);
             int itemid2 = AddEditor(i2Item);
 
-            q iItem1 = new q(0, 255);
+            IntRangeEditor iItem1 = new IntRangeEditor(0, 255);
             int itemid = AddEditor(iItem1);
 
-            q iRTD = new q(0, 255);
+            IntRangeEditor iRTD = new IntRangeEditor(0, 255);
             int rtdID = AddEditor(iRTD);
 
             if (relNumb < 2)

@@ -27,11 +27,11 @@ namespace v1
 
         private void InitGeneral()
         {
-            av switchEditor = new av();
+            IntListEditor switchEditor = new IntListEditor();
             switchEditor.AddItem(0x1432, (long) 0L);
             switchEditor.AddItem(0x1433, (long) 1L);
             DateTimeEditor yearEditor = new DateTimeEditor("yyyy");
-            av monthEditor = new av();
+            IntListEditor monthEditor = new IntListEditor();
             uint monthCount = 12;
             int monthValue = 0x1d7;
             while (monthCount > 0)
@@ -40,7 +40,7 @@ namespace v1
                 monthValue++;
                 monthCount--;
             }
-            av weekEditor = new av();
+            IntListEditor weekEditor = new IntListEditor();
             uint weekCount = 5;
             int weekValue = 0x1464;
             while (weekCount > 0)
@@ -49,7 +49,7 @@ namespace v1
                 weekValue++;
                 weekCount--;
             }
-            av dayWeekEditor = new av();
+            IntListEditor dayWeekEditor = new IntListEditor();
             uint dayCount = 6;
             int dayValue = 0x8ca;
             while (dayCount > 0)

@@ -127,14 +127,14 @@ namespace v1
         {
             int timeEditor = AddEditor(new DateTimeEditor("HH:mm"));
 
-            p tarifList = new p();
+            ConfigListEditor tarifList = new ConfigListEditor();
             for (int i = 0; i < 9; i++)
                 tarifList.AddItem(700 + i, i);
             int tarifEditor = AddEditor(tarifList);
 
             int dayMonthEditor = AddEditor(new DateTimeEditor("dd.MM"));
 
-            p grfList = new p();
+            ConfigListEditor grfList = new ConfigListEditor();
             grfList.AddItem(700, 0L);
             for (int i = 0; i < 32; i++)
                 grfList.AddItem(310 + i, i + 1);
@@ -143,7 +143,7 @@ namespace v1
             int dateEditor = AddEditor(new DateTimeEditor("dd.MM.yy"));
             int checkEditor = AddEditor(new CheckEditor());
 
-            p activList = new p();
+            ConfigListEditor activList = new ConfigListEditor();
             activList.AddItem(4635, 0L);
             activList.AddItem(4636, 1L);
             activList.AddItem(4637, 2L);

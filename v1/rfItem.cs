@@ -51,7 +51,7 @@ namespace v1
             frequencyEditor.AddItem(0x113f, 434.2);
             frequencyEditor.AddItem(0x1140, 434.4);
             frequencyEditor.AddItem(0x1141, 434.6);
-            this.AddGroup(this.CreateRFGroup(0x1130, this.AddEditor(new q(1L, 0xfffeL)), this.AddEditor(frequencyEditor)));
+            this.AddGroup(this.CreateRFGroup(0x1130, this.AddEditor(new IntRangeEditor(1L, 0xfffeL)), this.AddEditor(frequencyEditor)));
         }
     }
 }

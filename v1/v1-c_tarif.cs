@@ -46,7 +46,7 @@ namespace v1
 			int startTimeEditorIndex = AddEditor(startTimeEditor);
 			CheckEditor activeEditor = new CheckEditor();
 			int activeEditorIndex = AddEditor(activeEditor);
-			ZALTETRA.Config.av TarifEditor = new ZALTETRA.Config.av();
+			ZALTETRA.Config.IntListEditor TarifEditor = new ZALTETRA.Config.IntListEditor();
 			int i;
 			for (i = 0; i < 37; i++)
 			{
@@ -76,7 +76,7 @@ namespace v1
 		{
 			DateTimeEditor startDateEditor = new DateTimeEditor("dd.MM");
 			int startDateEditorIndex = AddEditor(startDateEditor);
-			ZALTETRA.Config.av SesonEditor = new ZALTETRA.Config.av();
+			ZALTETRA.Config.IntListEditor SesonEditor = new ZALTETRA.Config.IntListEditor();
 			int i;
 			for (i = 0; i < 13; i++)
 			{
@@ -104,7 +104,7 @@ namespace v1
 		unsafe void AddWeekTable()
 		{
 			int i;
-			ZALTETRA.Config.av tarifEditor = new ZALTETRA.Config.av();
+			ZALTETRA.Config.IntListEditor tarifEditor = new ZALTETRA.Config.IntListEditor();
 			for (i = 0; i < 37; i++)
 			{
 				tarifEditor.AddItem(i + 2049, i);
@@ -139,7 +139,7 @@ namespace v1
 			int i;
 			DateTimeEditor _timeEditor = new DateTimeEditor("HH:mm");
 			int _timeEditorIndex = AddEditor(_timeEditor);
-			ZALTETRA.Config.av _tarifEditor = new ZALTETRA.Config.av();
+			ZALTETRA.Config.IntListEditor _tarifEditor = new ZALTETRA.Config.IntListEditor();
 			for (i = 0; i < 5; i++)
 				_tarifEditor.AddItem(i + 2100, i);
 			int _tarifEditorIndex = AddEditor(_tarifEditor);

@@ -30,7 +30,7 @@ namespace v1
 
 		void InitGeneral()
 		{
-			ZALTETRA.Config.av tavEditor = new ZALTETRA.Config.av(); 
+			ZALTETRA.Config.IntListEditor tavEditor = new ZALTETRA.Config.IntListEditor(); 
 			tavEditor.AddItem(3027, 1);
 			tavEditor.AddItem(3028, 3);
 			tavEditor.AddItem(3030, 5);
@@ -41,7 +41,7 @@ namespace v1
 			AddGroup(CreateTaverGroup(3001, AddEditor(tavEditor))); 
 
 			{
-				ZALTETRA.Config.av reactClock = new ZALTETRA.Config.av(); 
+				ZALTETRA.Config.IntListEditor reactClock = new ZALTETRA.Config.IntListEditor(); 
 				int z;
 				for (z = 0; z < 4; z++)
 				{
@@ -50,7 +50,7 @@ namespace v1
 				AddGroup(CreateReactEnergyGroup(5300, AddEditor(reactClock)));
 
 				//Интерфейс ИМП
-				ZALTETRA.Config.av impEditor = new ZALTETRA.Config.av();
+				ZALTETRA.Config.IntListEditor impEditor = new ZALTETRA.Config.IntListEditor();
 				int e;
 				int id=0;
 				for (e = 1; e > -1; e--)
@@ -61,7 +61,7 @@ namespace v1
 				AddGroup(CreateImpGroup(5310, AddEditor(impEditor)));
 			}
 
-			ZALTETRA.Config.aw password_shablon = new ZALTETRA.Config.aw(6, 6); 
+			ZALTETRA.Config.PasswordEditor password_shablon = new ZALTETRA.Config.PasswordEditor(6, 6); 
 			AddGroup(CreateGroupPassword(653, AddEditor(password_shablon)));
 		}
 

@@ -34,7 +34,7 @@ namespace v1
 
 			DateTimeEditor startTimeEditor = new DateTimeEditor("dd.MM.yyyy HH:mm"); 
 			AddEditor(startTimeEditor);
-			ZALTETRA.Config.q timer_shablon = new ZALTETRA.Config.q(0, 255); 
+			ZALTETRA.Config.IntRangeEditor timer_shablon = new ZALTETRA.Config.IntRangeEditor(0, 255); 
 			AddEditor(timer_shablon);
 
 			AddGroup(CreateGroupTariffPerecl(3401, 0));

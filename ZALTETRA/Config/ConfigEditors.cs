@@ -34,17 +34,17 @@ namespace ZALTETRA.Config
     /// </summary>
     class ListEditorBase : ConfigEditor
     {
-        protected List<aq> items = new List<aq>();
+        protected List<LongListItem> items = new List<LongListItem>();
         protected byte editorType = 1;
 
         public void AddItem(int captionID, long value)
         {
-            items.Add(new aq(captionID, value));
+            items.Add(new LongListItem(captionID, value));
         }
 
         public void AddItem(int captionID)
         {
-            items.Add(new aq(captionID, items.Count));
+            items.Add(new LongListItem(captionID, items.Count));
         }
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)
@@ -104,14 +104,11 @@ namespace ZALTETRA.Config
     }
 
     //списки значений
-    class p : ListEditorBase { }
     class MIntItems : ListEditorBase { }
     class EnumEditor : ListEditorBase { }
     class EnumEditorExt : ConfigCheckEditor { }   //флажки (элементы со значением 1): порты интерфейса CDPnn
     class Editors : ListEditorBase { }
     class ConfigListEditor : ListEditorBase { }
-    class s : ListEditorBase { }
-    class am : ListEditorBase { }
 
     //флажки (EditorType 11); без элементов - переключатель (EditorType 0)
     class ConfigCheckEditor : ListEditorBase
@@ -121,8 +118,6 @@ namespace ZALTETRA.Config
             SetEditorDesc(pDesc, (byte)(items.Count > 0 ? 11 : 0), "0", "0", "", items.Count);
         }
     }
-    //флажки входов и выходов (WENnn, WTRnn)
-    class ai : ConfigCheckEditor { }
 
     //целые в границах
     class NumericEditor : RangeEditorBase
@@ -133,14 +128,6 @@ namespace ZALTETRA.Config
     class Range : RangeEditorBase
     {
         public Range(long minLimit, long maxLimit) : base(5, 0, minLimit, maxLimit, "") { }
-    }
-    class aj : RangeEditorBase
-    {
-        public aj(long minLimit, long maxLimit) : base(5, 0, minLimit, maxLimit, "") { }
-    }
-    class u : RangeEditorBase
-    {
-        public u(long minLimit, long maxLimit) : base(5, 0, minLimit, maxLimit, "") { }
     }
     class ConfigIntEditor : RangeEditorBase
     {
@@ -156,10 +143,6 @@ namespace ZALTETRA.Config
     {
         public MDouble(double minLimit, double maxLimit, string format) : base(6, 1, minLimit, maxLimit, format) { }
     }
-    class al : RangeEditorBase
-    {
-        public al(double minLimit, double maxLimit, string format) : base(6, 1, minLimit, maxLimit, format) { }
-    }
     class ConfigDoubleEditor : RangeEditorBase
     {
         public ConfigDoubleEditor(double minLimit, double maxLimit, string format) : base(6, 1, minLimit, maxLimit, format) { }
@@ -169,10 +152,6 @@ namespace ZALTETRA.Config
     class ConfigStringEditor : RangeEditorBase
     {
         public ConfigStringEditor(long minLength, long maxLength) : base(7, 2, minLength, maxLength, "") { }
-    }
-    class v : RangeEditorBase
-    {
-        public v(long minLength, long maxLength) : base(7, 2, minLength, maxLength, "") { }
     }
 
     //дата (EditorType 9, просмотр 3) в границах лет

@@ -5,11 +5,11 @@ namespace ZALTETRA.Config
 {
     class LongListEditor : ConfigEditor
     {
-        List<aq> items = new List<aq>();
+        List<LongListItem> items = new List<LongListItem>();
 
         public void AddItem(int captionID, long value)
         {
-            items.Add(new aq(captionID, value));
+            items.Add(new LongListItem(captionID, value));
         }
 
         public unsafe override void GetEditorDesc(EDITOR_DESC* pDesc)

@@ -4,19 +4,18 @@ using ZALTETRA.Config;
 
 namespace ZALTETRA.Config
 {
-	class av : ConfigEditor
+	class FlagListEditor : ConfigEditor
 	{
-		List<aq> items = new List<aq>();
+		List<LongListItem> items = new List<LongListItem>();
 
 		public void AddItem(int captionID, long value)
 		{
-			items.Add(new aq(captionID, value));
+			items.Add(new LongListItem(captionID, value));
 		}
 
 		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
 		{
-			pDesc->access = (sbyte)1;
-			pDesc->count = items.Count;
+			SetEditorDesc(pDesc, 11, "0", "0", "", items.Count); //нижняя граница - значение невыбранного флажка
 		}
 
 		public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)

@@ -3,13 +3,13 @@ using ZALTETRA.Config;
 
 namespace ZALTETRA.Config
 {
-	class aw : ConfigEditor
+	class PasswordEditor : ConfigEditor
 	{
 		long minLimit;
 		long maxLimit;
 		string format;
 
-		public aw(int minLimit, int maxLimit)
+		public PasswordEditor(int minLimit, int maxLimit)
 		{
 			this.minLimit = minLimit;
 			this.maxLimit = maxLimit;

@@ -4,18 +4,19 @@ using ZALTETRA.Config;
 
 namespace ZALTETRA.Config
 {
-	class ao : ConfigEditor
+	class IntListEditor : ConfigEditor
 	{
-		List<aq> items = new List<aq>();
+		List<LongListItem> items = new List<LongListItem>();
 
 		public void AddItem(int captionID, long value)
 		{
-			items.Add(new aq(captionID, value));
+			items.Add(new LongListItem(captionID, value));
 		}
 
 		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
 		{
-			SetEditorDesc(pDesc, 11, "0", "0", "", items.Count); //нижняя граница - значение невыбранного флажка
+			pDesc->access = (sbyte)1;
+			pDesc->count = items.Count;
 		}
 
 		public override unsafe void GetEditorItemDesc(int itemID, EDITOR_ITEM_DESC *pDesc)

@@ -3,13 +3,13 @@ using ZALTETRA.Config;
 
 namespace ZALTETRA.Config
 {
-	class q : ConfigEditor
+	class StringLengthEditor : ConfigEditor
 	{
 		long minLimit;
 		long maxLimit;
 		string format;
 
-		public q(long minLimit, long maxLimit)
+		public StringLengthEditor(int minLimit, int maxLimit)
 		{
 			this.minLimit = minLimit;
 			this.maxLimit = maxLimit;
@@ -18,17 +18,18 @@ namespace ZALTETRA.Config
 
 		public override unsafe void GetEditorDesc(EDITOR_DESC *pDesc)
 		{
-			SetEditorDesc(pDesc, 5, minLimit.ToString(), maxLimit.ToString(), format, 0);
+			SetEditorDesc(pDesc, 7, minLimit.ToString(), maxLimit.ToString(), format, 0);
 		}
 
 		#region ConfigEditor Members
 
 		public override unsafe void GetViewerDesc(VIEWER_DESC *pDesc)
 		{
-			pDesc->type = (sbyte)0;
+			pDesc->type = (sbyte)2;
 			pDesc->count = 0;
 		}
 
 		#endregion
+
 	}
 }

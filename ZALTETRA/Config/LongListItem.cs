@@ -1,6 +1,6 @@
 namespace ZALTETRA.Config
 {
-	class aq
+	class LongListItem
 	{
 		/// <summary>
 		/// Элемент пользовательского интерфейса
@@ -11,7 +11,7 @@ namespace ZALTETRA.Config
 		/// </summary>
 		public long value;
 
-		public aq(int captionID, long value)
+		public LongListItem(int captionID, long value)
 		{
 			this.captionID = captionID;
 			this.value = value;
