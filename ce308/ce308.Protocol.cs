@@ -237,10 +237,7 @@ namespace ce308
             else
             {
                 foreach (KeyValuePair<string, string[]> item in IecRead(param))
-                {
-                    string[] old;
-                    groupValues[item.Key] = groupValues.TryGetValue(item.Key, out old) ? old.Concat(item.Value).ToArray() : item.Value;
-                }
+                    groupValues[item.Key] = groupValues.TryGetValue(item.Key, out string[] old) ? old.Concat(item.Value).ToArray() : item.Value;
             }
             foreach (string[] v in groupValues.Values)
                 valuesArr.AddRange(v);
