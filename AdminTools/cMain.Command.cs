@@ -367,7 +367,7 @@ namespace AdminTools
                             {
                                 if (chars[num2] == '+')
                                 {
-                                    timeArray[num2] = DateTime.Parse(Editor[Config.Group[GroupID].Parameter[ParamID].Value[ValueID].EditorID].Item[num2].Value);
+                                    timeArray[num2] = DateTime.Parse(Editor[tmpConfig.Group[GroupID].Parameter[ParamID].Value[ValueID].EditorID].Item[num2].Value);
                                 }
                                 num2++;
                             }
