@@ -783,18 +783,15 @@ namespace AdminTools
                                 bSessionReopenActive = true;
                                 try
                                 {
-                                    if (cMain.ExecuteDeviceRequest(2, Session, ObjIdx, DevIdx, LastDevice, ShowError) == 0 && RequestType != 0)
-                                    {
-                                        RequestType = ReqType;
+                                    int Reopened = cMain.ExecuteDeviceRequest(2, Session, ObjIdx, DevIdx, LastDevice, ShowError);
+                                    if (RequestType != 0) RequestType = ReqType;
+                                    if (Reopened == 0 && RequestType != 0)
                                         return cMain.ExecuteDeviceRequest(ReqType, Session, ObjIdx, DevIdx, LastDevice, ShowError);
-                                    }
                                 }
                                 finally
                                 {
                                     bSessionReopenActive = false;
                                 }
-
-                                if (RequestType != 0) RequestType = ReqType;
                             }
 
                             if (ShowError && MasterWorkShowErrors && ShowExchangeErrorDlg(Description, !LastDevice) == DialogResult.No) RequestType = 0;
