@@ -1105,13 +1105,13 @@ namespace AdminTools
                     {
                         Devices[i].RequestDone = true;
                     }
-                    Marshal.FreeBSTR(ss.Identifier);
-                    Marshal.FreeBSTR(ss.UserName);
-                    Marshal.FreeBSTR(ss.UserPass);
                     if ((TempConnectState == 1) && (i == Devices.Length - 1 || cMain.RequestType == 0))
                     {
                         cSetting.CommConnectToDevice(0, ss, cMain.ParentControl.Handle);
                     }
+                    Marshal.FreeBSTR(ss.Identifier);
+                    Marshal.FreeBSTR(ss.UserName);
+                    Marshal.FreeBSTR(ss.UserPass);
                 }
                 else
                 {
