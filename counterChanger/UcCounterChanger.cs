@@ -467,10 +467,10 @@ namespace counterChanger
 
             cMain.RESULT Result;
             string mn = cSetting.DeviceDllList[newModuleIdx].ModuleName;
-            cGroup.GetDeviceModuleSetting(mn);
             Pid = cGroup.ActiveModule.ProtocolID;
             CommId = cGroup.ActiveModule.CommChanID;
             ClearDeviceParameters();
+            cGroup.GetDeviceModuleSetting(mn);
             Result = cMain.ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID, Pid);
             if (Result.Code != 0)
                 cGroup.ActiveModule.ProtocolID = -1;

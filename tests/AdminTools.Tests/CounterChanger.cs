@@ -99,6 +99,11 @@ namespace AdminTools.Tests
             // у типа УСПД остаётся активированный для него протокол
             Assert.Equal(cGroup.Network.Protocol.Last().ID, cGroup.ActiveModule.ProtocolID);
             Assert.Equal("IEC61107", cSetting.GetLoadedDll(cConst.DLL_PROTOCOL, cSetting.MAIN_DLL).Module.Name);
+
+            // смена типа (ChangeActiveDevice2): протокол и канал связи - из настроек нового типа, не -1
+            int Ce805 = Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == "ce805");
+            Changer.ChangeActiveDevice2(Ce805, Ce805);
+            Assert.Equal((cGroup.Network.Protocol.Last().ID, cGroup.Network.CommChan.Last().ID), (cGroup.ActiveModule.ProtocolID, cGroup.ActiveModule.CommChanID));
         }
 
         [Fact]
