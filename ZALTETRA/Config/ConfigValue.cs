@@ -149,10 +149,14 @@ namespace ZALTETRA.Config
             return mask;
         }
 
-        //размер элемента набора: long для EditorType 11 (VSize кратен 8), иначе byte
+        //размер элемента набора: byte у редактора значения с EditorType 10, иначе long (EditorType 11)
         static int FlagSize(VALUE* v)
         {
-            return v->VSize >= 8 && v->VSize % 8 == 0 ? 8 : 1;
+            int editor;
+            EDITOR_DESC desc = new EDITOR_DESC();
+            v1.Sections.ConfigSectionv1.Config_section.GetValueEditor(v->ConfigID, v->GroupID, v->ParameterID, v->ValueID, &editor);
+            v1.Sections.ConfigSectionv1.Config_section.GetEditorDesc(v->ConfigID, editor, &desc);
+            return desc.EditorType == 10 ? 1 : 8;
         }
 
         #region IEC 61107
