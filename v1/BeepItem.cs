@@ -80,18 +80,19 @@ namespace v1
 
         }
 
-        //CDUSE - шестнадцатеричное число
+        //CDUSE - шестнадцатеричное число: режим (параметр 0 группы), вариант (1), значение (2) - биты 0, 1, 2
+        static readonly int[,] Field = { { 0, 1 }, { 1, 1 }, { 2, 1 } };
         public unsafe static void ReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.ReadMeter(GetToReadParam(sender, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack), 0, cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.ReadField("CDUSE", false, Field, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void SetReadValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.GroupMeter("CDUSE", 0, cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.ReadField("CDUSE", true, Field, cValueList, ConfigID, GroupID, ParameterID);
         }
         public unsafe static void WriteValue(ZALTETRA.Config.ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, System.Collections.Generic.Dictionary<string, System.IntPtr> cValueList, void* pProcessCallBack)
         {
-            ConfigValue.WriteMeter("CDUSE", 0, cValueList, ConfigID, GroupID, ParameterID);
+            ConfigValue.WriteField("CDUSE", Field, cValueList, ConfigID, GroupID, ParameterID);
         }
     }
 
@@ -269,6 +270,8 @@ namespace v1
                         configParametr46.OnSetReadData += new ConfigParametr.ExecuteValueHandler(CCDUserParametr.SetReadValue);
                         configParametr46.AddEditor(pEditor_id2);
                         configGroup9_1.AddParametr(configParametr26);
+                        configGroup9_1.AddParametr(configParametr36);
+                        configGroup9_1.AddParametr(configParametr46);
                     }
                 }
                 this.AddGroup(configGroup9_1);

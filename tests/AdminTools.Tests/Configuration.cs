@@ -252,7 +252,7 @@ namespace AdminTools.Tests
         [Fact]
         public void FlagsAndListsAreBitsOfTheMetersWords()
         {
-            Start("WEN01=05", "EVM02=03000102");
+            Start("WEN01=05", "EVM02=03000102", "CDUSE=05");
             //CJKIItem (9): WEN - флажки входов; CEventItem (27): EVMnn - флажки и два списка; CControlGenItem (25): MDENR - списки
             Dictionary<string, string> r = Read(9, P(3, 0));
             Assert.Equal("+-+-", r["3,0,0"]);
@@ -273,6 +273,12 @@ namespace AdminTools.Tests
             Assert.Equal("(A02)(0)(0)(0)", Meter.Stored("MDENR"));
             r = Read(37, P(2, 0), P(2, 1), P(2, 6));
             Assert.Equal(("0", "1", "10"), (r["2,0,0"], r["2,1,0"], r["2,6,0"]));
+
+            //CUCHETItem (32): CDUSE - режим, вариант, значение учёта - биты 0, 1, 2
+            r = Read(32, P(0, 0), P(0, 1), P(0, 2));
+            Assert.Equal(("1", "0", "1"), (r["0,0,0"], r["0,1,0"], r["0,2,0"]));
+            Write(32, V("0,1,0=1"));
+            Assert.Equal("07", Meter.Stored("CDUSE"));
 
             //CReleItemByIndex (29): RCO01 - режим, событие, флажки подтверждения (EditorType 10); CHCLItem (33): HCL - да/нет
             Write(29, V("0,0,0=2", "0,1,0=5", "0,2,0=+-"));
